@@ -1,0 +1,530 @@
+using UnityEngine;
+using System.Collections;
+
+public partial class CamScript : MonoBehaviour
+{
+	internal sealed partial class h : Boo.Lang.GenericGenerator<object>
+	{
+		internal sealed partial class o : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+		{
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 1:
+					return false;
+				case 2:
+					return YieldDefault(3);
+				case 3:
+					CamScript.heatRoundsWon = 0;
+					CamScript.chillRoundsWon = 0;
+					CamScript.heatScore = CamScript.chillScore = 0;
+					for (cq.i = 0; cq.i < 24; cq.i = cq.i + 1)
+					{
+						CamScript.kars[cq.i].roundsWon = 0;
+						CamScript.kars[cq.i].score = 0;
+					}
+					if ((Object)(cq.thisLevel) != (Object)(null))
+						Object.Destroy((Object)(cq.thisLevel));
+					cq.thisLevel = (GameObject)Object.Instantiate(cq.levels[CamScript.currentLevelIndex], Vector3.zero, Quaternion.identity);
+					if (CamScript.currentLevelIndex == 0)
+						cq.levelRenderer[CamScript.currentLevelIndex] = cq.thisLevel.renderer;
+					return YieldDefault(4);
+				case 4:
+					Time.timeScale = 1f;
+					if (CamScript.gameMode == 3)
+					{
+						CamScript.mainMenu = MenuState.Gambling;
+						cq.StartCoroutine_Auto(cq.giveRandomAnte());
+					}
+					else
+					{
+						CamScript.mainMenu = MenuState.Playing;
+						cq.rumbleSource.Play();
+					}
+					cq.initialiseKars();
+					return false;
+				}
+
+				cq.swapMat = GUI.matrix;
+				GUI.matrix = Matrix4x4.TRS(new Vector3(cq.offsetVec.x, 0f, cq.offsetVec.z), Quaternion.identity, cq.scale);
+				GUI.DrawTexture(new Rect(0f, 0f, 1440f, 125f), cq.topTex);
+				if ((!cq.isDemo && cq.GUIButton(new Rect(50f, 0f, 224f, 80f), new GUIContent("< back", "Change game mode, change settings, or just enjoy that lovely title screen."))) || (cq.isDemo && cq.GUIButton(new Rect(50f, 0f, 268f, 80f), new GUIContent("< back", "Change game mode, find out more about KarBOOM, change settings, or just enjoy that lovely title screen."))))
+					CamScript.mainMenu = MenuState.MainMenu;
+				if (!cq.isDemo)
+				{
+					if (cp == 0)
+						GUI.Label(new Rect(274f, 0f, 223f, 80f), "stage", cq.mainSkin.customStyles[19]);
+					else if (cq.GUIButton(new Rect(274f, 0f, 223f, 80f), new GUIContent("stage", "Where do you want to play?")))
+						CamScript.mainMenu = MenuState.LevelSelect;
+				}
+				if (cp == 2)
+				{
+					if (!cq.isDemo)
+						GUI.Label(new Rect(497f, 0f, 223f, 80f), "players", cq.mainSkin.customStyles[19]);
+					else
+						GUI.Label(new Rect(318f, 0f, 268f, 80f), "players", cq.mainSkin.customStyles[19]);
+				}
+				else if ((!cq.isDemo && cq.GUIButton(new Rect(497f, 0f, 223f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))) || (cq.isDemo && cq.GUIButton(new Rect(318f, 0f, 268f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))))
+					CamScript.mainMenu = MenuState.PlayerSelect;
+				if (cp == 1)
+				{
+					if (!cq.isDemo)
+						GUI.Label(new Rect(720f, 0f, 223f, 80f), "rules", cq.mainSkin.customStyles[19]);
+					else
+						GUI.Label(new Rect(586f, 0f, 268f, 80f), "rules", cq.mainSkin.customStyles[19]);
+				}
+				else if ((!cq.isDemo && cq.GUIButton(new Rect(720f, 0f, 223f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))) || (cq.isDemo && cq.GUIButton(new Rect(586f, 0f, 268f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))))
+					CamScript.mainMenu = MenuState.Rules;
+				if (cp == 3)
+				{
+					if (!cq.isDemo)
+						GUI.Label(new Rect(943f, 0f, 223f, 80f), "mutators", cq.mainSkin.customStyles[19]);
+					else
+						GUI.Label(new Rect(854f, 0f, 268f, 80f), "mutators", cq.mainSkin.customStyles[19]);
+				}
+				else if ((!cq.isDemo && cq.GUIButton(new Rect(943f, 0f, 223f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))) || (cq.isDemo && cq.GUIButton(new Rect(854f, 0f, 268f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))))
+					CamScript.mainMenu = MenuState.MutatorSelect;
+				if (CamScript.gameMode == 3)
+				{
+					cq.j = 0;
+					cq.k = 0;
+					cq.l = 0;
+					for (cq.i = 0; cq.i < 12; cq.i = cq.i + 1)
+					{
+						if (CamScript.targetIndices[cq.i] >= 0)
+						{
+							cq.k = cq.k + 1;
+							if (CamScript.targetIndices[cq.i] < 12)
+								cq.j = cq.j + 1;
+						}
+					}
+				}
+				else
+				{
+					cq.j = 12;
+					cq.l = 12;
+					cq.k = 0;
+					for (cq.i = 0; cq.i < 12; cq.i = cq.i + 1)
+					{
+						if (CamScript.targetIndices[cq.i] >= 0)
+							cq.k = cq.k + 1;
+					}
+				}
+				string playTip = (CamScript.gameMode == 3 && cq.teamsPlaying) ? "Gamble can't be played in teams - change your kar's colour to change teams." : cq.j >= 2 ? cq.k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play." : "Two or more human players required for Gamble.";
+				bool playPressed = (!cq.isDemo && cq.GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", playTip))) || (cq.isDemo && cq.GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", playTip)));
+				if (!playPressed)
+				{
+					GUI.matrix = cq.swapMat;
+					YieldDefault(1);
+					return false;
+				}
+				if ((CamScript.gameMode == 3 && cq.teamsPlaying) || cq.k < 2 || cq.j < 2)
+				{
+					GUI.matrix = cq.swapMat;
+					return false;
+				}
+				CamScript.mainMenu = MenuState.Loading;
+				GUI.matrix = cq.swapMat;
+				return YieldDefault(2);
+			}
+		}
+	}
+
+	[System.Serializable]
+	internal sealed class q : Boo.Lang.GenericGenerator<WaitForSeconds>
+	{
+		internal CamScript owner;
+
+		public q(CamScript self_)
+		{
+			owner = self_;
+		}
+
+		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
+		{
+			return new s(owner);
+		}
+
+		[System.Serializable]
+		internal sealed class s : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+		{
+			internal float stepDelay;
+			internal CamScript owner;
+
+			public s(CamScript self_)
+			{
+				owner = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 1:
+					return false;
+				case 2:
+					stepDelay = Mathf.Abs(1f / owner.targetValue);
+					return YieldNextStep();
+				case 3:
+					owner.targetValue = owner.targetValue - 1;
+					owner.gambleTimes[owner.gambleTarget] = owner.targetValue;
+					owner.gambleValues[owner.gambleTarget] = owner.gambleTimes[owner.gambleTarget];
+					CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score = CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score + 1;
+					CamScript.karScoreStrings[CamScript.targetIndices[owner.gambleTarget]] = CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score.ToString();
+					return YieldNextStep();
+				case 4:
+					owner.targetValue = owner.targetValue + 1;
+					owner.gambleTimes[owner.gambleTarget] = owner.targetValue;
+					owner.gambleValues[owner.gambleTarget] = owner.gambleTimes[owner.gambleTarget];
+					CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score = CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score - 1;
+					CamScript.karScoreStrings[CamScript.targetIndices[owner.gambleTarget]] = CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score.ToString();
+					return YieldNextStep();
+				case 5:
+					if (CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score <= owner.gambleLossValue)
+					{
+						owner.StartCoroutine_Auto(owner.giveRandomAnte());
+						owner.gambleResults = false;
+					}
+					else if (CamScript.roundOver)
+						owner.gambleResults = false;
+					else
+					{
+						owner.gambleMenuOffsetVel = -8f;
+						owner.gambleResults = false;
+						owner.gambleBetter = owner.gambleBetter != 7 ? owner.gambleBetter + 1 : 0;
+						owner.targetValue = owner.gambleAnte;
+						for (owner.i = 0; owner.i < 12; owner.i = owner.i + 1)
+							owner.gambleTimes[owner.i] = owner.gambleValues[owner.i] = owner.i != owner.gambleTarget ? owner.gambleAnte + 1 : owner.gambleAnte;
+						owner.gambleTargetString = CamScript.kars[CamScript.targetIndices[owner.gambleTarget]].score.ToString() + " (+" + owner.targetValue.ToString() + ")";
+						YieldDefault(1);
+					}
+					return false;
+				}
+
+				if (owner.targetValue < 0)
+					owner.gambleWon = false;
+				else
+					owner.gambleWon = true;
+				owner.gambleTimes[owner.gambleTarget] = owner.targetValue;
+				owner.gambleBetter = owner.gambleTarget;
+				owner.gambleMenuOffsetFactor = 1f;
+				owner.gambleMenuOffsetVel = 8f;
+				return Yield(2, new WaitForSeconds(1f));
+			}
+
+			bool YieldNextStep()
+			{
+				if (owner.targetValue > 0)
+					return Yield(3, new WaitForSeconds(stepDelay));
+				if (owner.targetValue < 0)
+					return Yield(4, new WaitForSeconds(stepDelay));
+				return Yield(5, new WaitForSeconds(0.5f));
+			}
+		}
+	}
+
+	[System.Serializable]
+	internal sealed class ac : Boo.Lang.GenericGenerator<Coroutine>
+	{
+		internal CamScript owner;
+
+		public ac(CamScript self_)
+		{
+			owner = self_;
+		}
+
+		public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new ae(owner);
+		}
+
+		[System.Serializable]
+		internal sealed class ae : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal CamScript owner;
+
+			public ae(CamScript self_)
+			{
+				owner = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 1:
+					return false;
+				case 2:
+					return Yield(3, owner.StartCoroutine_Auto(owner.WaitForRealSeconds(2f)));
+				case 3:
+					owner.boomSource.Stop();
+					owner.boostSource.Stop();
+					CamScript.celebratingGoal = false;
+					Time.timeScale = 1f;
+					CamScript.startupCountdown = 3f;
+					if (CamScript.mainMenu == MenuState.Playing || CamScript.mainMenu == MenuState.Paused)
+					{
+						owner.initialiseKars();
+						owner.transform.position = new Vector3(0f, 600f, 500f);
+						YieldDefault(1);
+					}
+					return false;
+				}
+
+				CamScript.respawnTriggering = false;
+				CamScript.celebratingGoal = true;
+				if (CamScript.victory == 2)
+				{
+					if (CamScript.chillScore >= CamScript.scoreLimit || CamScript.heatScore >= CamScript.scoreLimit)
+						return false;
+				}
+				else if (owner.overtime)
+					return false;
+				CamScript.startupCountdown = 3f;
+				return Yield(2, owner.StartCoroutine_Auto(owner.WaitForRealSeconds(1f)));
+			}
+		}
+	}
+
+	[System.Serializable]
+	internal sealed class ah : Boo.Lang.GenericGenerator<Coroutine>
+	{
+		internal CamScript owner;
+
+		public ah(CamScript self_)
+		{
+			owner = self_;
+		}
+
+		public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
+		{
+			return new ai(owner);
+		}
+
+		[System.Serializable]
+		internal sealed class ai : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		{
+			internal CamScript owner;
+
+			public ai(CamScript self_)
+			{
+				owner = self_;
+			}
+
+			public override bool MoveNext()
+			{
+				switch (_state)
+				{
+				case 1:
+					return false;
+				case 2:
+					if (owner.isGame)
+						owner.musicSource.Play();
+					return Yield(3, owner.StartCoroutine_Auto(owner.WaitForRealSeconds(2f)));
+				case 3:
+					CamScript.celebratingGoal = false;
+					owner.outroSource.Stop();
+					owner.boomSource.Stop();
+					owner.boostSource.Stop();
+					Time.timeScale = 1f;
+					if (owner.isGame)
+					{
+						CamScript.mainMenu = MenuState.Victory;
+						CamScript.roundNum++;
+						owner.rumbleSource.Pause();
+						owner.disableWeakSpot();
+						owner.thisLevel.gameObject.SetActive(false);
+						if (owner.isTie)
+							CamScript.winnerId = -1;
+						else
+							CamScript.winnerId = owner.currentLeader;
+						if (CamScript.winnerId >= 0)
+						{
+							if (CamScript.teamEnabled)
+							{
+								if (CamScript.winnerId == 1)
+								{
+									owner.flagInstance.renderer.material.SetColor("_Colour1", new Color(0f, 0.35f, 0.694f));
+									owner.flagInstance.renderer.material.SetColor("_Colour2", new Color(0.65f, 0.75f, 0.8862745f));
+								}
+								else
+								{
+									owner.flagInstance.renderer.material.SetColor("_Colour1", new Color(0.694f, 0.35f, 0f));
+									owner.flagInstance.renderer.material.SetColor("_Colour2", new Color(0.8862745f, 0.75f, 0.65f));
+								}
+							}
+							else
+							{
+								owner.tempColor = owner.colours[CamScript.kars[CamScript.winnerId].colourChoice];
+								owner.temp = Mathf.Sqrt(owner.tempColor.r * owner.tempColor.r + owner.tempColor.g * owner.tempColor.g + owner.tempColor.b * owner.tempColor.b);
+								if (!(owner.temp <= 0) && CamScript.kars[CamScript.winnerId].colourChoice != 13)
+								{
+									owner.temp = 0.694f / owner.temp;
+									owner.tempColor.r = owner.tempColor.r * owner.temp;
+									owner.tempColor.g = owner.tempColor.g * owner.temp;
+									owner.tempColor.b = owner.tempColor.b * owner.temp;
+									owner.tempColor.g = Mathf.Min(owner.tempColor.g, 0.5f);
+								}
+								owner.flagInstance.renderer.material.SetColor("_Colour1", owner.tempColor);
+								owner.flagInstance.renderer.material.SetColor("_Colour2", new Color(0.8862745f, 0.8862745f, 0.8862745f));
+							}
+							owner.overlayColour = owner.flagInstance.renderer.material.GetColor("_Colour1");
+							owner.overlayColour.r = (1f - owner.overlayColour.r / 0.694f) * 0.7f;
+							owner.overlayColour.g = (1f - owner.overlayColour.g / 0.694f) * 0.7f;
+							owner.overlayColour.b = (1f - owner.overlayColour.b / 0.694f) * 0.7f;
+						}
+					}
+					else if (CamScript.gameMode == 3)
+					{
+						CamScript.mainMenu = MenuState.Gambling;
+						owner.initialiseKars();
+						owner.gambleResults = true;
+						owner.StartCoroutine_Auto(owner.giveGambleTargetScores());
+						CamScript.roundNum++;
+						Debug.Log("Back to GAMBLING SCREEN");
+					}
+					else
+					{
+						CamScript.mainMenu = MenuState.Playing;
+						owner.rumbleSource.Play();
+						owner.initialiseKars();
+					}
+					YieldDefault(1);
+					return false;
+				}
+
+				owner.outroSource.PlayOneShot(owner.outroFile, 0.75f * AudioListener.volume);
+				if (CamScript.gameMode == 3 && CamScript.winnerId >= 0)
+				{
+					if (CamScript.kars[CamScript.winnerId].score >= owner.gambleWinValue)
+						CamScript.kars[CamScript.winnerId].roundsWon = CamScript.kars[CamScript.winnerId].roundsWon + 1;
+					else
+					{
+						owner.j = 0;
+						for (owner.i = 0; owner.i < 8; owner.i = owner.i + 1)
+						{
+							if (CamScript.targetIndices[owner.i] >= 0 && CamScript.targetIndices[owner.i] < 12 && CamScript.kars[CamScript.targetIndices[owner.i]].score > owner.gambleLossValue)
+								owner.j = owner.j + 1;
+						}
+						if (owner.j == 1)
+							CamScript.kars[CamScript.winnerId].roundsWon = CamScript.kars[CamScript.winnerId].roundsWon + 1;
+						else
+							CamScript.winnerId = -1;
+					}
+				}
+				if (CamScript.winnerId >= 0)
+				{
+					if (!CamScript.teamEnabled)
+					{
+						for (owner.i = 0; owner.i < CamScript.kars.Length; owner.i = owner.i + 1)
+						{
+							if (CamScript.kars[owner.i].showScore && CamScript.kars[owner.i].colourChoice == CamScript.kars[CamScript.winnerId].colourChoice)
+							{
+								CamScript.kars[owner.i].roundsWon = CamScript.kars[owner.i].roundsWon + 1;
+								Debug.Log("ROUNDS WON: " + CamScript.kars[owner.i].roundsWon + ", id = " + owner.i + ", " + CamScript.winnerId);
+								CamScript.winnerId = owner.i;
+								break;
+							}
+						}
+					}
+					else if (CamScript.winnerId == 1)
+						CamScript.chillRoundsWon++;
+					else
+						CamScript.heatRoundsWon++;
+				}
+				owner.currentLeaderScore = 0;
+				owner.runnerUpScore = 0;
+				CamScript.chillGoodTime = CamScript.heatGoodTime = CamScript.chillBadTime = CamScript.heatBadTime = 0;
+				for (owner.i = 0; owner.i < 24; owner.i = owner.i + 1)
+				{
+					CamScript.goodTime[owner.i] = 0;
+					CamScript.badTime[owner.i] = 0;
+					if (CamScript.kars[owner.i].roundsWon >= owner.currentLeaderScore)
+					{
+						owner.currentLeader = owner.i;
+						owner.currentLeaderScore = CamScript.kars[owner.i].roundsWon;
+					}
+				}
+				if (CamScript.winnerId >= 0 && !CamScript.teamEnabled)
+					CamScript.goodTime[CamScript.winnerId] = Time.time;
+				for (owner.i = 0; owner.i < 24; owner.i = owner.i + 1)
+				{
+					if (owner.i != owner.currentLeader && owner.runnerUpScore < CamScript.kars[owner.i].roundsWon)
+						owner.runnerUpScore = CamScript.kars[owner.i].roundsWon;
+				}
+				owner.isGame = true;
+				owner.isTie = false;
+				if (CamScript.teamEnabled)
+				{
+					if (CamScript.heatRoundsWon == CamScript.chillRoundsWon)
+					{
+						owner.isTie = true;
+						owner.currentLeader = 1;
+						owner.currentLeaderScore = CamScript.heatRoundsWon;
+						owner.runnerUpScore = CamScript.chillRoundsWon;
+					}
+					else if (CamScript.heatRoundsWon > CamScript.chillRoundsWon)
+					{
+						owner.currentLeader = 0;
+						owner.currentLeaderScore = CamScript.heatRoundsWon;
+						owner.runnerUpScore = CamScript.chillRoundsWon;
+					}
+					else
+					{
+						owner.currentLeaderScore = CamScript.chillRoundsWon;
+						owner.runnerUpScore = CamScript.heatRoundsWon;
+						owner.currentLeader = 1;
+					}
+				}
+				if (owner.currentLeaderScore < owner.roundsChoices[Mathf.FloorToInt(owner.roundsChoice)] || (owner.winByTwo && owner.currentLeaderScore - owner.runnerUpScore < 2))
+					owner.isGame = false;
+				else
+					owner.isGame = true;
+				return Yield(2, owner.StartCoroutine_Auto(owner.WaitForRealSeconds(1f)));
+			}
+		}
+	}
+
+	[System.Serializable]
+	internal sealed partial class aj : Boo.Lang.GenericGenerator<YieldInstruction>
+	{
+		internal PlayerKey df;
+		internal CamScript dg;
+
+		public aj(PlayerKey myId, CamScript self_)
+		{
+			df = myId;
+			dg = self_;
+		}
+
+		public override System.Collections.Generic.IEnumerator<YieldInstruction> GetEnumerator()
+		{
+			return new ak(df, dg);
+		}
+
+		[System.Serializable]
+		internal sealed partial class ak : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+		{
+			internal int dh;
+			internal int di;
+			internal int dj;
+			internal float dk;
+			internal int dl;
+			internal int dm;
+			internal int dn;
+			internal int dp;
+			internal float dq;
+			internal float dr;
+			internal float ds;
+			internal PlayerKey dt;
+			internal CamScript du;
+
+			public ak(PlayerKey myId, CamScript self_)
+			{
+				dt = myId;
+				du = self_;
+			}
+		}
+	}
+}
