@@ -4,36 +4,6 @@ using System.Collections.Generic;
 
 public partial class CamScript : MonoBehaviour {
 	/// <summary>
-	/// Turns a bot around by steering one way until the kart regains grip; a positive dir steers
-	/// with input 2, zero or negative with input 3.
-	/// </summary>
-	IEnumerator Bot180(int adjustedId, float dir) {
-		if(dir > 0) KarInput.botInputs[adjustedId, 2] = 1;
-		else KarInput.botInputs[adjustedId, 3] = 1;
-		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 24));
-		KarInput.botInputs[adjustedId, 4] = 1;
-		ScanEnvironment(adjustedId);
-		yield return new WaitForFixedUpdate();
-		// Waits at most 72 physics steps with input 4 held for friction to reach 0.8, then lets go
-		// of steering and keeps waiting.
-		for(int x = 0; x<72 && kars[BotStates[adjustedId].myId].friction<0.8f; x++) {
-			ScanEnvironment(adjustedId);
-			yield return new WaitForFixedUpdate();
-		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 2] = KarInput.botInputs[adjustedId, 3] = 0;
-		// This second wait has no step limit, so it only ends once friction reaches 0.8.
-		while(kars[BotStates[adjustedId].myId].friction<0.8f) {
-			ScanEnvironment(adjustedId);
-			yield return new WaitForFixedUpdate();
-		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
-	}
-	
-	/// <summary>
 	/// Drives forward and repeats boost, wait and turn around until forward velocity is at least
 	/// 80% of wheel speed and wheel speed is at least 95% of its maximum.
 	/// </summary>
@@ -61,16 +31,5 @@ public partial class CamScript : MonoBehaviour {
 		KarInput.botInputs[adjustedId, 5] = 0;
 		KarInput.botInputs[adjustedId, 4] = 0;
 	}
-	
-	/// <summary>
-	/// Holds boost for exactly one physics step so it acts as a tap, scanning before each step.
-	/// </summary>
-	IEnumerator BotTapBoost(int adjustedId) {								
-		KarInput.botInputs[adjustedId, 5] = 1;
-		ScanEnvironment(adjustedId);
-		yield return new WaitForFixedUpdate();
-		KarInput.botInputs[adjustedId, 5] = 0;
-		ScanEnvironment(adjustedId);
-		yield return new WaitForFixedUpdate();
-	}
+
 }

@@ -2,36 +2,15 @@ using UnityEngine;
 
 public partial class CamScript : MonoBehaviour
 {
-	public virtual void FixedUpdate () {
-	
-		scanRotator = (scanRotator + 1)%16;
-		assessRotator = (assessRotator + 1)%12;
-		
-		fixedUpdateCycleNum = (fixedUpdateCycleNum + 1)%40;
-		
-		canFall = true;
-		
-		if (mainMenu == MenuState.Playing) {
-			// The countdown is floored at -2 so comparisons against 0 and 1.5 keep working without
-			// it shrinking without limit.
-			startupCountdown = Mathf.Max(startupCountdown - Time.fixedDeltaTime, -2.0f);
-			if (startupCountdown > 0) {
-				KarInput.blocked = true;
-			}
-			else
-				KarInput.blocked = false;
-		}
-		else if (mainMenu != MenuState.Paused && mainMenu != MenuState.Loading) {
-			startupCountdown = -2.0f;
-			KarInput.blocked = false;
-		}
-		
-		int heatTeamCount = 0;
-		int chillTeamCount = 0;
+	/// <summary>
+	/// The round decisions: the last colour or team alive, the revival after a wipe-out, the
+	/// Showdown tie, time-up with the flag bonus and overtime, the score limit, and Gamble's end.
+	/// Update calls it every frame once the tie-break hold-off breakTheTie has run out.
+	/// </summary>
+	public virtual void decideWinner () {
 		int activeLives = 0;
 		int arbitraryId = -1;
 		int activeScoredKarsCount = 0;
-		
 		for (i = 0; i < handyCheckList.Length; i++)
 			handyCheckList[i] = false;
 		
@@ -41,15 +20,6 @@ public partial class CamScript : MonoBehaviour
 				activeScoredKarsCount++;
 				
 				handyCheckList[kars[i].colourChoice] = true;
-				
-				if (karsActive[i] > 0) {
-					if (kars[i].teamChill) {
-						chillTeamCount++;
-					}
-					else {
-						heatTeamCount++;
-					}
-				}
 			}
 		}
 		
@@ -413,7 +383,48 @@ public partial class CamScript : MonoBehaviour
 				}
 			}
 		}
-			
+	}
+
+	public virtual void FixedUpdate () {
+	
+		scanRotator = (scanRotator + 1)%16;
+		assessRotator = (assessRotator + 1)%12;
+		
+		fixedUpdateCycleNum = (fixedUpdateCycleNum + 1)%40;
+		
+		canFall = true;
+		
+		if (mainMenu == MenuState.Playing) {
+			// The countdown is floored at -2 so comparisons against 0 and 1.5 keep working without
+			// it shrinking without limit.
+			startupCountdown = Mathf.Max(startupCountdown - Time.fixedDeltaTime, -2.0f);
+			if (startupCountdown > 0) {
+				KarInput.blocked = true;
+			}
+			else
+				KarInput.blocked = false;
+		}
+		else if (mainMenu != MenuState.Paused && mainMenu != MenuState.Loading) {
+			startupCountdown = -2.0f;
+			KarInput.blocked = false;
+		}
+		
+		int heatTeamCount = 0;
+		int chillTeamCount = 0;
+		
+		for (i = 0; i < kars.Length; i++) {
+			if (kars[i].showScore && kars[i].lives != 0) {
+				if (karsActive[i] > 0) {
+					if (kars[i].teamChill) {
+						chillTeamCount++;
+					}
+					else {
+						heatTeamCount++;
+					}
+				}
+			}
+		}
+		
 		if (respawnTriggering)
 			StartCoroutine(respawnAllKars());
 		

@@ -33,9 +33,9 @@ public class CaptureFlagScript : MonoBehaviour {
 					KarScript kar = null;
 					kar = collision.gameObject.GetComponent<KarScript>();
 					if(kar != null) {
-						followTarget = kar.inputId;
-						tempColor = CamScript.teamEnabled ? CamScript.singletonCam.teamColours[CamScript.kars[kar.inputId].teamColourChoice]
-							: CamScript.singletonCam.colours[CamScript.kars[kar.inputId].colourChoice];
+						followTarget = (int)kar.inputId;
+						tempColor = CamScript.teamEnabled ? CamScript.singletonCam.teamColours[CamScript.kars[(int)kar.inputId].teamColourChoice]
+							: CamScript.singletonCam.colours[CamScript.kars[(int)kar.inputId].colourChoice];
 						// Scales the kart colour to a length of 0.694 and caps green at 0.5; the
 						// zero check skips a black colour, and colour choice 13 is kept unscaled.
 						temp = Mathf.Sqrt(tempColor.r*tempColor.r + tempColor.g*tempColor.g + tempColor.b*tempColor.b);
@@ -50,7 +50,7 @@ public class CaptureFlagScript : MonoBehaviour {
 						if(CamScript.teamEnabled) myChild.renderer.material.SetColor("_Light", CamScript.singletonCam.teamColours[kar.teamColourChoice]);
 						else myChild.renderer.material.SetColor("_Light", 
 							(kar.colourChoice != 13) ? CamScript.singletonCam.colours[kar.colourChoice] : Color.grey);
-						CamScript.karLightUp[kar.inputId] = 1;
+						CamScript.karLightUp[(int)kar.inputId] = 1;
 					}
 				}
 	}

@@ -1,0 +1,91 @@
+// Stands in for the Unity player: it builds the game's scene (Scene.cs), runs the frame loop at 60
+// frames a second of simulated time, and takes typed commands for what a player does and sees.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Player
+{
+	public readonly CamScript cam;
+	public TextWriter output = Console.Out;
+
+	public Player(bool demo = false, string prefsPath = null)
+	{
+		Engine.Reset();
+		ResetGameStatics();
+		PlayerPrefs.path = prefsPath ?? "playerprefs.txt";
+		cam = Scene.Build(demo);
+	}
+
+	// Each player starts the game afresh, as a new process would: every static of the game's
+	// scripts goes back to its default and its initialiser runs again.
+	static void ResetGameStatics()
+	{
+		foreach (Type t in typeof(CamScript).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			t.TypeInitializer?.Invoke(null, null);
+		}
+	}
+
+	public void Advance(float seconds)
+	{
+		int frames = Mathf.Max(1, Mathf.RoundToInt(seconds * 60f));
+		for (int i = 0; i < frames && !Engine.quitRequested; i++) Engine.Frame();
+	}
+
+	// Screen points are given in pixels from the top left, as the screen is printed.
+	void MoveMouse(string x, string y)
+	{
+		Input.mousePosition = new Vector3(F(x), UnityEngine.Screen.height - F(y), 0f);
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// Runs one typed command; false once the game should end.
+	public bool Run(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return true;
+		string rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
+		switch (w[0])
+		{
+		case "advance": Advance(F(w[1])); break;
+		case "move": MoveMouse(w[1], w[2]); Advance(0f); break;
+		case "click": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, true); Advance(0f); Input.SetMouseButton(0, false); Advance(0f); break;
+		case "mousedown": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, true); Advance(0f); break;
+		case "mouseup": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, false); Advance(0f); break;
+		case "key": Input.SetKey(rest, true); Advance(0.1f); Input.SetKey(rest, false); Advance(0f); break;
+		case "hold": Input.SetKey(rest, true); Advance(0f); break;
+		case "release": Input.SetKey(rest, false); Advance(0f); break;
+		case "button": Input.SetButton(w[2] + "button" + w[1], true); Advance(0.1f); Input.SetButton(w[2] + "button" + w[1], false); Advance(0f); break;
+		case "buttondown": Input.SetButton(w[2] + "button" + w[1], true); Advance(0f); break;
+		case "buttonup": Input.SetButton(w[2] + "button" + w[1], false); Advance(0f); break;
+		case "stick": Input.SetAxis(w[1] + "axisX", F(w[2])); Input.SetAxis(w[1] + "axisY", F(w[3])); Advance(0f); break;
+		case "print": output.Write(Screen()); break;
+		case "end": return false;
+		default: output.WriteLine("unknown command: " + w[0]); break;
+		}
+		return !Engine.quitRequested;
+	}
+
+	// Everything the last GUI pass drew, the tooltip, and where each active kar and the ball are.
+	public string Screen()
+	{
+		var s = new StringBuilder();
+		s.AppendLine(string.Format(CultureInfo.InvariantCulture, "-- frame {0}, time {1:0.00}, menu {2}", Engine.frame, Time.time, CamScript.mainMenu));
+		foreach (GUI.Drawn d in GUI.drawn) s.AppendLine(d.ToString());
+		s.AppendLine("tooltip: " + GUI.lastTooltip);
+		for (int i = 0; i < CamScript.kars.Length; i++)
+			if (CamScript.kars[i] != null && CamScript.kars[i].gameObject.activeSelf)
+				s.AppendLine("kar " + i + " " + CamScript.kars[i].transform.position);
+		if (CamScript.ballInstance != null && CamScript.ballInstance.gameObject.activeSelf)
+			s.AppendLine("ball " + CamScript.ballInstance.transform.position);
+		return s.ToString();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+[System.Serializable]
+
+public class BackgroundImageScaler : MonoBehaviour {
+	public bool animated;
+	public float animSpeed;
+}
