@@ -21,17 +21,26 @@ public class Player
 	}
 
 	// Each player starts the game afresh, as a new process would: every static of the game's
-	// scripts goes back to its default and its initialiser runs again.
+	// scripts goes back to the value it had before the first scene was built.
+	static System.Collections.Generic.List<(FieldInfo, object)> statics;
+
 	static void ResetGameStatics()
 	{
-		foreach (Type t in typeof(CamScript).Assembly.GetTypes())
+		if (statics == null)
 		{
-			if (t.ContainsGenericParameters) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
+			statics = new System.Collections.Generic.List<(FieldInfo, object)>();
+			foreach (Type t in typeof(CamScript).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters) continue;
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, Copy(f.GetValue(null))));
+			}
 		}
+		foreach (var (f, value) in statics) f.SetValue(null, Copy(value));
 	}
+
+	static object Copy(object value) { return value is Array a ? a.Clone() : value; }
 
 	public void Advance(float seconds)
 	{
@@ -79,7 +88,10 @@ public class Player
 	{
 		var s = new StringBuilder();
 		s.AppendLine(string.Format(CultureInfo.InvariantCulture, "-- frame {0}, time {1:0.00}, menu {2}", Engine.frame, Time.time, CamScript.mainMenu));
-		foreach (GUI.Drawn d in GUI.drawn) s.AppendLine(d.ToString());
+		foreach (GUI.Drawn d in GUI.drawn)
+			if (!d.clipped && d.color.a > 0f)
+				s.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0} [{1:0},{2:0} {3:0}x{4:0}] {5}", d.kind, d.rect.x, d.rect.y, d.rect.width, d.rect.height,
+					d.kind == "texture" ? d.texture : d.kind == "slider" ? d.value.ToString(CultureInfo.InvariantCulture) : "\"" + d.text.Replace("\n", "\\n") + "\""));
 		s.AppendLine("tooltip: " + GUI.lastTooltip);
 		for (int i = 0; i < CamScript.kars.Length; i++)
 			if (CamScript.kars[i] != null && CamScript.kars[i].gameObject.activeSelf)

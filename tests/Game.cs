@@ -1,0 +1,28 @@
+// Shared by the tests: the game's statics are shared, so every test runs alone, each through its
+// own player (a fresh scene) with its own prefs file.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+[CollectionDefinition("game")]
+public class GameCollection { }
+
+public static class Game
+{
+	public static Player Start(bool demo = false, string prefs = null)
+	{
+		Engine.log = TextWriter.Null;
+		var p = new Player(demo, prefs ?? Path.GetTempFileName());
+		p.output = TextWriter.Null;
+		p.Advance(0f);
+		return p;
+	}
+
+	// Runs typed commands, one a line, as the player reads them.
+	public static void Type(this Player p, string commands)
+	{
+		foreach (string line in commands.Split('\n')) p.Run(line);
+	}
+}
