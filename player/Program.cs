@@ -5,6 +5,7 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
+		UnityEngine.Engine.log = Console.Error;
 		bool demo = Array.IndexOf(args, "--demo") >= 0;
 		int p = Array.IndexOf(args, "--prefs");
 		var player = new Player(demo, p >= 0 && p + 1 < args.Length ? args[p + 1] : null);
