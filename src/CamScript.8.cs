@@ -210,7 +210,7 @@ public partial class CamScript : MonoBehaviour
 							bool soundPlayed = false;
 							
 							foreach (KarScript kar in kars) {
-								if (kar.colourChoice == kars[captureFlagInstance.followTarget].colourChoice) {
+								if (kar.showScore && kar.colourChoice == kars[captureFlagInstance.followTarget].colourChoice) {
 									if (!soundPlayed) {
 										soundPlayed = true;
 										kar.score += flagBonuses[Mathf.FloorToInt(bonusChoice)];
@@ -252,14 +252,15 @@ public partial class CamScript : MonoBehaviour
 							for (i = 0; i < kars.Length; i++) {
 								if (kars[i].showScore) {
 									arbitraryId = i;
+									handyCheckList[kars[i].colourChoice] = true;
 									break;
 								}
 							}
 							
-							// Scanning resumes after the first shown car; i is left at that index
-							// by the break above. A later car replaces the leader on an equal or
-							// higher score, and an exact match marks a tie (activeLives=1), which
-							// sends the round to overtime.
+							// Scanning resumes after the first shown car, whose colour is marked;
+							// i is left at that index by the break above. A later car replaces the
+							// leader on an equal or higher score, and an exact match marks a tie
+							// (activeLives=1), which sends the round to overtime.
 							for (i = i+1; i < kars.Length; i++) {
 								if (kars[i].showScore && !handyCheckList[kars[i].colourChoice]) {
 									handyCheckList[kars[i].colourChoice] = true;
