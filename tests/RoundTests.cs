@@ -39,6 +39,154 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void AKlassicMatchWithATimeLimitEndsAtTimeUpNamingTheLeader()
+	{
+		Player p = Start(Klassic, "", Time30);
+		Explode(1, 0);
+		p.Type("advance 20");
+		// The clock is counted down once a frame: 8.5 s of the 30 are left.
+		Assert.InRange(CamScript.timeLimit, 8f, 9f);
+		Assert.False(CamScript.roundOver);
+		Assert.Equal(1, kars[0].score);
+		p.Type("advance 12");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+		Assert.Equal(0, CamScript.winnerId);
+		Assert.Equal(1, kars[0].roundsWon);
+		Assert.True(Drew("headingTex4") && Drew("h_win"));   // red wins
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void ATieAtTimeUpShowsOvertimeAndTheTieBreakThenTheNextPointWins()
+	{
+		Player p = Start(Klassic, "", Time30);
+		Until(p, () => p.cam.overtime);
+		p.Type("advance 0.05");
+		Assert.True(Drew("OVERTIME") && Drew("h_tiebreak"));
+		Explode(0, 1);
+		p.Type("advance 1");
+		// The point has landed, but nothing is decided while the tie-break banner holds.
+		Assert.Equal(1, kars[1].score);
+		Assert.True(p.cam.breakTheTie > 0);
+		Assert.False(CamScript.roundOver);
+		p.Type("advance 1.5");
+		Assert.True(CamScript.roundOver);
+		Assert.Equal(1, CamScript.winnerId);
+		p.Type("advance 4");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+		Assert.True(Drew("headingTex9"));                    // blue wins
+	}
+
+	[Fact]
+	public void WithALifeLimitTheRoundEndsWhenOneColourIsLeft()
+	{
+		// "< time limit >" steps on to the life limit; the lives slider at its left end: 1 life.
+		Player p = Start(Klassic, "click 600 200", "click 720 320\nadvance 0.2\nclick 721 400");
+		Assert.Equal(1, CamScript.victory);
+		Assert.Equal(1, kars[2].lives);
+		Explode(1, 0);
+		p.Type("advance 1");
+		Assert.Equal(0, kars[1].lives);
+		Assert.False(CamScript.roundOver);               // red and yellow are left
+		Explode(2, 0);
+		p.Type("advance 0.1");
+		Assert.True(CamScript.roundOver);
+		Assert.Equal(0, CamScript.winnerId);
+		p.Type("advance 4");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+	}
+
+	[Fact]
+	public void WhenTheLastTwoColoursLoseTheirLastLivesTogetherBothComeBackWithOne()
+	{
+		// One life each; both kars explode on the same step.
+		Player p = Start(Klassic, "", "click 720 320\nadvance 0.2\nclick 721 400");
+		Explode(0);
+		Explode(1);
+		p.Type("advance 0.1");
+		Assert.False(CamScript.roundOver);
+		Assert.Equal(new[] { 1, 1 }, new[] { kars[0].lives, kars[1].lives });
+		Assert.True(Drew("h_tiebreak"));
+		p.Type("advance 4");
+		Assert.True(kars[0].gameObject.activeSelf && kars[1].gameObject.activeSelf);
+		Explode(1, 0);
+		p.Type("advance 0.1");
+		Assert.True(CamScript.roundOver);
+		Assert.Equal(0, CamScript.winnerId);
+	}
+
+	[Fact]
+	public void WithAScoreLimitTheRoundEndsAtTheLimitAndATieRaisesIt()
+	{
+		// Two steps on to the score limit; the score slider at its left end: 1 point.
+		Player p = Start(Klassic, "", "click 720 320\nadvance 0.2\nclick 720 320\nadvance 0.2\nclick 721 400");
+		Assert.Equal(2, CamScript.victory);
+		Assert.Equal(1, CamScript.scoreLimit);
+		Explode(0, 1);
+		Explode(1, 0);
+		p.Type("advance 1");
+		Assert.Equal(new[] { 1, 1 }, new[] { kars[0].score, kars[1].score });
+		Assert.False(CamScript.roundOver);
+		Assert.Equal(2, CamScript.scoreLimit);
+		Assert.True(Drew("h_tiebreak"));
+		p.Type("advance 4");
+		Explode(1, 0);
+		p.Type("advance 1");
+		Assert.True(CamScript.roundOver);
+		Assert.Equal(0, CamScript.winnerId);
+		p.Type("advance 4");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+	}
+
+	[Fact]
+	public void AShowdownMatchPlaysRoundsToTheChosenCountWithWinByTwo()
+	{
+		// Two wins are chosen by default; "win by two" is turned on.
+		Player p = Start(Showdown, "", "click 720 400");
+		Assert.True(p.cam.showdownWinByTwo);
+		int[] rounds() => new[] { kars[0].roundsWon, kars[1].roundsWon };
+		void Round(int[] explode, int[] won, string heading)
+		{
+			foreach (int k in explode) Explode(k);
+			p.Type("advance 0.1");
+			Assert.True(CamScript.roundOver);
+			Assert.True(Drew(heading));
+			p.Type("advance 4");
+			Assert.Equal(won, rounds());
+		}
+		Round(new[] { 1 }, new[] { 1, 0 }, "headingTex4");    // the last kar standing wins the round
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Round(new[] { 0 }, new[] { 1, 1 }, "headingTex9");
+		Round(new[] { 0, 1 }, new[] { 1, 1 }, "h_tie");       // none left: a tie, nobody scores
+		Round(new[] { 1 }, new[] { 2, 1 }, "headingTex4");    // two wins, but not two ahead
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Round(new[] { 1 }, new[] { 3, 1 }, "headingTex4");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+		Assert.Equal(0, CamScript.winnerId);
+	}
+
+	[Fact]
+	public void TheVictoryScreensButtonsLeadWhereTheySay()
+	{
+		// The wins slider at its left end: one win takes the match.
+		Player p = Start(Showdown, "", "click 721 320");
+		void Win() { Explode(1); p.Type("advance 4"); Assert.Equal(MenuState.Victory, CamScript.mainMenu); }
+		Win();
+		p.Type("click 720 400\nadvance 5");                  // rematch
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.Equal(0, kars[0].roundsWon);
+		Assert.True(kars[0].gameObject.activeSelf && kars[1].gameObject.activeSelf);
+		Win();
+		p.Type("click 720 480\nadvance 0.5");                // change game
+		Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
+		p.Type("click 1278 40\nadvance 5");
+		Win();
+		p.Type("click 720 720\nadvance 0.5");                // main menu
+		Assert.Equal(MenuState.MainMenu, CamScript.mainMenu);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void TwoKarsOfTheLeadingColourWinAtTimeUpInsteadOfGoingToOvertime()
 	{
 		// Slot 1 turns red beside kar 0 (a shared colour is one side); slot 2 adds yellow kar 2.
