@@ -220,8 +220,10 @@ public static class Scene
 		cam.karSmall = Kar(cam.kar, "karSmall", KartWeight.Small, 0.85f, 0.8f, 0.9f, 28, 0.11f, -0.8f, 0.75f);
 		cam.karBig = Kar(cam.kar, "karBig", KartWeight.Large, 1.2f, 1.3f, 0.7f, 32, 0.09f, -1.1f, 1.25f);
 
-		cam.ball = Ball("ball", true, 3, 3);
-		cam.battleBall = Ball("battleBall", false, 2, 0.5f);
+		// The battle ball is the heavy one: its respawn clears the kar it marked (CamScript.8.cs), and
+		// it sets off no weak spot (KarScript.OnCollisionEnter); the KarBall ball is light.
+		cam.ball = Ball("ball", false, 3, 0.5f);
+		cam.battleBall = Ball("battleBall", true, 2, 3);
 		cam.flag = Shape("flag", new Vector3(1, 4, 2));
 		cam.flag.renderer.sharedMaterial.SetColor("_Colour1", new Color(0.694f, 0.35f, 0));
 		cam.bDrop = Shape("bDrop", new Vector3(1440, 1080, 0)).AddComponent<BackgroundImageScaler>();
@@ -434,12 +436,14 @@ public static class Scene
 		Child(level, "lines", new Vector3(0, 0.01f, 0), new Vector3(100, 0, 100)).AddComponent<LineInitialiserScript>();
 	}
 
-	// Room for the KarBall goals, one at each end of x (chill spawns on x > 0); a later task fills
-	// these spots.
+	// The KarBall goals, each team's at its own end of x (chill spawns on x > 0), on the floor with
+	// a reach of 12 m: a ball or a flag carrier that gets that near scores for the other team.
 	static void Goals(GameObject level, float w)
 	{
-		Child(level, "HeatGoal", new Vector3(-w / 2 + 6, 0, 0), Vector3.zero);
-		Child(level, "ChillGoal", new Vector3(w / 2 - 6, 0, 0), Vector3.zero);
+		GoalScript heat = Child(level, "HeatGoal", new Vector3(-w / 2 + 6, 0, 0), Vector3.zero).AddComponent<GoalScript>();
+		GoalScript chill = Child(level, "ChillGoal", new Vector3(w / 2 - 6, 0, 0), Vector3.zero).AddComponent<GoalScript>();
+		chill.teamChill = true;
+		heat.range = chill.range = 12;
 	}
 
 	// Two triangles a cell of at most 20 m over the floor, leaving out cells a wall stands on;
