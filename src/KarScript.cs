@@ -625,7 +625,7 @@ public class KarScript : MonoBehaviour
 		// bit outta the way so the camera doesn't clip
 		dropBoostInstance.transform.position = new Vector3(transform.position.x, transform.position.y - 4, transform.position.z);
 		dropBoostInstance.transform.eulerAngles = new Vector3(0, 0, 0);
-		boostFlash.transform.LookAt((Camera.main as Camera).transform.position);
+		boostFlashInst.transform.LookAt((Camera.main as Camera).transform.position);
 		selectorInst.transform.LookAt((Camera.main as Camera).transform.position);
 
 		dustEmitter.transform.position = transform.position;

@@ -1,5 +1,5 @@
 // KarBall through the menus: the ball and its goals, the flag carried into a goal, the limits that
-// end a match; the battle ball's kar in Klassic.
+// end a match; the battle ball's kar in Klassic; the boost flash.
 using UnityEngine;
 using Xunit;
 
@@ -123,6 +123,23 @@ public class KarBallTests
 		p.Type("advance 4");
 		Assert.False(k0.selected || k1.selected);
 		Assert.True(CamScript.ballInstance.transform.position.y > 50);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void ABoostLightsTheFlashFacingTheCameraAndItFades()
+	{
+		Player p = Play(KarBall);
+		BoostScript flash = CamScript.kars[0].boostFlashInst;
+		Assert.False(flash.renderer.enabled);
+		p.Type("advance 1\nhold left shift\nadvance 0.5\nrelease left shift");
+		Assert.True(flash.renderer.enabled);
+		Assert.InRange(flash.intensity, 4f, 7f);
+		Vector3 toCamera = (p.cam.transform.position - flash.transform.position).normalized;
+		Assert.True(Vector3.Dot(flash.transform.forward, toCamera) > 0.999f);
+		p.Type("advance 0.5");
+		Assert.False(flash.renderer.enabled);
+		Assert.Equal(0f, flash.intensity);
 		Assert.Empty(Engine.errors);
 	}
 }
