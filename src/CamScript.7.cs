@@ -170,7 +170,7 @@ public partial class CamScript : MonoBehaviour
 	// stops the coroutine starting again next frame.
 	if (mainMenu == MenuState.Gambling && !roundOver) {
 	    l = 0;
-	    for (k = 0; k < 8; k++)
+	    for (k = 0; k < 12; k++)
 		if (targetIndices[k] >= 0) {
 		    if (kars[targetIndices[k]].score >= gambleWinValue) {
 			winnerId = targetIndices[k];
@@ -290,7 +290,7 @@ public partial class CamScript : MonoBehaviour
 		kars[winnerId].roundsWon++;
 	    else {
 		j = 0;
-		for (i = 0; i < 8; i++)
+		for (i = 0; i < 12; i++)
 		    if (targetIndices[i] >= 0 && targetIndices[i] < 12 && kars[targetIndices[i]].score > gambleLossValue)
 			j++;
 		if (j == 1)
