@@ -258,7 +258,7 @@ public partial class CamScript : MonoBehaviour {
 		gambleMenuOffsetVel = -8f;
 		gambleResults = false;
 		// The result screen is closing. Each slot except the target is primed one above the ante.
-		gambleBetter = gambleBetter != 7 ? gambleBetter + 1 : 0;
+		gambleBetter = gambleBetter != 11 ? gambleBetter + 1 : 0;
 		targetValue = gambleAnte;
 		for (i = 0; i < 12; i++) {
 			gambleTimes[i] = gambleValues[i] = i != gambleTarget ? gambleAnte + 1 : gambleAnte;
