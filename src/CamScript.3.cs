@@ -280,6 +280,7 @@ public partial class CamScript : MonoBehaviour {
 		targetValue = 0;
 		for (i = 0; i < 12; i++) {
 			gambleTimes[i] = gambleValues[i] = gambleAnte;
+			gamblePassed[i] = false;
 			// Counts only slots below 12 that still have a score above the loss value.
 			if (targetIndices[i] >= 0 && targetIndices[i] < 12 && kars[targetIndices[i]].score > gambleLossValue) {
 				numPlayers++;
