@@ -53,7 +53,7 @@ public class GambleTests
 			if (cam.gambleBetter == slot)
 			{
 				p.Type("mousedown " + Plus);
-				while (cam.gambleValues[slot] < bid) p.Advance(0.05f);
+				for (int t = 0; t < 200 && cam.gambleValues[slot] < bid; t++) p.Advance(0.05f);
 				p.Type("mouseup " + Plus + "\nadvance 0.5");
 			}
 			string button = cam.gambleBetter != slot && cam.gambleTarget == slot && cam.targetValue >= bid ? Pass : PlaceBid;
