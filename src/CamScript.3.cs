@@ -258,7 +258,7 @@ public partial class CamScript : MonoBehaviour {
 		gambleMenuOffsetVel = -8f;
 		gambleResults = false;
 		// The result screen is closing. Each slot except the target is primed one above the ante.
-		gambleBetter = gambleBetter != 7 ? gambleBetter + 1 : 0;
+		gambleBetter = gambleBetter != 11 ? gambleBetter + 1 : 0;
 		targetValue = gambleAnte;
 		for (i = 0; i < 12; i++) {
 			gambleTimes[i] = gambleValues[i] = i != gambleTarget ? gambleAnte + 1 : gambleAnte;
@@ -280,6 +280,7 @@ public partial class CamScript : MonoBehaviour {
 		targetValue = 0;
 		for (i = 0; i < 12; i++) {
 			gambleTimes[i] = gambleValues[i] = gambleAnte;
+			gamblePassed[i] = false;
 			// Counts only slots below 12 that still have a score above the loss value.
 			if (targetIndices[i] >= 0 && targetIndices[i] < 12 && kars[targetIndices[i]].score > gambleLossValue) {
 				numPlayers++;
