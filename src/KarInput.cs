@@ -124,8 +124,10 @@ public static class KarInput {
 		switch (key) {
 		case KarKey.Left: case KarKey.CursorLeft: return Mathf.Clamp(-x, 0, 1);
 		case KarKey.Right: case KarKey.CursorRight: return Mathf.Clamp(x, 0, 1);
-		case KarKey.CursorUp: return Mathf.Clamp(y, 0, 1);
-		case KarKey.CursorDown: return Mathf.Clamp(-y, 0, 1);
+		// CamScript.Update adds CursorUp to the cursor's GUI y, which grows downwards (as a Unity
+		// joystick's y axis does), so CursorUp is the stick pushed down.
+		case KarKey.CursorUp: return Mathf.Clamp(-y, 0, 1);
+		case KarKey.CursorDown: return Mathf.Clamp(y, 0, 1);
 		}
 		return 0;
 	}
