@@ -94,4 +94,120 @@ public class MenuTests
 
 		Assert.Empty(Engine.errors);
 	}
+
+	// From the title to a mode's player-select screen.
+	static Player Players(string mode = "klassic")
+	{
+		Player p = Title();
+		Press(p, "play");
+		p.Type("advance 0.5");
+		Press(p, mode);
+		Press(p, "players");
+		return p;
+	}
+
+	// Player-select slot j's box (top left), its add/remove button and its control button.
+	static Vector2 Slot(int j) { return new Vector2(-10 + (j % 6) * 240, j >= 6 ? 650 : 250); }
+	static Vector2 AddOrRemove(int j) { return Slot(j) + new Vector2(130, -50); }
+	static Vector2 Control(int j) { return Slot(j) + new Vector2(225, 6); }
+	// The arrows of a slot's row: 50 is the controls, then colour, style and weight a row apart
+	// (50 high, or 40 with teams, where the team row comes before colour).
+	static Vector2 Arrow(int j, int row, bool right, bool teams = false)
+	{
+		int h = teams ? 40 : 50;
+		return Slot(j) + new Vector2(right ? 186 : 73, 50 + row * h + (teams && row > 0 ? 40 : 0) + h / 2);
+	}
+
+	static KarScript Kar(int slot) { return CamScript.kars[CamScript.targetIndices[slot]]; }
+
+	[Fact]
+	public void PlayerSelectAddsRemovesAndSwapsPlayersAndChangesTheirKars()
+	{
+		Player p = Players();
+		int[] slots = CamScript.targetIndices;
+		Assert.Equal(new[] { 0, 13, -1 }, slots.Take(3));
+		Click(p, AddOrRemove(2));             // the mouse adds the first free keyboard
+		Assert.Equal(1, slots[2]);
+		PadPress(p, 1, AddOrRemove(3));       // a gamepad adds its own kar
+		Assert.Equal(4, slots[3]);
+		PadPress(p, 1, AddOrRemove(4));       // and, once in, a bot
+		Assert.Equal(12, slots[4]);
+		Assert.Equal(PlayerKey.G1, CamScript.kars[4].inputId);
+		Click(p, AddOrRemove(4));             // remove
+		Assert.Equal(-1, slots[4]);
+		Assert.False(CamScript.kars[12].showScore);
+
+		// Keyboard to bot and back, keeping the look; a bot to the pressing gamepad's kar.
+		int colour = Kar(2).colourChoice;
+		Click(p, Control(2));
+		Assert.Equal(12, slots[2]);
+		Assert.Equal(colour, Kar(2).colourChoice);
+		Assert.False(CamScript.kars[1].showScore);
+		Click(p, Control(2));
+		Assert.Equal(1, slots[2]);
+		Assert.Equal((PlayerKey)1, Kar(2).inputId);
+		Click(p, Arrow(1, 0, true));          // the bot's difficulty
+		Assert.Equal((int)DifficultyState.Balanced, p.cam.BotStates[1].botDifficulty);
+		Assert.Equal("balanced bot", GUI.drawn.First(d => d.rect.Contains(Slot(1) + new Vector2(130, 75)) && d.kind == "label").text);
+		PadPress(p, 2, Control(1));
+		Assert.Equal(5, slots[1]);
+		Assert.Equal(9, Kar(1).colourChoice);
+		Assert.True(Kar(1).showScore);
+		Assert.False(CamScript.kars[13].showScore);
+
+		// The keyboard scheme skips the keyboard slot 2 holds.
+		Click(p, Arrow(0, 0, true));
+		Assert.Equal(2, slots[0]);
+		Assert.Contains(GUI.drawn, d => d.text == "IJKL");
+		Click(p, Arrow(0, 0, false));
+		Assert.Equal(0, slots[0]);
+
+		// Colour, style and weight: the kar is rebuilt at the weight and keeps its look.
+		Click(p, Arrow(0, 1, true));
+		Assert.Equal(5, Kar(0).colourChoice);
+		int style = Kar(0).styleChoice;
+		Click(p, Arrow(0, 2, true));
+		Assert.Equal((style + 1) % 8, Kar(0).styleChoice);
+		KarScript old = Kar(0);
+		Click(p, Arrow(0, 3, true));
+		Assert.Equal((int)KartWeight.Large, Kar(0).weightChoice);
+		Assert.NotSame(old, Kar(0));
+		Assert.True(old == null);
+		Assert.Equal(5, Kar(0).colourChoice);
+		Assert.Equal((style + 1) % 8, Kar(0).styleChoice);
+		Assert.Equal(p.cam.colours[5], Kar(0).renderer.material.GetColor("_Colour1"));
+		Assert.Equal(p.cam.karBig.transform.localScale, Kar(0).transform.localScale);
+
+		// In KarBall a kar changes team, to the next free colour of the other team.
+		Press(p, "< back");
+		Press(p, "kar<b>ball</b>");
+		Press(p, "players");
+		Assert.False(Kar(0).teamChill);
+		Click(p, Slot(0) + new Vector2(186, 110));
+		Assert.True(Kar(0).teamChill);
+		Assert.Equal(10, Kar(0).teamColourChoice);  // 8 and 9 are taken
+		Assert.Equal(p.cam.teamColours[10], Kar(0).renderer.material.GetColor("_Colour1"));
+		Assert.Contains(GUI.drawn, d => d.text == "team <b>chill</b>" && d.rect.Contains(Slot(0) + new Vector2(130, 110)));
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void KarsOfOneColourPlayAsOneSide()
+	{
+		Player p = Players();
+		Click(p, AddOrRemove(2));
+		for (int i = 0; i < 4; i++) Click(p, Arrow(2, 1, true));  // yellow to red, kar 0's colour
+		Assert.Equal(4, Kar(2).colourChoice);
+		Assert.NotEqual(Kar(0).styleChoice, Kar(2).styleChoice);
+		Assert.Equal(2, GUI.drawn.Count(d => d.texture == "GlowyOutline"));
+		Press(p, "play >");
+		p.Type("advance 5");
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		// One box for the red pair, one for blue; a red kar's fall costs both red kars the point.
+		Assert.Equal(2, GUI.drawn.Count(d => d.kind == "box" && d.style.StartsWith("ScoreBox")));
+		CamScript.kars[1].explode();
+		p.Type("advance 1");
+		Assert.Equal(new[] { -1, -1, 0 }, new[] { CamScript.kars[0].score, CamScript.kars[1].score, CamScript.kars[13].score });
+		Assert.Empty(Engine.errors);
+	}
 }
