@@ -210,4 +210,89 @@ public class MenuTests
 		Assert.Equal(new[] { -1, -1, 0 }, new[] { CamScript.kars[0].score, CamScript.kars[1].score, CamScript.kars[13].score });
 		Assert.Empty(Engine.errors);
 	}
+
+	// Drags a slider from its left end to the fraction f of its width.
+	static void Drag(Player p, Rect slider, float f)
+	{
+		p.Type(FormattableString.Invariant($"mousedown {slider.x + 1} {slider.center.y}\nmove {slider.x + f * slider.width} {slider.center.y}\nmouseup {slider.x + f * slider.width} {slider.center.y}"));
+	}
+
+	// The nth slider of the last GUI pass.
+	static Rect Slider(int nth) { return GUI.drawn.Where(d => d.kind == "slider").ElementAt(nth).rect; }
+
+	static void StartMatch(Player p) { Press(p, "play >"); p.Type("advance 1"); Assert.Equal(MenuState.Playing, CamScript.mainMenu); }
+
+	static void EndRound(Player p) { p.Type("key escape"); Press(p, "end round"); Press(p, "really end round?"); }
+
+	[Fact]
+	public void RulesSetEachVictoryTypeAndItsLimitByButtonAndSlider()
+	{
+		Player p = Players();
+		Press(p, "rules");
+		Assert.Equal((int)VictoryType.Time, CamScript.victory);
+		Press(p, "2:00");                      // the step button
+		Assert.Equal("3:00", p.cam.timeLimitNames[Mathf.FloorToInt(p.cam.timeChoice)]);
+		Drag(p, Slider(0), 6f / 7);            // 0.5 + 6: 5:00
+		Assert.Equal(6, Mathf.FloorToInt(p.cam.timeChoice));
+		PadPress(p, 1, "3 points");            // the flag bonus
+		Assert.Equal(5, p.cam.flagBonuses[Mathf.FloorToInt(p.cam.bonusChoice)]);
+		Drag(p, Slider(1), 0.99f);
+		Assert.Equal(50, p.cam.flagBonuses[Mathf.FloorToInt(p.cam.bonusChoice)]);
+		StartMatch(p);
+		Assert.Equal(300, CamScript.timeLimit, 1);
+		EndRound(p);
+
+		Press(p, "rules");
+		Press(p, "<  time limit  >");
+		Assert.Equal((int)VictoryType.Lives, CamScript.victory);
+		Press(p, "3 lives");
+		Drag(p, Slider(0), 4.5f / 7);          // 0.5 + 4.5: 7 lives
+		Assert.Equal(7, p.cam.lifeLimits[Mathf.FloorToInt(p.cam.lifeChoice)]);
+		StartMatch(p);
+		Assert.Equal(7, CamScript.kars[0].lives);
+		EndRound(p);
+
+		Press(p, "rules");
+		PadPress(p, 1, "<  life limit  >");
+		Assert.Equal((int)VictoryType.Points, CamScript.victory);
+		Press(p, "10 points");
+		Assert.Equal(15, p.cam.scoreLimits[Mathf.FloorToInt(p.cam.scoreChoice)]);
+		Drag(p, Slider(0), 0.01f);
+		Assert.Equal(1, p.cam.scoreLimits[Mathf.FloorToInt(p.cam.scoreChoice)]);
+		StartMatch(p);
+		Assert.Equal(1, CamScript.scoreLimit);
+		EndRound(p);
+
+		Press(p, "rules");
+		Press(p, "<  score limit  >");
+		Assert.Equal((int)VictoryType.None, CamScript.victory);
+		Assert.Empty(GUI.drawn.Where(d => d.kind == "slider"));
+		StartMatch(p);
+		p.Type("advance 10");
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.False(CamScript.roundOver);
+		EndRound(p);
+		Press(p, "rules");
+		Press(p, "<  no limit  >");
+		Assert.Equal((int)VictoryType.Time, CamScript.victory);
+
+		// Showdown: the wins to take the match, and win by two.
+		Press(p, "< back");
+		Press(p, "showdown");
+		Press(p, "rules");
+		Press(p, "wins: 2");
+		Assert.Equal("3", p.cam.roundsStrings[Mathf.FloorToInt(p.cam.showdownRoundsChoice)]);
+		Drag(p, Slider(0), 0.5f);              // 0.5 + 5: 6 wins
+		Assert.Equal(6, p.cam.roundsChoices[Mathf.FloorToInt(p.cam.showdownRoundsChoice)]);
+		PadPress(p, 2, "win by two");
+		Press(p, "< back");
+		Press(p, "klassic");
+		Press(p, "< back");
+		Press(p, "showdown");
+		Assert.Equal(p.cam.showdownRoundsChoice, p.cam.roundsChoice);
+		Press(p, "rules");
+		Assert.Contains(GUI.drawn, d => d.text == "win by two" && d.style == "ButtonLabelOn");
+		Assert.Contains(GUI.drawn, d => d.text == "wins: 6");
+		Assert.Empty(Engine.errors);
+	}
 }
