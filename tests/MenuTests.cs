@@ -295,4 +295,86 @@ public class MenuTests
 		Assert.Contains(GUI.drawn, d => d.text == "wins: 6");
 		Assert.Empty(Engine.errors);
 	}
+
+	// Puts a kar on the floor at (x, z), facing yaw degrees, moving forward at speed.
+	static void Place(KarScript kar, float x, float z, float yaw, float speed = 0)
+	{
+		kar.transform.position = new Vector3(x, 1.5f, z);
+		kar.transform.rotation = Quaternion.Euler(0, yaw, 0);
+		kar.rigidbody.velocity = kar.transform.forward * speed;
+		kar.rigidbody.angularVelocity = Vector3.zero;
+	}
+
+	// Klassic with the arrow-key and WASD players (the bot turned to a keyboard), these mutators
+	// on, started and past its countdown.
+	static Player Mutated(params string[] mutators)
+	{
+		Player p = Players();
+		Click(p, Control(1));
+		Assert.Equal(1, CamScript.targetIndices[1]);
+		Press(p, "mutators");
+		foreach (string m in mutators) Press(p, m);
+		StartMatch(p);
+		p.Type("advance 4");
+		return p;
+	}
+
+	[Fact]
+	public void MutatorsWeakSpotSlowmoAndBattleBall()
+	{
+		Player p = Mutated("weak spot", "slowmo", "battle ball");
+		Assert.Equal(new[] { true, true, true, false }, CamScript.mutators.Take(4));
+		Assert.True(CamScript.ballInstance.gameObject.activeSelf);
+		Assert.False(CamScript.ballInstance.isHeavy);
+
+		// Kar 1 rams kar 0 from behind: kar 0 explodes, kar 1 (hit in front) does not.
+		KarScript k0 = CamScript.kars[0], k1 = CamScript.kars[1];
+		Place(k0, 30, 0, 0);
+		Place(k1, 30, -8, 0, 25);
+		p.Type("advance 0.5");
+		Assert.False(k0.gameObject.activeSelf);
+		Assert.True(k1.gameObject.activeSelf);
+
+		// A boost (kar 1's) slows time, which then recovers.
+		p.Type("hold q\nadvance 0.5\nrelease q\nadvance 0.05");
+		Assert.True(Time.timeScale < 0.3f, "time scale " + Time.timeScale);
+		p.Type("advance 3");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void FlagInKlassicStreamsPointsPassesOnARamAndDrainsLives()
+	{
+		Player p = Mutated("flag");
+		CaptureFlagScript flag = p.cam.captureFlagInstance;
+		KarScript k0 = CamScript.kars[0], k1 = CamScript.kars[1];
+		Place(k0, 0, -20, 0);
+		Place(k1, -30, 30, 0);
+		p.Type("hold up\nadvance 1.5\nrelease up");
+		Assert.Equal(0, flag.followTarget);
+		p.Type("advance 3");
+		Assert.True(k0.score >= 3, "score " + k0.score);
+		Assert.Equal(0, k1.score);
+
+		// Kar 1 rams the carrier side on and takes the flag.
+		Place(k0, 0, 0, 0);
+		Place(k1, -10, 0, 90, 20);
+		p.Type("advance 0.5");
+		Assert.Equal(1, flag.followTarget);
+
+		// With a life limit the carrier drains the others' lives.
+		EndRound(p);
+		Press(p, "rules");
+		Press(p, "<  time limit  >");
+		StartMatch(p);
+		p.Type("advance 4");
+		Place(k0 = CamScript.kars[0], 0, -20, 0);
+		Place(k1 = CamScript.kars[1], -30, 30, 0);
+		p.Type("hold up\nadvance 1.5\nrelease up\nadvance 1.1");
+		Assert.Equal(0, flag.followTarget);
+		Assert.Equal(3, k0.lives);
+		Assert.True(k1.lives <= 1, "lives " + k1.lives);
+		Assert.Empty(Engine.errors);
+	}
 }
