@@ -70,7 +70,7 @@ public class MenuTests
 		Assert.Equal(MenuState.Rules, CamScript.mainMenu);
 		Press(p, "mutators");
 		Assert.Equal(MenuState.MutatorSelect, CamScript.mainMenu);
-		PadPress(p, 2, "stage");
+		PadPress(p, 1, "stage");
 		Assert.Equal(MenuState.LevelSelect, CamScript.mainMenu);
 		PadPress(p, 1, "Boxindale");
 		Assert.Equal((int)LevelChoice.Boxindale, CamScript.currentLevelIndex);
@@ -89,16 +89,30 @@ public class MenuTests
 			Assert.Equal((int)m.value, CamScript.gameMode);
 			Press(p, m.stage);
 			Assert.Equal((int)m.level, CamScript.currentLevelIndex);
+			if (m.value == GameMode.Gamble)
+			{
+				Press(p, "players");
+				Press(p, "play >");
+				Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
+				Assert.Equal("Two or more human players required for Gamble.", GUI.lastTooltip);
+			}
 			Press(p, "< back");
 		}
 
+		// Klassic keeps the stage it shares with Gamble, and the match is played there.
+		Press(p, "klassic");
+		Assert.Equal((int)LevelChoice.Compression, CamScript.currentLevelIndex);
+		Press(p, "players");
+		Click(p, AddOrRemove(1));
+		StartMatch(p);
+		Assert.Equal("Compression", p.cam.thisLevel.name.Replace("(Clone)", ""));
 		Assert.Empty(Engine.errors);
 	}
 
 	// From the title to a mode's player-select screen.
-	static Player Players(string mode = "klassic")
+	static Player Players(string mode = "klassic", string prefs = null)
 	{
-		Player p = Title();
+		Player p = Title(prefs: prefs);
 		Press(p, "play");
 		p.Type("advance 0.5");
 		Press(p, mode);
@@ -375,6 +389,107 @@ public class MenuTests
 		Assert.Equal(0, flag.followTarget);
 		Assert.Equal(3, k0.lives);
 		Assert.True(k1.lives <= 1, "lives " + k1.lives);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void SettingsFromTheTitleAreSavedAndComeBackOnTheNextStart()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		Player p = Title(prefs: prefs);
+		Assert.True(p.cam.isFullScreen);
+		Press(p, "settings");
+		p.Type("advance 0.5");
+		Press(p, "anti aliasing");
+		PadPress(p, 1, "fullscreen");
+		Assert.Equal(1340, Screen.width);      // windowed, 100 smaller than the desktop
+		Press(p, "boost meter:");
+		Assert.Equal(0, p.cam.boostOpaq);
+		Drag(p, Slider(1), 0.5f);
+		Press(p, "volume:");
+		Assert.Equal(0, AudioListener.volume);
+		Drag(p, Slider(0), 0.25f);
+		PadPress(p, 1, "music");
+		p.Type("advance 0.1");
+		Assert.Equal(new object[] { true, false, 0.5f, 0.25f, false },
+			new object[] { p.cam.antiAliasing, p.cam.isFullScreen, p.cam.boostOpaq, AudioListener.volume, p.cam.musicOn });
+
+		p = Title(prefs: prefs);
+		Assert.Equal(new object[] { true, false, 0.5f, 0.25f, false },
+			new object[] { p.cam.antiAliasing, p.cam.isFullScreen, p.cam.boostOpaq, AudioListener.volume, p.cam.musicOn });
+		Assert.Equal(4, QualitySettings.antiAliasing);
+		Assert.Equal(0, p.cam.musicSource.volume);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void PauseResumesRestartsOpensSettingsAndEndsTheRound()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		Player p = Players(prefs: prefs);
+		StartMatch(p);
+		p.Type("advance 4\nhold backspace\nadvance 0.5");
+		Assert.Equal(0.2f, Time.timeScale, 3);  // held Backspace slows time
+		p.Type("release backspace\nadvance 2");
+		Assert.Equal(1, Time.timeScale);
+
+		p.Type("key escape");
+		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
+		Assert.Equal(0, Time.timeScale);
+		Press(p, "resume");
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.Equal(1, Time.timeScale);
+
+		CamScript.kars[0].score = 5;
+		p.Type("key escape");
+		Press(p, "restart");
+		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
+		PadPress(p, 1, "really restart?");
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.Equal(0, CamScript.kars[0].score);
+		Assert.True(CamScript.startupCountdown > 3);
+
+		p.Type("key escape");
+		Press(p, "settings");
+		Press(p, "volume:");
+		Drag(p, Slider(0), 0.75f);
+		Press(p, "music");
+		Press(p, "back");
+		Assert.False(p.cam.pausedSettings);
+		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
+		Press(p, "end round");
+		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
+		Press(p, "really end round?");
+		Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
+		Assert.False(p.cam.thisLevel.activeSelf);
+
+		p = Title(prefs: prefs);
+		Assert.Equal(0.75f, AudioListener.volume);
+		Assert.False(p.cam.musicOn);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TheDemoGoesStraightToPlayersHasNoStagesNorKarBallNorSlowTime()
+	{
+		Player p = Title(demo: true);
+		Press(p, "about");
+		Assert.Contains(GUI.drawn, d => d.text.Contains("This is just a demo."));
+		Press(p, "back");
+		Press(p, "play");
+		p.Type("advance 0.5");
+		Assert.DoesNotContain(GUI.drawn, d => d.text == "kar<b>ball</b>");
+		foreach (string mode in new[] { "klassic", "showdown", "gamble" })
+		{
+			PadPress(p, 1, mode);
+			Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
+			Assert.DoesNotContain(GUI.drawn, d => d.text == "stage");
+			Press(p, "< back");
+		}
+		Press(p, "klassic");
+		StartMatch(p);
+		p.Type("advance 4\nhold backspace\nadvance 0.5");
+		Assert.Equal(1, Time.timeScale);
 		Assert.Empty(Engine.errors);
 	}
 }
