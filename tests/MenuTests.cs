@@ -377,8 +377,20 @@ public class MenuTests
 		p.Type("advance 0.5");
 		Assert.Equal(1, flag.followTarget);
 
+		// At time up the carrier gets the flag bonus (3 points by default).
+		int score = k1.score;
+		CamScript.timeLimit = 0.1f;
+		p.Type("advance 0.2");
+		Assert.True(p.cam.flagBonusAwarded);
+		Assert.Equal(score + 3, k1.score);
+
+		// The bonus tied it, and kar 1 wins in overtime with the flag.
+		p.Type("advance 7");
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+		Assert.Equal(1, CamScript.winnerId);
+
 		// With a life limit the carrier drains the others' lives.
-		EndRound(p);
+		Press(p, "change game");
 		Press(p, "rules");
 		Press(p, "<  time limit  >");
 		StartMatch(p);
