@@ -60,7 +60,7 @@ public class MenuTests
 		Press(p, "players");
 		Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
 		// With one kar left, "play >" stays put and its tooltip says why.
-		Click(p, new Vector2(360, 200));  // removes the kar of slot 1
+		Click(p, AddOrRemove(1));             // removes the kar of slot 1
 		Assert.Equal(-1, CamScript.targetIndices[1]);
 		Press(p, "play >");
 		p.Type("advance 0.5");
@@ -124,13 +124,9 @@ public class MenuTests
 	static Vector2 Slot(int j) { return new Vector2(-10 + (j % 6) * 240, j >= 6 ? 650 : 250); }
 	static Vector2 AddOrRemove(int j) { return Slot(j) + new Vector2(130, -50); }
 	static Vector2 Control(int j) { return Slot(j) + new Vector2(225, 6); }
-	// The arrows of a slot's row: 50 is the controls, then colour, style and weight a row apart
-	// (50 high, or 40 with teams, where the team row comes before colour).
-	static Vector2 Arrow(int j, int row, bool right, bool teams = false)
-	{
-		int h = teams ? 40 : 50;
-		return Slot(j) + new Vector2(right ? 186 : 73, 50 + row * h + (teams && row > 0 ? 40 : 0) + h / 2);
-	}
+	// The arrows of a slot's rows, 50 high from 50 down: 0 the controls, then colour, style and
+	// weight (without teams).
+	static Vector2 Arrow(int j, int row, bool right) { return Slot(j) + new Vector2(right ? 186 : 73, 75 + row * 50); }
 
 	static KarScript Kar(int slot) { return CamScript.kars[CamScript.targetIndices[slot]]; }
 
@@ -197,7 +193,7 @@ public class MenuTests
 		Press(p, "kar<b>ball</b>");
 		Press(p, "players");
 		Assert.False(Kar(0).teamChill);
-		Click(p, Slot(0) + new Vector2(186, 110));
+		Click(p, Slot(0) + new Vector2(186, 110));  // the team row's ">", 40 high under the controls
 		Assert.True(Kar(0).teamChill);
 		Assert.Equal(10, Kar(0).teamColourChoice);  // 8 and 9 are taken
 		Assert.Equal(p.cam.teamColours[10], Kar(0).renderer.material.GetColor("_Colour1"));
