@@ -205,7 +205,7 @@ public class GambleTests
 	{
 		Player p = Players();
 		// Gamepad 1 steers its cursor onto slot 11's add button and presses it.
-		p.Type("stick 1 1 0\nadvance 1.37\nstick 1 0 -1\nadvance 0.75\nstick 1 0 0\nbutton 1 0");
+		p.Type("stick 1 1 0\nadvance 1.37\nstick 1 0 1\nadvance 0.75\nstick 1 0 0\nbutton 1 0");
 		Assert.Equal(4, CamScript.targetIndices[11]);
 		Play(p);
 		Bid(p, 11, 6);

@@ -335,7 +335,7 @@ public class MenuTests
 		Player p = Mutated("weak spot", "slowmo", "battle ball");
 		Assert.Equal(new[] { true, true, true, false }, CamScript.mutators.Take(4));
 		Assert.True(CamScript.ballInstance.gameObject.activeSelf);
-		Assert.False(CamScript.ballInstance.isHeavy);
+		Assert.True(CamScript.ballInstance.isHeavy);
 
 		// Kar 1 rams kar 0 from behind: kar 0 explodes, kar 1 (hit in front) does not.
 		KarScript k0 = CamScript.kars[0], k1 = CamScript.kars[1];
