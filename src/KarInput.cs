@@ -117,15 +117,17 @@ public static class KarInput {
 		return key == KarKey.Left || key == KarKey.Right || (int)key >= (int)KarKey.CursorUp;
 	}
 
-	// How far the stick of gamepad kar id (joystick id - 3) points towards key, 0..1.
+	// How far the stick of gamepad kar id (joystick id - 3) points towards key, 0..1. CamScript
+	// adds CursorUp to the cursor's GUI y, which grows down the screen, so CursorUp is the stick
+	// pushed down (y < 0) and CursorDown the stick pushed up.
 	static float Stick(int id, KarKey key) {
 		float x = Input.GetAxis((id - 3) + "axisX");
 		float y = Input.GetAxis((id - 3) + "axisY");
 		switch (key) {
 		case KarKey.Left: case KarKey.CursorLeft: return Mathf.Clamp(-x, 0, 1);
 		case KarKey.Right: case KarKey.CursorRight: return Mathf.Clamp(x, 0, 1);
-		case KarKey.CursorUp: return Mathf.Clamp(y, 0, 1);
-		case KarKey.CursorDown: return Mathf.Clamp(-y, 0, 1);
+		case KarKey.CursorUp: return Mathf.Clamp(-y, 0, 1);
+		case KarKey.CursorDown: return Mathf.Clamp(y, 0, 1);
 		}
 		return 0;
 	}
