@@ -94,6 +94,59 @@ public class InputTests
 	}
 
 	[Fact]
+	public void DuringTheCountdownDrivingReadsReleasedButBoostCharges()
+	{
+		Player p = PlayerSelect();
+		p.Type("click 455 258\nclick 1278 40");
+		for (int f = 0; f < 600 && !KarInput.blocked; f++) p.Advance(0f);
+		KarScript kar = CamScript.kars[0];
+		p.Type("advance 1\nhold up\nhold right\nhold right shift\nadvance 1");
+		Assert.True(KarInput.blocked);
+		Assert.True(kar.rigidbody.velocity.magnitude < 0.1f);
+		Assert.Equal(0, kar.turnInput);
+		Assert.True(kar.wheelHeat > 0.5f);
+		p.Type("release up\nrelease right");
+		for (int f = 0; f < 600 && KarInput.blocked; f++) p.Advance(0f);
+		Assert.Equal(100, kar.boostPower);  // still held through the start
+		p.Type("release right shift");
+		Assert.True(Forward(kar) > 25);
+		Assert.Equal(40, kar.boostPower, 0);
+	}
+
+	[Fact]
+	public void KeyboardOneAlsoBoostsWithLeftShiftAndKeyboardFourAlsoDrivesWithTheNumberPad()
+	{
+		Player p = PlayerSelect();
+		p.Type("click 455 258\nclick 300 325");  // the bot to WASD, then "<" to the home keys
+		Assert.Equal(PlayerKey.Keyboard4, CamScript.kars[3].inputId);
+		Play(p);
+		KarScript kar = CamScript.kars[0], four = CamScript.kars[3];
+		p.Type("hold left shift\nhold [8]\nhold [4]\nadvance 1\nrelease left shift");
+		Assert.True(Forward(kar) > 25);
+		Assert.True(Forward(four) > 10);
+		Assert.True(four.turnInput < 0);
+		p.Type("release [8]\nrelease [4]\nhold home\nhold page down\nadvance 0.5");
+		Assert.True(four.driveInput > 0 && four.turnInput > 0);
+	}
+
+	[Fact]
+	public void StickReadsNothingInsideItsDeadZoneAndInProportionPastIt()
+	{
+		Player p = GamepadKar();
+		Vector2 parked = p.cam.cursorPosition[1];
+		p.Type("stick 2 0.5 0\nadvance 0.5");  // short of a full push: pad 2's cursor stays parked
+		Assert.False(p.cam.cursorActivated[1]);
+		Assert.Equal(parked, p.cam.cursorPosition[1]);
+		p.Type("stick 2 0 0");
+		Play(p);
+		KarScript kar = CamScript.kars[4];
+		p.Type("stick 1 0.15 0\nadvance 0.1");
+		Assert.Equal(0, kar.turnInput);
+		p.Type("stick 1 0.6 0\nadvance 0.1");
+		Assert.Equal(0.5f, kar.turnInput, 3);
+	}
+
+	[Fact]
 	public void GamepadCursorMovesOntoTheBotIconAndItsPressTakesThatKar()
 	{
 		Player p = GamepadKar();

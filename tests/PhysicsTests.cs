@@ -1,0 +1,133 @@
+// The physics stand-in through the game: kars on the floor, rams and kill credit, falls,
+// overheating, and the flag's rest point, pickup and steal.
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class PhysicsTests
+{
+	// Runs frames until done() holds, for at most the given seconds.
+	static void Until(Player p, System.Func<bool> done, float seconds = 10)
+	{
+		for (int f = 0; f < seconds * 60 && !done(); f++) p.Advance(0f);
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void KarsSpawnOntoTheFloorStandOnItAndDrive()
+	{
+		Player p = InputTests.PlayerSelect();
+		p.Type("click 455 258\nclick 1278 40");
+		Until(p, () => KarInput.blocked);
+		KarScript kar = CamScript.kars[0];
+		Assert.True(kar.transform.position.y > 2);  // dropped from the spawn point, 2.5 up
+		Until(p, () => !KarInput.blocked);
+		foreach (KarScript k in new[] { kar, CamScript.kars[1] })
+		{
+			Assert.Equal(1.5f, k.transform.position.y, 2);  // the sphere's radius above the floor's top
+			Assert.True(k.rigidbody.velocity.magnitude < 0.1f);
+			Assert.True(k.isGrounded && k.touchedGround);
+			Assert.Equal(1, k.transform.up.y, 3);
+		}
+		Vector3 start = kar.transform.position;
+		p.Type("hold up\nadvance 1");
+		Assert.True((kar.transform.position - start).magnitude > 10);
+		Assert.Equal(1.5f, kar.transform.position.y, 2);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void KarRammedByAnotherColourThenExplodedGivesThatColourThePoint()
+	{
+		Player p = InputTests.TwoKeyboards();
+		KarScript kar = CamScript.kars[0], rammer = CamScript.kars[1];
+		Assert.NotEqual(kar.colourChoice, rammer.colourChoice);
+		// Kar 1 drives at kar 0 across the middle; kar 0 charges its boost the last second before
+		// the hit and holds it till it overheats (a heated kar keeps its aggressor's credit).
+		p.Type("hold w");
+		Until(p, () => (kar.transform.position - rammer.transform.position).magnitude < 25);
+		p.Type("hold right shift");
+		Until(p, () => kar.lastAggressor == rammer);
+		Assert.Equal(kar, rammer.lastAggressor);
+		p.Type("release w\nhold s");
+		Until(p, () => !kar.gameObject.activeSelf);
+		p.Type("release right shift\nrelease s\nadvance 1");
+		Assert.Equal(1, rammer.score);
+		Assert.Equal(0, kar.score);
+		Assert.True(rammer.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void KarThatDrivesOffTheEdgeFallsAndExplodes()
+	{
+		Player p = InputTests.TwoKeyboards();
+		KarScript kar = CamScript.kars[0];
+		p.Type("hold down");  // kars start facing the middle: backwards is over the nearest edge
+		Until(p, () => kar.transform.position.y < 0);
+		Assert.False(kar.isGrounded);
+		Until(p, () => !kar.gameObject.activeSelf);
+		Assert.True(kar.transform.position.y < -25);
+		p.Type("release down\nadvance 1");
+		Assert.Equal(-1, kar.score);  // no aggressor: a point lost
+	}
+
+	[Fact]
+	public void KarThatOverheatsExplodes()
+	{
+		Player p = InputTests.TwoKeyboards();
+		KarScript kar = CamScript.kars[0];
+		p.Type("hold right shift\nadvance 2");
+		Assert.Equal(1, kar.wheelHeat);
+		Assert.True(kar.heatFactor > 0);
+		Until(p, () => !kar.gameObject.activeSelf, 3);
+		Assert.True(kar.transform.position.y > 1);  // exploded on the floor
+		Assert.Equal(0, kar.heatFactor);
+		p.Type("release right shift\nadvance 1");
+		Assert.Equal(-1, kar.score);
+	}
+
+	// Klassic with the flag mutator and two keyboards.
+	static Player FlagMatch()
+	{
+		Player p = InputTests.PlayerSelect();
+		p.Type("click 1054 40\nadvance 1\nclick 720 560\nadvance 1\nclick 608 40\nadvance 1\nclick 455 258");
+		Assert.True(CamScript.mutators[3]);
+		InputTests.Play(p);
+		return p;
+	}
+
+	[Fact]
+	public void FlagRestsOnTheFloorUnderTheLevelsFlagHeight()
+	{
+		Player p = FlagMatch();
+		CaptureFlagScript flag = p.cam.captureFlagInstance;
+		Assert.Equal(10, p.cam.levelFlagY[CamScript.currentLevelIndex]);
+		Assert.Equal(new Vector3(0, 0, 0), CamScript.zeroFlagVec);  // cast down onto the floor's top
+		float low = float.MaxValue, high = float.MinValue;
+		for (int f = 0; f < 60; f++)
+		{
+			p.Advance(0f);
+			low = Mathf.Min(low, flag.transform.position.y);
+			high = Mathf.Max(high, flag.transform.position.y);
+		}
+		Assert.True(low < 0.5f && low >= 0 && high > 5);  // bounces up from the floor
+		Assert.True(flag.myChild.renderer.enabled);
+		Assert.Equal(-0.2f, flag.dropShadowInstance.position.y, 3);
+	}
+
+	[Fact]
+	public void KarDrivingIntoTheFlagTakesItAndARamStealsIt()
+	{
+		Player p = FlagMatch();
+		CaptureFlagScript flag = p.cam.captureFlagInstance;
+		Assert.Equal(-1, flag.followTarget);
+		p.Type("hold up");
+		Until(p, () => flag.followTarget == 0);
+		p.Type("release up\nhold down\nadvance 0.5\nrelease down\nhold w");
+		Assert.Equal(0, flag.followTarget);
+		Until(p, () => flag.followTarget == 1);
+		Assert.True(CamScript.kars[0].justHadTheFlag);
+		Assert.Equal(CamScript.kars[1].transform.position, flag.transform.position);
+		Assert.Empty(Engine.errors);
+	}
+}
