@@ -83,7 +83,7 @@ public class Player
 		return !Engine.quitRequested;
 	}
 
-	// Everything the last GUI pass drew, the tooltip, and where each active kar and the ball are.
+	// Everything the last GUI pass drew, the tooltip, and where each active kar, the ball and the shown flag are.
 	public string Screen()
 	{
 		var s = new StringBuilder();
@@ -98,6 +98,8 @@ public class Player
 				s.AppendLine("kar " + i + " " + CamScript.kars[i].transform.position);
 		if (CamScript.ballInstance != null && CamScript.ballInstance.gameObject.activeSelf)
 			s.AppendLine("ball " + CamScript.ballInstance.transform.position);
+		if (cam.captureFlagInstance != null && cam.captureFlagInstance.myChild.renderer.enabled)
+			s.AppendLine("flag " + cam.captureFlagInstance.transform.position);
 		return s.ToString();
 	}
 }
