@@ -34,7 +34,8 @@ public class InputTests
 		return p;
 	}
 
-	// Pushes gamepad 1's stick toward (x, y) on the screen until its cursor is inside rect.
+	// Pushes gamepad 1's stick toward the middle of rect (screen y grows down, the stick's y up)
+	// until its cursor is inside rect.
 	static void Cursor(Player p, Rect rect)
 	{
 		for (int f = 0; f < 600 && !rect.Contains(p.cam.cursorPosition[0]); f++)
@@ -187,8 +188,12 @@ public class InputTests
 		p.Type("button 1 3");
 		Assert.Equal(3, KarInput.configuredKeys[4, (int)KarKey.Boost]);
 		Assert.Contains(GUI.drawn, d => d.text == "boost: 3");
-		p.Type("buttondown 1 3");
-		Assert.True(KarInput.GetKeyHard(PlayerKey.G1, KarKey.Boost));
+		Play(p);
+		KarScript kar = CamScript.kars[4];
+		p.Type("buttondown 1 5\nadvance 0.5");
+		Assert.Equal(0, kar.wheelHeat);
+		p.Type("buttonup 1 5\nbuttondown 1 3\nadvance 0.5");
+		Assert.True(kar.wheelHeat > 0.3f);
 	}
 
 	[Fact]
