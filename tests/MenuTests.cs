@@ -276,7 +276,7 @@ public class MenuTests
 		Press(p, "rules");
 		Press(p, "<  score limit  >");
 		Assert.Equal((int)VictoryType.None, CamScript.victory);
-		Assert.Empty(GUI.drawn.Where(d => d.kind == "slider"));
+		Assert.DoesNotContain(GUI.drawn, d => d.kind == "slider");
 		StartMatch(p);
 		p.Type("advance 10");
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
