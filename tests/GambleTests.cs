@@ -33,15 +33,9 @@ public class GambleTests
 		return p;
 	}
 
-	static void Until(Player p, Func<bool> done, float seconds)
-	{
-		for (float t = 0; !done() && t < seconds; t += 0.1f) p.Advance(0.1f);
-		Assert.True(done());
-	}
-
 	static void WaitForBids(Player p)
 	{
-		Until(p, () => CamScript.mainMenu == MenuState.Gambling && !p.cam.gambleResults && p.cam.gambleMenuOffsetFactor == 0, 20);
+		p.Until(() => CamScript.mainMenu == MenuState.Gambling && !p.cam.gambleResults && p.cam.gambleMenuOffsetFactor == 0, 20);
 	}
 
 	// Bids until slot is the target at bid or more and the others have passed: the round starts.
@@ -61,11 +55,6 @@ public class GambleTests
 		}
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
 		Assert.Equal(slot, cam.gambleTarget);
-	}
-
-	static bool Drawn(string textOrTexture)
-	{
-		return GUI.drawn.Exists(d => d.text == textOrTexture || d.texture == textOrTexture);
 	}
 
 	[Fact]
@@ -91,14 +80,14 @@ public class GambleTests
 		p.Type("click 1278 40\nadvance 0.5");
 		Assert.Equal(MenuState.Gambling, CamScript.mainMenu);
 		Assert.True(p.cam.givingAnte);
-		Assert.True(Drawn("h_ante"));
+		Assert.True(Game.Drawn("h_ante"));
 		WaitForBids(p);
 		int target = p.cam.gambleTarget;
 		Assert.Contains(target, new[] { 0, 2 });   // never the bot in slot 1
 		Assert.Equal(2 - target, p.cam.gambleBetter);
 		Assert.Equal(5, p.cam.targetValue);        // the default ante
 		Assert.Equal("0 (+5)", p.cam.gambleTargetString);
-		Assert.True(Drawn("place bid"));
+		Assert.True(Game.Drawn("place bid"));
 	}
 
 	[Fact]
@@ -108,7 +97,7 @@ public class GambleTests
 		CamScript cam = p.cam;
 		int bidder = cam.gambleBetter, target = cam.gambleTarget;
 		Assert.Equal(6, cam.gambleValues[bidder]);  // one over the ante
-		Assert.False(Drawn("-"));
+		Assert.False(Game.Drawn("-"));
 		p.Type("click " + Plus + "\nadvance 0.6");
 		Assert.Equal(7, cam.gambleValues[bidder]);
 		p.Type("mousedown " + Plus + "\nadvance 1\nmouseup " + Plus);
@@ -116,14 +105,14 @@ public class GambleTests
 		p.Type("mousedown " + Minus + "\nadvance 3\nmouseup " + Minus);
 		Assert.Equal(6, cam.gambleValues[bidder]);  // and stops at the least bid
 		p.Type("click " + Plus + "\nadvance 0.6\nclick " + PlaceBid);
-		Assert.True(Drawn("really place bid?"));
+		Assert.True(Game.Drawn("really place bid?"));
 		Assert.Equal(target, cam.gambleTarget);
 		p.Type("click " + PlaceBid + "\nadvance 0.3");
 		Assert.Equal(bidder, cam.gambleTarget);
 		Assert.Equal(7, cam.targetValue);
 		Assert.Equal(target, cam.gambleBetter);
 		p.Type("click " + Pass);
-		Assert.True(Drawn("really pass?"));
+		Assert.True(Game.Drawn("really pass?"));
 		Assert.Equal(MenuState.Gambling, CamScript.mainMenu);
 		p.Type("click " + Pass + "\nadvance 0.3");
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);  // nobody is left to bid
@@ -160,7 +149,7 @@ public class GambleTests
 		Bid(p, 2, 8);
 		int bid = p.cam.targetValue;
 		p.Type("advance " + (3.5f + bid + 3 + 1.5f));  // countdown, clock, results, half the payout
-		Assert.True(Drawn("h_score"));
+		Assert.True(Game.Drawn("h_score"));
 		Assert.InRange(target.score, 1, bid - 1);
 		WaitForBids(p);
 		Assert.Equal(bid, target.score);
@@ -168,7 +157,7 @@ public class GambleTests
 		int second = p.cam.targetValue;
 		p.Type("advance 4");
 		target.explode();  // as a fall off the level does
-		Until(p, () => Drawn("h_denied"), 5);
+		p.Until(() => Game.Drawn("h_denied"), 5);
 		WaitForBids(p);
 		Assert.Equal(bid - second, target.score);
 		Assert.Empty(Engine.errors);
@@ -180,10 +169,10 @@ public class GambleTests
 		// The winner plays in slot 8, past the slots the match-end checks once stopped at.
 		Player p = Gamble(8);
 		Bid(p, 8, 20);  // the default win value
-		Until(p, () => CamScript.mainMenu == MenuState.Victory, 40);
+		p.Until(() => CamScript.mainMenu == MenuState.Victory, 40);
 		Assert.True(CamScript.kars[1].score >= 20);
 		Assert.Equal(1, CamScript.winnerId);
-		Assert.True(Drawn("h_win"));
+		Assert.True(Game.Drawn("h_win"));
 		Assert.Empty(Engine.errors);
 	}
 
@@ -194,7 +183,7 @@ public class GambleTests
 		Bid(p, 0, 10);  // -10 is the default loss value
 		p.Type("advance 4");
 		CamScript.kars[0].explode();
-		Until(p, () => CamScript.mainMenu == MenuState.Victory, 20);
+		p.Until(() => CamScript.mainMenu == MenuState.Victory, 20);
 		Assert.True(CamScript.kars[0].score <= -10);
 		Assert.Equal(1, CamScript.winnerId);
 		Assert.Empty(Engine.errors);
@@ -224,14 +213,14 @@ public class GambleTests
 		int passed = p.cam.gambleBetter;
 		p.Type("click " + Pass + "\nclick " + Pass + "\nclick " + Restart);
 		Assert.True(p.cam.gamblePassed[passed]);
-		Assert.True(Drawn("really restart?"));
+		Assert.True(Game.Drawn("really restart?"));
 		p.Type("click " + Restart + "\nadvance 0.2");
 		Assert.Equal(0, CamScript.kars[1].score);
 		Assert.True(p.cam.givingAnte);
 		WaitForBids(p);
 		Assert.False(p.cam.gamblePassed[passed]);  // no one passed in the match started again
 		p.Type("click " + EndRound);
-		Assert.True(Drawn("really end round?"));
+		Assert.True(Game.Drawn("really end round?"));
 		p.Type("click " + EndRound + "\nadvance 0.5");
 		Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
 		Assert.False(p.cam.thisLevel.activeSelf);

@@ -1,5 +1,6 @@
 // Shared by the tests: the game's statics are shared, so every test runs alone, each through its
 // own player (a fresh scene) with its own prefs file.
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -24,5 +25,18 @@ public static class Game
 	public static void Type(this Player p, string commands)
 	{
 		foreach (string line in commands.Split('\n')) p.Run(line);
+	}
+
+	// Runs the game a frame at a time until done, for at most the given seconds.
+	public static void Until(this Player p, Func<bool> done, float seconds = 60)
+	{
+		for (int f = 0; f < seconds * 60 && !done(); f++) p.Advance(0f);
+		Assert.True(done());
+	}
+
+	// Whether the last GUI pass drew this text or this texture.
+	public static bool Drawn(string textOrTexture)
+	{
+		return GUI.drawn.Exists(d => d.text == textOrTexture || d.texture == textOrTexture);
 	}
 }

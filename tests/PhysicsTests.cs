@@ -7,21 +7,15 @@ using Xunit;
 public class PhysicsTests
 {
 	// Runs frames until done() holds, for at most the given seconds.
-	static void Until(Player p, System.Func<bool> done, float seconds = 10)
-	{
-		for (int f = 0; f < seconds * 60 && !done(); f++) p.Advance(0f);
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void KarsSpawnOntoTheFloorStandOnItAndDrive()
 	{
 		Player p = InputTests.PlayerSelect();
 		p.Type("click 455 258\nclick 1278 40");
-		Until(p, () => KarInput.blocked);
+		p.Until(() => KarInput.blocked);
 		KarScript kar = CamScript.kars[0];
 		Assert.True(kar.transform.position.y > 2);  // dropped from the spawn point, 2.5 up
-		Until(p, () => !KarInput.blocked);
+		p.Until(() => !KarInput.blocked);
 		foreach (KarScript k in new[] { kar, CamScript.kars[1] })
 		{
 			Assert.Equal(1.5f, k.transform.position.y, 2);  // the sphere's radius above the floor's top
@@ -45,12 +39,12 @@ public class PhysicsTests
 		// Kar 1 drives at kar 0 across the middle; kar 0 charges its boost the last second before
 		// the hit and holds it till it overheats (a heated kar keeps its aggressor's credit).
 		p.Type("hold w");
-		Until(p, () => (kar.transform.position - rammer.transform.position).magnitude < 25);
+		p.Until(() => (kar.transform.position - rammer.transform.position).magnitude < 25);
 		p.Type("hold right shift");
-		Until(p, () => kar.lastAggressor == rammer);
+		p.Until(() => kar.lastAggressor == rammer);
 		Assert.Equal(kar, rammer.lastAggressor);
 		p.Type("release w\nhold s");
-		Until(p, () => !kar.gameObject.activeSelf);
+		p.Until(() => !kar.gameObject.activeSelf);
 		p.Type("release right shift\nrelease s\nadvance 1");
 		Assert.Equal(1, rammer.score);
 		Assert.Equal(0, kar.score);
@@ -63,9 +57,9 @@ public class PhysicsTests
 		Player p = InputTests.TwoKeyboards();
 		KarScript kar = CamScript.kars[0];
 		p.Type("hold down");  // kars start facing the middle: backwards is over the nearest edge
-		Until(p, () => kar.transform.position.y < 0);
+		p.Until(() => kar.transform.position.y < 0);
 		Assert.False(kar.isGrounded);
-		Until(p, () => !kar.gameObject.activeSelf);
+		p.Until(() => !kar.gameObject.activeSelf);
 		Assert.True(kar.transform.position.y < -25);
 		p.Type("release down\nadvance 1");
 		Assert.Equal(-1, kar.score);  // no aggressor: a point lost
@@ -79,7 +73,7 @@ public class PhysicsTests
 		p.Type("hold right shift\nadvance 2");
 		Assert.Equal(1, kar.wheelHeat);
 		Assert.True(kar.heatFactor > 0);
-		Until(p, () => !kar.gameObject.activeSelf, 3);
+		p.Until(() => !kar.gameObject.activeSelf, 3);
 		Assert.True(kar.transform.position.y > 1);  // exploded on the floor
 		Assert.Equal(0, kar.heatFactor);
 		p.Type("release right shift\nadvance 1");
@@ -122,10 +116,10 @@ public class PhysicsTests
 		CaptureFlagScript flag = p.cam.captureFlagInstance;
 		Assert.Equal(-1, flag.followTarget);
 		p.Type("hold up");
-		Until(p, () => flag.followTarget == 0);
+		p.Until(() => flag.followTarget == 0);
 		p.Type("release up\nhold down\nadvance 0.5\nrelease down\nhold w");
 		Assert.Equal(0, flag.followTarget);
-		Until(p, () => flag.followTarget == 1);
+		p.Until(() => flag.followTarget == 1);
 		Assert.True(CamScript.kars[0].justHadTheFlag);
 		Assert.Equal(CamScript.kars[1].transform.position, flag.transform.position);
 		Assert.Empty(Engine.errors);

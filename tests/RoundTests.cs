@@ -30,14 +30,6 @@ public class RoundTests
 		kars[from].explode();
 	}
 
-	static bool Drew(string what) => GUI.drawn.Any(d => d.texture?.ToString() == what || d.text == what);
-
-	static void Until(Player p, System.Func<bool> done)
-	{
-		for (int n = 0; n < 1200 && !done(); n++) p.Type("advance 0.05");
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void AKlassicMatchWithATimeLimitEndsAtTimeUpNamingTheLeader()
 	{
@@ -52,7 +44,7 @@ public class RoundTests
 		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
 		Assert.Equal(0, CamScript.winnerId);
 		Assert.Equal(1, kars[0].roundsWon);
-		Assert.True(Drew("headingTex4") && Drew("h_win"));   // red wins
+		Assert.True(Game.Drawn("headingTex4") && Game.Drawn("h_win"));   // red wins
 		Assert.Empty(Engine.errors);
 	}
 
@@ -60,9 +52,9 @@ public class RoundTests
 	public void ATieAtTimeUpShowsOvertimeAndTheTieBreakThenTheNextPointWins()
 	{
 		Player p = Start(Klassic, "", Time30);
-		Until(p, () => p.cam.overtime);
+		p.Until(() => p.cam.overtime);
 		p.Type("advance 0.05");
-		Assert.True(Drew("OVERTIME") && Drew("h_tiebreak"));
+		Assert.True(Game.Drawn("OVERTIME") && Game.Drawn("h_tiebreak"));
 		Explode(0, 1);
 		p.Type("advance 1");
 		// The point has landed, but nothing is decided while the tie-break banner holds.
@@ -74,7 +66,7 @@ public class RoundTests
 		Assert.Equal(1, CamScript.winnerId);
 		p.Type("advance 4");
 		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
-		Assert.True(Drew("headingTex9"));                    // blue wins
+		Assert.True(Game.Drawn("headingTex9"));                    // blue wins
 	}
 
 	[Fact]
@@ -106,7 +98,7 @@ public class RoundTests
 		p.Type("advance 0.1");
 		Assert.False(CamScript.roundOver);
 		Assert.Equal(new[] { 1, 1 }, new[] { kars[0].lives, kars[1].lives });
-		Assert.True(Drew("h_tiebreak"));
+		Assert.True(Game.Drawn("h_tiebreak"));
 		p.Type("advance 4");
 		Assert.True(kars[0].gameObject.activeSelf && kars[1].gameObject.activeSelf);
 		Explode(1, 0);
@@ -128,7 +120,7 @@ public class RoundTests
 		Assert.Equal(new[] { 1, 1 }, new[] { kars[0].score, kars[1].score });
 		Assert.False(CamScript.roundOver);
 		Assert.Equal(2, CamScript.scoreLimit);
-		Assert.True(Drew("h_tiebreak"));
+		Assert.True(Game.Drawn("h_tiebreak"));
 		p.Type("advance 4");
 		Explode(1, 0);
 		p.Type("advance 1");
@@ -150,7 +142,7 @@ public class RoundTests
 			foreach (int k in explode) Explode(k);
 			p.Type("advance 0.1");
 			Assert.True(CamScript.roundOver);
-			Assert.True(Drew(heading));
+			Assert.True(Game.Drawn(heading));
 			p.Type("advance 4");
 			Assert.Equal(won, rounds());
 		}
@@ -209,7 +201,7 @@ public class RoundTests
 		Assert.True(CamScript.mutators[3]);
 		Assert.False(kars[1].showScore);
 		Assert.Equal(kars[1].colourChoice, kars[2].colourChoice);
-		Until(p, () => CamScript.timeLimit < 0.5f);
+		p.Until(() => CamScript.timeLimit < 0.5f);
 		p.cam.captureFlagInstance.followTarget = 2;   // kar 2 holds the flag at time-up
 		p.Type("advance 5");
 		Assert.Equal(0, kars[1].score);
