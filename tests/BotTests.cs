@@ -22,13 +22,6 @@ public class BotTests
 	// Keyboard player 1 of slot 0 turned into a bot: kar 12 beside the bot kar 13.
 	const string TwoBots = Players + "click 215 258\nadvance 0.3\n";
 
-	// The engine's random numbers seeded, so each match plays out the same way every run.
-	static Player Start()
-	{
-		UnityEngine.Random.InitState(1);
-		return Game.Start();
-	}
-
 	static KarScript Kar(int i) { return CamScript.kars[i]; }
 	static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 
@@ -46,7 +39,7 @@ public class BotTests
 	[Fact]
 	public void KlassicMatchOfBotsEndsWithAWinnerAfterTheyTargetRamAndBoost()
 	{
-		var p = Start();
+		var p = Game.Start();
 		// Four bots (12..15), a 0:30 time limit.
 		p.Type(Klassic + TwoBots + Add(2) + Add(3) + ToBot(2) + ToBot(3) + "click 830 40\nadvance 0.3\nclick 721 400\nadvance 0.3\n" + Play);
 		int[] bots = { 12, 13, 14, 15 };
@@ -76,7 +69,7 @@ public class BotTests
 	[Fact]
 	public void BotsThatFightOnAHotZoneLeaveItBeforeTheyOverheat()
 	{
-		var p = Start();
+		var p = Game.Start();
 		// Clover Patch's middle 40 m square is hot: red in its level texture (5 m a pixel, sampled
 		// with z across and x up), and the nav mesh corner in the middle green, so the eight
 		// triangles round it are grass (heat 3) that the bots measure their way out of.
@@ -107,7 +100,7 @@ public class BotTests
 	[Fact]
 	public void ATippedBotBoostsBackOntoItsWheelsAndASlidingOneGetsItsGripBack()
 	{
-		var p = Start();
+		var p = Game.Start();
 		p.Type(Klassic + TwoBots + Play);
 		Countdown(p);
 		// Kar 12 on its roof, kar 13 thrown sideways.
@@ -138,7 +131,7 @@ public class BotTests
 	[Fact]
 	public void KarBallBotsLineUpBehindTheBallAndDriveItAtTheirGoal()
 	{
-		var p = Start();
+		var p = Game.Start();
 		// Both bots on heat.
 		p.Type(KarBall + TwoBots + SwitchTeam(1));
 		Goals();
@@ -171,7 +164,7 @@ public class BotTests
 	[Fact]
 	public void KarBallBotsWithTheFlagMutatorTakeTheFlagAndScoreIt()
 	{
-		var p = Start();
+		var p = Game.Start();
 		p.Type(KarBall + "click 1054 40\nadvance 0.3\nclick 720 480\nadvance 0.3\n" + TwoBots);
 		Goals();
 		p.Type(Play);
@@ -191,7 +184,7 @@ public class BotTests
 	[Fact]
 	public void EachDifficultySetsCourageAndSmartsWhichThenDriftAsTheCodeSets()
 	{
-		var p = Start();
+		var p = Game.Start();
 		// Slot 0 becomes a balanced bot (12), slot 1 stays the scaredy bot 13, slot 2 is made a
 		// hasty bot (14).
 		p.Type(Klassic + TwoBots + Add(2) + ToBot(2) + Harder(2));
@@ -226,7 +219,7 @@ public class BotTests
 	// second keyboard).
 	static Player Stage(string level)
 	{
-		var p = Start();
+		var p = Game.Start();
 		p.Type(Showdown + level + Players + "click 455 258\nadvance 0.3\n" + Play);
 		Assert.Equal(new[] { 0, 1 }, CamScript.targetIndices.Where(i => i >= 0));
 		return p;
@@ -287,7 +280,7 @@ public class BotTests
 	[Fact]
 	public void LineMarkingsDrawInTheirOwnQueue()
 	{
-		var p = Start();
+		var p = Game.Start();
 		p.Type(Klassic + "click 385 40\nadvance 0.3\nclick 541 344\nadvance 0.3\n" + Play);
 		Transform lines = p.cam.thisLevel.transform.Cast<Transform>().Single(t => t.name == "lines");
 		Assert.Equal(1991, lines.GetComponent<Renderer>().material.renderQueue);
@@ -297,7 +290,7 @@ public class BotTests
 	[Fact]
 	public void ThePrototypeKarSettlesOnItsRaycastWheelsAndDrivesAndTurnsWithTheArrowKeys()
 	{
-		var p = Start();
+		var p = Game.Start();
 		// As a scene would carry it: a body over the Hangar floor, with four wheels, springs that
 		// hold it clear of the floor and a grip table like the kars'.
 		UnityEngine.Object.Instantiate(p.cam.levels[(int)LevelChoice.Hangar], Vector3.zero, Quaternion.identity);
