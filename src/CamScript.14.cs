@@ -31,5 +31,4 @@ public partial class CamScript : MonoBehaviour {
 		KarInput.botInputs[adjustedId, 5] = 0;
 		KarInput.botInputs[adjustedId, 4] = 0;
 	}
-
 }

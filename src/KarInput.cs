@@ -28,12 +28,6 @@ public static class KarInput {
 		{ KeyCode.Keypad8, KeyCode.Keypad5, KeyCode.Keypad4, KeyCode.Keypad6, KeyCode.Keypad9, KeyCode.Keypad7 }
 	};
 
-	// Bot slot for Up, Down, Left, Right, HandBrake, Boost.
-	static int[] botSlots = { (int)Inputs.ACCEL, (int)Inputs.BRAKE, (int)Inputs.TURNLEFT, (int)Inputs.TURNRIGHT, (int)Inputs.GRIP, (int)Inputs.BOOSTCHARGE };
-
-	// Last full-press state of stick directions and bot slots, for GetKeyDown.
-	static bool[,] wasHard = new bool[24, 11];
-
 	static int[,] DefaultKeys() {
 		int[,] k = new int[12, 11];
 		for (int i = 4; i < 12; i++) {
@@ -78,29 +72,15 @@ public static class KarInput {
 		return Bot(id, key) >= HARD;
 	}
 
-	// True only on the frame of the press. Stick directions and bots have no press event, so
-	// they compare with the state of the last call: ask once a frame.
+	// True only on the frame a gamepad button is pressed (the pause button is its one caller).
 	public static bool GetKeyDown(PlayerKey player, KarKey key) {
 		int id = (int)player;
-		if (Blocked(key)) return false;
-		if (id >= 0 && id < 4) {
-			if ((int)key > (int)KarKey.Boost) return false;
-			if (Input.GetKeyDown(keys[id, (int)key])) return true;
-			return id == 3 && Input.GetKeyDown(keys[4, (int)key]);
-		}
-		if (id >= 4 && id < 12 && !IsStick(key)) return Input.GetButtonDown(ButtonName(id, key));
-		if (id < 0 || id >= 24) return false;
-		bool hard = GetKeyHard(player, key);
-		bool down = hard && !wasHard[id, (int)key];
-		wasHard[id, (int)key] = hard;
-		return down;
+		return !Blocked(key) && id >= 4 && id < 12 && !IsStick(key) && Input.GetButtonDown(ButtonName(id, key));
 	}
 
 	// Binds a gamepad action to pad button 0..19. The callers always pass true.
 	public static void SetKey(PlayerKey player, KarKey key, int button, bool isButton) {
-		int id = (int)player;
-		if (isButton && id >= 4 && id < 12 && button >= 0 && button < 20)
-			configuredKeys[id, (int)key] = button;
+		configuredKeys[(int)player, (int)key] = button;
 	}
 
 	static bool Blocked(KarKey key) {
@@ -137,8 +117,9 @@ public static class KarInput {
 		return configuredKeys[id, (int)key] + "button" + (id - 3);
 	}
 
+	// Up..Boost read the bot's slots ACCEL, BRAKE, TURNLEFT, TURNRIGHT, GRIP, BOOSTCHARGE (0..5).
 	static float Bot(int id, KarKey key) {
-		if (id < 12 || id >= 24 || (int)key > (int)KarKey.Boost) return 0;
-		return botInputs[id - 12, botSlots[(int)key]];
+		if ((int)key > (int)KarKey.Boost) return 0;
+		return botInputs[id - 12, (int)key];
 	}
 }

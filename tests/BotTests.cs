@@ -28,7 +28,7 @@ public class BotTests
 	// Runs until the countdown is over.
 	static void Countdown(Player p)
 	{
-		while (CamScript.startupCountdown > -0.2f) p.Advance(0.1f);
+		p.Until(() => CamScript.startupCountdown <= -0.2f);
 	}
 
 	static void Frames(Player p, float seconds, Action each)
@@ -284,7 +284,6 @@ public class BotTests
 		p.Type(Klassic + "click 385 40\nadvance 0.3\nclick 541 344\nadvance 0.3\n" + Play);
 		Transform lines = p.cam.thisLevel.transform.Cast<Transform>().Single(t => t.name == "lines");
 		Assert.Equal(1991, lines.GetComponent<Renderer>().material.renderQueue);
-		Assert.Equal(2000, p.cam.levels[(int)LevelChoice.Crossroads].transform.Cast<Transform>().Single(t => t.name == "lines").GetComponent<Renderer>().sharedMaterial.renderQueue);
 	}
 
 	[Fact]

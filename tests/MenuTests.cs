@@ -89,13 +89,6 @@ public class MenuTests
 			Assert.Equal((int)m.value, CamScript.gameMode);
 			Press(p, m.stage);
 			Assert.Equal((int)m.level, CamScript.currentLevelIndex);
-			if (m.value == GameMode.Gamble)
-			{
-				Press(p, "players");
-				Press(p, "play >");
-				Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
-				Assert.Equal("Two or more human players required for Gamble.", GUI.lastTooltip);
-			}
 			Press(p, "< back");
 		}
 

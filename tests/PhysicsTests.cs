@@ -6,7 +6,6 @@ using Xunit;
 [Collection("game")]
 public class PhysicsTests
 {
-	// Runs frames until done() holds, for at most the given seconds.
 	[Fact]
 	public void KarsSpawnOntoTheFloorStandOnItAndDrive()
 	{
