@@ -13,7 +13,7 @@ public static class KarInput {
 	// Boost and Pause. Shown on the configure-gamepad screen and changed by SetKey.
 	public static int[,] configuredKeys = DefaultKeys();
 
-	// Stick travel that counts as a full press (GetKeyHard, GetKeyDown).
+	// Stick travel that counts as a full press (GetKeyHard).
 	const float HARD = 0.8f;
 	// Stick travel around the centre that reads as 0.
 	const float DEAD = 0.2f;
