@@ -59,26 +59,35 @@ public class Player
 	// Runs one typed command; false once the game should end.
 	public bool Run(string line)
 	{
-		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		line = line.Trim();
+		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return true;
-		string rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
-		switch (w[0])
+		string rest = line.Substring(w[0].Length).Trim();
+		string button = w.Length > 2 ? w[2] + "button" + w[1] : "";
+		try
 		{
-		case "advance": Advance(F(w[1])); break;
-		case "move": MoveMouse(w[1], w[2]); Advance(0f); break;
-		case "click": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, true); Advance(0f); Input.SetMouseButton(0, false); Advance(0f); break;
-		case "mousedown": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, true); Advance(0f); break;
-		case "mouseup": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, false); Advance(0f); break;
-		case "key": Input.SetKey(rest, true); Advance(0.1f); Input.SetKey(rest, false); Advance(0f); break;
-		case "hold": Input.SetKey(rest, true); Advance(0f); break;
-		case "release": Input.SetKey(rest, false); Advance(0f); break;
-		case "button": Input.SetButton(w[2] + "button" + w[1], true); Advance(0.1f); Input.SetButton(w[2] + "button" + w[1], false); Advance(0f); break;
-		case "buttondown": Input.SetButton(w[2] + "button" + w[1], true); Advance(0f); break;
-		case "buttonup": Input.SetButton(w[2] + "button" + w[1], false); Advance(0f); break;
-		case "stick": Input.SetAxis(w[1] + "axisX", F(w[2])); Input.SetAxis(w[1] + "axisY", F(w[3])); Advance(0f); break;
-		case "print": output.Write(Screen()); break;
-		case "end": return false;
-		default: output.WriteLine("unknown command: " + w[0]); break;
+			switch (w[0])
+			{
+			case "advance": Advance(F(w[1])); break;
+			case "move": MoveMouse(w[1], w[2]); Advance(0f); break;
+			case "click": MoveMouse(w[1], w[2]); Run("mousedown " + rest); Run("mouseup " + rest); break;
+			case "mousedown": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, true); Advance(0f); break;
+			case "mouseup": MoveMouse(w[1], w[2]); Input.SetMouseButton(0, false); Advance(0f); break;
+			case "key": Input.SetKey(rest, true); Advance(0.1f); Input.SetKey(rest, false); Advance(0f); break;
+			case "hold": Input.SetKey(rest, true); Advance(0f); break;
+			case "release": Input.SetKey(rest, false); Advance(0f); break;
+			case "button": Input.SetButton(button, true); Advance(0.1f); Input.SetButton(button, false); Advance(0f); break;
+			case "buttondown": Input.SetButton(button, true); Advance(0f); break;
+			case "buttonup": Input.SetButton(button, false); Advance(0f); break;
+			case "stick": Input.SetAxis(w[1] + "axisX", F(w[2])); Input.SetAxis(w[1] + "axisY", F(w[3])); Advance(0f); break;
+			case "print": output.Write(Screen()); break;
+			case "end": return false;
+			default: output.WriteLine("unknown command: " + w[0]); break;
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+		{
+			output.WriteLine("cannot read: " + line);
 		}
 		return !Engine.quitRequested;
 	}

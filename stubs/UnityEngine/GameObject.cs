@@ -15,11 +15,9 @@ namespace UnityEngine
 		[NonSerialized] Transform m_Transform;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, false) { }
-		internal GameObject(string name, bool cloning)
+		public GameObject(string name)
 		{
 			this.name = name;
-			isAsset = !cloning && Engine.makingAssets;
 			m_Transform = new Transform();
 			Attach(m_Transform);
 		}
@@ -56,7 +54,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (c is MonoBehaviour && !Engine.loading && inScene && activeInHierarchy) Engine.Wake(this);
+			if (c is MonoBehaviour) Engine.Wake(this);
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

@@ -27,10 +27,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static Object Instantiate(Object original) { return Instantiate(original, Vector3.zero, Quaternion.identity, false); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, position, rotation, true); }
-
-		static Object Instantiate(Object original, Vector3 position, Quaternion rotation, bool place)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original is GameObject g ? g : ((Component)original).gameObject;
@@ -39,24 +36,15 @@ namespace UnityEngine
 			foreach (var pair in new List<KeyValuePair<object, object>>(map))
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
 			clone.name = source.name + "(Clone)";
-			if (place)
-			{
-				clone.transform.position = position;
-				clone.transform.rotation = rotation;
-			}
-			else
-			{
-				clone.transform.position = source.transform.position;
-				clone.transform.rotation = source.transform.rotation;
-			}
-			clone.transform.localScale = source.transform.localScale;
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			Engine.Wake(clone);
 			return (Object)map[original];
 		}
 
 		static GameObject CloneHierarchy(GameObject source, Dictionary<object, object> map)
 		{
-			var go = new GameObject(source.name, true);
+			var go = new GameObject(source.name);
 			go.tag = source.tag;
 			go.layer = source.layer;
 			go.activeSelfField = source.activeSelfField;

@@ -28,13 +28,10 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		internal Vector3 m_Point, m_Normal;
-		internal Collider m_ThisCollider, m_OtherCollider;
 
 		public Vector3 point { get { return m_Point; } }
 		// From the other collider towards the one receiving the message.
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_ThisCollider; } }
-		public Collider otherCollider { get { return m_OtherCollider; } }
 	}
 
 	// What the receiver learns of the other side of a contact.
@@ -212,13 +209,6 @@ namespace UnityEngine
 				Touching t = pair.Value;
 				calls.Add(() => Collide(key, t, message));
 			}
-			foreach (var pair in contacts)
-				if (!found.ContainsKey(pair.Key) && pair.Key.a.live && pair.Key.b.live)
-				{
-					Pair key = pair.Key;
-					Touching t = pair.Value;
-					calls.Add(() => Collide(key, t, "OnCollisionExit"));
-				}
 			foreach (Pair p in overlapping)
 				if (!triggers.Contains(p)) calls.Add(() => Sense(p, "OnTriggerEnter"));
 			foreach (Pair p in triggers)
@@ -273,18 +263,17 @@ namespace UnityEngine
 
 		static void Collide(Pair pair, Touching t, string message)
 		{
-			bool exit = message == "OnCollisionExit";
 			var toA = new Collision
 			{
 				m_RelativeVelocity = t.velocityB - t.velocityA,
 				m_Rigidbody = t.bodyB, m_Collider = pair.b,
-				m_Contacts = exit ? new ContactPoint[0] : new[] { new ContactPoint { m_Point = t.point, m_Normal = t.normal, m_ThisCollider = pair.a, m_OtherCollider = pair.b } }
+				m_Contacts = new[] { new ContactPoint { m_Point = t.point, m_Normal = t.normal } }
 			};
 			var toB = new Collision
 			{
 				m_RelativeVelocity = t.velocityA - t.velocityB,
 				m_Rigidbody = t.bodyA, m_Collider = pair.a,
-				m_Contacts = exit ? new ContactPoint[0] : new[] { new ContactPoint { m_Point = t.point, m_Normal = -t.normal, m_ThisCollider = pair.b, m_OtherCollider = pair.a } }
+				m_Contacts = new[] { new ContactPoint { m_Point = t.point, m_Normal = -t.normal } }
 			};
 			Send(pair.a, message, toA);
 			Send(pair.b, message, toB);
