@@ -10,14 +10,16 @@ using UnityEngine;
 public class Player
 {
 	public readonly CamScript cam;
+	public readonly KarScriptBackup prototype;
 	public TextWriter output = Console.Out;
 
-	public Player(bool demo = false, string prefsPath = null)
+	public Player(bool demo = false, string prefsPath = null, bool prototype = false)
 	{
 		Engine.Reset();
 		ResetGameStatics();
 		PlayerPrefs.path = prefsPath ?? "playerprefs.txt";
 		cam = Scene.Build(demo);
+		if (prototype) this.prototype = Scene.Prototype(cam);
 	}
 
 	// Each player starts the game afresh, as a new process would: every static of the game's
@@ -92,7 +94,8 @@ public class Player
 		return !Engine.quitRequested;
 	}
 
-	// Everything the last GUI pass drew, the tooltip, and where each active kar, the ball and the shown flag are.
+	// Everything the last GUI pass drew, the tooltip, and where each active kar, the ball, the shown
+	// flag and drop-target marker and the prototype kar are.
 	public string Screen()
 	{
 		var s = new StringBuilder();
@@ -109,6 +112,10 @@ public class Player
 			s.AppendLine("ball " + CamScript.ballInstance.transform.position);
 		if (cam.captureFlagInstance != null && cam.captureFlagInstance.myChild.renderer.enabled)
 			s.AppendLine("flag " + cam.captureFlagInstance.transform.position);
+		if (cam.dropTarget != null && cam.dropTarget.renderer.enabled)
+			s.AppendLine("dropTarget " + cam.dropTarget.transform.position);
+		if (prototype != null)
+			s.AppendLine("prototype " + prototype.transform.position);
 		return s.ToString();
 	}
 }

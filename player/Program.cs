@@ -8,7 +8,7 @@ public static class Program
 		UnityEngine.Engine.log = Console.Error;
 		bool demo = Array.IndexOf(args, "--demo") >= 0;
 		int p = Array.IndexOf(args, "--prefs");
-		var player = new Player(demo, p >= 0 && p + 1 < args.Length ? args[p + 1] : null);
+		var player = new Player(demo, p >= 0 && p + 1 < args.Length ? args[p + 1] : null, Array.IndexOf(args, "--prototype") >= 0);
 		player.Advance(0f);
 		string line;
 		while ((line = Console.ReadLine()) != null && player.Run(line)) { }

@@ -40,6 +40,43 @@ public static class Scene
 		return cam;
 	}
 
+	// For --prototype: instead of the menus (CamScript is switched off), the raycast-wheel prototype
+	// kar over the Hangar floor, with four wheels, springs that hold it clear of the floor and a
+	// grip table like the kars'. It drives with the arrow keys and brakes with space.
+	public static KarScriptBackup Prototype(CamScript cam)
+	{
+		cam.enabled = false;
+		UnityEngine.Object.Instantiate(cam.levels[(int)LevelChoice.Hangar], Vector3.zero, Quaternion.identity);
+		var go = new GameObject("karBackup");
+		go.SetActive(false);
+		go.transform.position = new Vector3(0, 3, -40);
+		go.AddComponent<Rigidbody>();
+		KarScriptBackup kar = go.AddComponent<KarScriptBackup>();
+		kar.wheel = cam.kar.wheel;
+		kar.wheels = new Transform[4];
+		kar.localPositions = new[] { new Vector3(-1.1f, -0.5f, 1.1f), new Vector3(-1.1f, -0.5f, -1.1f), new Vector3(1.1f, -0.5f, 1.1f), new Vector3(1.1f, -0.5f, -1.1f) };
+		kar.hitPositions = new Vector3[4];
+		kar.generalVectors = new Vector3[4];
+		kar.wheelLengths = new float[4];
+		kar.frictionLookup = new[] { 0.8f, 0.6f, 0.4f, 0.25f, 0.15f, 0.1f };
+		kar.inverseFrictionScale = 0.25f;
+		kar.inverseMoment = 0.02f;
+		kar.gravityForce = 0.2f;
+		kar.accelerateFactor = 0.2f;
+		kar.maxWheelSpeed = 30;
+		kar.minWheelSpeed = -12;
+		kar.wheelDrag = 0.25f;
+		kar.maxSpinSpeed = 0.05f;
+		kar.turnRate = 0.01f;
+		kar.wheelLength = 1.5f;
+		kar.dampingPressureOffset = kar.dampingPressureStrength = kar.dampingCurve = kar.suspensionCurve = 1;
+		kar.suspensionPressureStrength = 0.4f;
+		kar.minPressureFactor = 0.1f;
+		kar.maxPressureFactor = 3;
+		go.SetActive(true);
+		return kar;
+	}
+
 	static void Settings(CamScript cam)
 	{
 		// The camera framing of CamScript.FixedUpdate: the spread of the kars on screen (viewport
@@ -330,9 +367,8 @@ public static class Scene
 		return ball;
 	}
 
-	// Per LevelChoice index (5 is never offered and stays empty): the floor's size in x and z, the
-	// modes offering it (levelModeEnabled, a bit per GameMode; no script reads it) and where walls
-	// stand (rects in x, z).
+	// Per LevelChoice index (5 is never offered and stays empty): the floor's size in x and z and
+	// where walls stand (rects in x, z).
 	static void Levels(CamScript cam)
 	{
 		cam.levelNames = new[] { "Sandstorm", "Clover Patch", "Crossroads", "Hangar", "KarBall", "", "Turntable", "Overgrowth", "Compression", "Boxindale", "Intercrossing", "Bottleneck" };
@@ -362,28 +398,25 @@ public static class Scene
 		cam.levelSplitTeams = new bool[12];
 		cam.levelSpawnCycle = new bool[12];
 		cam.levelFlagY = new float[12];
-		cam.levelModeEnabled = new int[12];
-		int klassic = 1 << (int)GameMode.Classic | 1 << (int)GameMode.Gamble;
-		int showdown = 1 << (int)GameMode.Showdown, karball = 1 << (int)GameMode.CTF;
 
-		Level(cam, 0, 120, 120, showdown);
-		Level(cam, 1, 120, 120, klassic);
-		Lines(Level(cam, 2, 120, 120, klassic,
+		Level(cam, 0, 120, 120);
+		Level(cam, 1, 120, 120);
+		Lines(Level(cam, 2, 120, 120,
 			new Rect(-63, -63, 3, 126), new Rect(60, -63, 3, 126), new Rect(-60, -63, 120, 3), new Rect(-60, 60, 120, 3)));
-		Level(cam, 3, 120, 120, klassic);
-		Goals(Level(cam, 4, 160, 100, karball), 160);
-		Level(cam, 6, 120, 120, showdown).AddComponent<DrillScript>();
-		Level(cam, 7, 200, 200, showdown).AddComponent<OvergrowthScript>();
-		Level(cam, 8, 120, 120, klassic);
+		Level(cam, 3, 120, 120);
+		Goals(Level(cam, 4, 160, 100), 160);
+		Level(cam, 6, 120, 120).AddComponent<DrillScript>();
+		Level(cam, 7, 200, 200).AddComponent<OvergrowthScript>();
+		Level(cam, 8, 120, 120);
 		// Alpha at or below 0.5 is slippery ground (KarScript multiplies the slip by 5).
 		cam.levelTex[8].color = new Color(0, 0, 0, 0.25f);
-		Level(cam, 9, 120, 120, klassic, new Rect(-38, -8, 16, 16), new Rect(22, -8, 16, 16));
-		Lines(Level(cam, 10, 120, 120, klassic));
-		Goals(Level(cam, 11, 160, 100, klassic | karball, new Rect(-2, -50, 4, 30), new Rect(-2, 20, 4, 30)), 160);
+		Level(cam, 9, 120, 120, new Rect(-38, -8, 16, 16), new Rect(22, -8, 16, 16));
+		Lines(Level(cam, 10, 120, 120));
+		Goals(Level(cam, 11, 160, 100, new Rect(-2, -50, 4, 30), new Rect(-2, 20, 4, 30)), 160);
 		cam.levelSplitTeams[4] = cam.levelSplitTeams[11] = true;
 	}
 
-	static GameObject Level(CamScript cam, int i, float w, float d, int modes, params Rect[] walls)
+	static GameObject Level(CamScript cam, int i, float w, float d, params Rect[] walls)
 	{
 		string name = cam.levelNames[i].Replace(" ", "");
 		GameObject root = Engine.Prefab(name);
@@ -427,7 +460,6 @@ public static class Scene
 		cam.levelClouds[i] = Tex(name + "Clouds", Color.white);
 		cam.levelSpawnCycle[i] = true;
 		cam.levelFlagY[i] = 10;
-		cam.levelModeEnabled[i] = modes;
 		return root;
 	}
 
@@ -446,25 +478,39 @@ public static class Scene
 		heat.range = chill.range = 12;
 	}
 
-	// Two triangles a cell of at most 20 m over the floor, leaving out cells a wall stands on;
-	// corners are shared, so neighbouring triangles link (NavTri allows 256 triangles).
+	// Two triangles a cell of a grid with lines at most 20 m apart and at each wall's edges, leaving
+	// out the cells a wall stands on; corners are shared, so neighbouring triangles link (NavTri
+	// allows 256 triangles).
 	static Mesh NavMesh(string name, float w, float d, Rect[] walls)
 	{
-		int nx = Mathf.CeilToInt(w / 20), nz = Mathf.CeilToInt(d / 20);
+		List<float> xs = GridLines(w, walls, r => r.xMin, r => r.xMax), zs = GridLines(d, walls, r => r.yMin, r => r.yMax);
+		int nx = xs.Count - 1, nz = zs.Count - 1;
 		var vertices = new Vector3[(nx + 1) * (nz + 1)];
 		for (int z = 0; z <= nz; z++)
 			for (int x = 0; x <= nx; x++)
-				vertices[z * (nx + 1) + x] = Layout(w * x / nx - w / 2, 0, d * z / nz - d / 2);
+				vertices[z * (nx + 1) + x] = Layout(xs[x], 0, zs[z]);
 		var triangles = new List<int>();
 		for (int z = 0; z < nz; z++)
 			for (int x = 0; x < nx; x++)
 			{
-				var cell = new Rect(w * x / nx - w / 2, d * z / nz - d / 2, w / nx, d / nz);
+				var cell = new Rect(xs[x], zs[z], xs[x + 1] - xs[x], zs[z + 1] - zs[z]);
 				if (Array.Exists(walls, r => r.Overlaps(cell))) continue;
 				int a = z * (nx + 1) + x, c = a + nx + 1;
 				triangles.AddRange(new[] { a, c, a + 1, a + 1, c, c + 1 });
 			}
 		return new Mesh { name = name, vertices = vertices, triangles = triangles.ToArray() };
+	}
+
+	// Across a floor of the given size: every 20 m or less, and the walls' edges inside it.
+	static List<float> GridLines(float size, Rect[] walls, Func<Rect, float> min, Func<Rect, float> max)
+	{
+		var lines = new SortedSet<float>();
+		int n = Mathf.CeilToInt(size / 20);
+		for (int i = 0; i <= n; i++) lines.Add(size * i / n - size / 2);
+		foreach (Rect r in walls)
+			foreach (float edge in new[] { min(r), max(r) })
+				if (Mathf.Abs(edge) < size / 2) lines.Add(edge);
+		return new List<float>(lines);
 	}
 
 	// Sixteen points round an oval at 0.45 of the floor, 2.5 m up, less those near a wall: 54 m

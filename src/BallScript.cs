@@ -25,20 +25,7 @@ public class BallScript : MonoBehaviour {
 			CamScript.ballActive = isHeavy ? 5.0f : 1.0f;
 			checkGoals();
 		}
-		else if (inPlay) {
-			inPlay = false;
-			// The battle ball's kar has knocked it out: until the ball comes back, every other kar
-			// has the advantage against it.
-			if (isHeavy) {
-				foreach (KarScript kar in CamScript.kars) {
-					if (kar.showScore && kar.selected) {
-						foreach (KarScript other in CamScript.kars)
-							if (other.showScore) select(other, other != kar);
-						break;
-					}
-				}
-			}
-		}
+		else inPlay = false;
 	}
 
 	/// <summary>

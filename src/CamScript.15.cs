@@ -10,12 +10,6 @@ public partial class CamScript : MonoBehaviour
 		internal int cn;
 		internal CamScript co;
 
-		public h(int blank, CamScript self_)
-		{
-			cn = blank;
-			co = self_;
-		}
-
 		// Hands on to drawTop: steps its IEnumerator and yields what it yields.
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
 		{
@@ -28,12 +22,6 @@ public partial class CamScript : MonoBehaviour
 		{
 			internal int cp;
 			internal CamScript cq;
-
-			public o(int blank, CamScript self_)
-			{
-				cp = blank;
-				cq = self_;
-			}
 		}
 	}
 

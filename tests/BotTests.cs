@@ -289,37 +289,11 @@ public class BotTests
 	[Fact]
 	public void ThePrototypeKarSettlesOnItsRaycastWheelsAndDrivesAndTurnsWithTheArrowKeys()
 	{
-		var p = Game.Start();
-		// As a scene would carry it: a body over the Hangar floor, with four wheels, springs that
-		// hold it clear of the floor and a grip table like the kars'.
-		UnityEngine.Object.Instantiate(p.cam.levels[(int)LevelChoice.Hangar], Vector3.zero, Quaternion.identity);
-		var go = new GameObject("karBackup");
-		go.SetActive(false);
-		go.transform.position = new Vector3(0, 3, -40);
-		go.AddComponent<Rigidbody>();
-		KarScriptBackup kar = go.AddComponent<KarScriptBackup>();
-		kar.wheel = p.cam.kar.wheel;
-		kar.wheels = new Transform[4];
-		kar.localPositions = new[] { new Vector3(-1.1f, -0.5f, 1.1f), new Vector3(-1.1f, -0.5f, -1.1f), new Vector3(1.1f, -0.5f, 1.1f), new Vector3(1.1f, -0.5f, -1.1f) };
-		kar.hitPositions = new Vector3[4];
-		kar.generalVectors = new Vector3[4];
-		kar.wheelLengths = new float[4];
-		kar.frictionLookup = new[] { 0.8f, 0.6f, 0.4f, 0.25f, 0.15f, 0.1f };
-		kar.inverseFrictionScale = 0.25f;
-		kar.inverseMoment = 0.02f;
-		kar.gravityForce = 0.2f;
-		kar.accelerateFactor = 0.2f;
-		kar.maxWheelSpeed = 30;
-		kar.minWheelSpeed = -12;
-		kar.wheelDrag = 0.25f;
-		kar.maxSpinSpeed = 0.05f;
-		kar.turnRate = 0.01f;
-		kar.wheelLength = 1.5f;
-		kar.dampingPressureOffset = kar.dampingPressureStrength = kar.dampingCurve = kar.suspensionCurve = 1;
-		kar.suspensionPressureStrength = 0.4f;
-		kar.minPressureFactor = 0.1f;
-		kar.maxPressureFactor = 3;
-		go.SetActive(true);
+		var p = Game.Start(prototype: true);
+		var screen = new System.IO.StringWriter();
+		p.output = screen;
+		KarScriptBackup kar = p.prototype;
+		GameObject go = kar.gameObject;
 		p.Advance(1.5f);
 		Assert.Equal(4, kar.numGroundContacts);
 		Assert.InRange(go.transform.position.y, 1, 2);
@@ -338,8 +312,13 @@ public class BotTests
 		p.Type("hold right\nadvance 0.5");
 		Assert.Equal(0.05f, kar.spinSpeed);
 		Assert.True(Mathf.DeltaAngle(0, go.transform.eulerAngles.y) > heading + 5);
-		var labels = GUI.drawn.Where(d => d.kind == "label" && d.rect.x == 5).ToList();
-		Assert.Equal(new[] { "" + kar.friction, "" + kar.spinSpeed }, labels.Select(d => d.text));
+		p.Type("hold space\nadvance 0.1");
+		Assert.Equal(0, kar.wheelSpeed);
+		// Its two labels and no menus.
+		Assert.Equal(new[] { "" + kar.friction, "" + kar.spinSpeed }, GUI.drawn.Select(d => d.text));
+		p.Type("print");
+		Assert.Contains("label [5,5 100x20] \"" + kar.friction + "\"", screen.ToString());
+		Assert.Contains("prototype " + go.transform.position, screen.ToString());
 		Assert.Empty(Engine.errors);
 	}
 }

@@ -134,6 +134,7 @@ public class GambleTests
 		Transform marker = p.cam.dropTarget.transform;
 		Assert.True(marker.renderer.enabled);
 		Assert.True(Vector3.Distance(CamScript.kars[1].transform.position - new Vector3(0, 4, 0), marker.position) < 0.01f);
+		Assert.Contains("dropTarget " + marker.position, p.Screen());
 		p.Type("advance " + (CamScript.timeLimit - 0.1f));
 		Assert.False(CamScript.roundOver);
 		p.Type("advance 0.2");

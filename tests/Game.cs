@@ -12,10 +12,10 @@ public class GameCollection { }
 
 public static class Game
 {
-	public static Player Start(bool demo = false, string prefs = null)
+	public static Player Start(bool demo = false, string prefs = null, bool prototype = false)
 	{
 		Engine.log = TextWriter.Null;
-		var p = new Player(demo, prefs ?? Path.GetTempFileName());
+		var p = new Player(demo, prefs ?? Path.GetTempFileName(), prototype);
 		p.output = TextWriter.Null;
 		p.Advance(0f);
 		return p;

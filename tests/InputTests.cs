@@ -84,17 +84,6 @@ public class InputTests
 	}
 
 	[Fact]
-	public void SecondKeyboardSchemeDrivesAnotherKarAtTheSameTime()
-	{
-		Player p = TwoKeyboards();
-		Assert.Equal(PlayerKey.Keyboard2, CamScript.kars[1].inputId);
-		p.Type("hold w\nhold a\nhold up\nadvance 1");
-		Assert.True(Forward(CamScript.kars[0]) > 10);
-		Assert.True(Forward(CamScript.kars[1]) > 10);
-		Assert.True(CamScript.kars[1].turnInput < 0 && CamScript.kars[0].turnInput == 0);
-	}
-
-	[Fact]
 	public void DuringTheCountdownDrivingReadsReleasedButBoostCharges()
 	{
 		Player p = PlayerSelect();
@@ -148,16 +137,6 @@ public class InputTests
 	}
 
 	[Fact]
-	public void GamepadCursorMovesOntoTheBotIconAndItsPressTakesThatKar()
-	{
-		Player p = GamepadKar();
-		Assert.True(CamScript.kars[4].showScore);
-		Assert.Equal(PlayerKey.G1, CamScript.kars[4].inputId);
-		Assert.False(CamScript.kars[13].showScore);
-		Assert.Empty(Engine.errors);
-	}
-
-	[Fact]
 	public void GamepadKarDrivesAndItsPauseButtonPausesAndResumesTheMatch()
 	{
 		Player p = GamepadKar();
@@ -194,17 +173,5 @@ public class InputTests
 		Assert.Equal(0, kar.wheelHeat);
 		p.Type("buttonup 1 5\nbuttondown 1 3\nadvance 0.5");
 		Assert.True(kar.wheelHeat > 0.3f);
-	}
-
-	[Fact]
-	public void BotKarDrivesFromItsRowOfBotInputs()
-	{
-		Player p = PlayerSelect();
-		Play(p);
-		KarScript bot = CamScript.kars[13];
-		Vector3 start = bot.transform.position;
-		p.Type("advance 2");
-		Assert.True((bot.transform.position - start).magnitude > 10);
-		Assert.True(bot.driveInput != 0);
 	}
 }

@@ -56,6 +56,20 @@ public class KarBallTests
 	}
 
 	[Fact]
+	public void OnBottleneckTheBotPlaysABallLyingBesideAWallAndChillScores()
+	{
+		Player p = Game.Start();
+		p.Type(KarBall + "click 608 40\nadvance 1\nclick 1278 40\nadvance 8");  // keyboard 1 (heat, idle) and a bot
+		Assert.Equal("Bottleneck(Clone)", p.cam.thisLevel.name);
+		BallScript ball = CamScript.ballInstance;
+		ball.transform.position = new Vector3(-0.5f, 3, -17);  // beside the end of the lower middle wall
+		ball.rigidbody.velocity = Vector3.zero;
+		p.Until(() => CamScript.chillScore == 1, 40);
+		Assert.Equal(0, CamScript.heatScore);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void WithTheFlagThereIsNoBallAndChillCarriesTheFlagIntoTheHeatGoal()
 	{
 		Player p = Play(KarBall + Mutators + ThirdMutator);
@@ -113,13 +127,10 @@ public class KarBallTests
 		Assert.False(k1.selected);
 		Assert.Equal(mass + 0.75f, k0.rigidbody.mass);
 
-		// Knocked off the floor: the other kars get the advantage against it until it comes back.
+		// Knocked off the floor: the kar keeps it until the ball comes back.
 		CamScript.ballInstance.transform.position = new Vector3(70, -5, 0);
-		p.Type("advance 0.1");
-		Assert.False(k0.selected);
-		Assert.True(k1.selected);
 		p.Type("advance 9");
-		Assert.True(k1.selected);
+		Assert.True(k0.selected);
 		p.Type("advance 4");
 		Assert.False(k0.selected || k1.selected);
 		Assert.True(CamScript.ballInstance.transform.position.y > 50);

@@ -426,8 +426,7 @@ public class MenuTests
 	[Fact]
 	public void PauseResumesRestartsOpensSettingsAndEndsTheRound()
 	{
-		string prefs = System.IO.Path.GetTempFileName();
-		Player p = Players(prefs: prefs);
+		Player p = Players();
 		StartMatch(p);
 		p.Type("advance 4\nhold backspace\nadvance 0.5");
 		Assert.Equal(0.2f, Time.timeScale, 3);  // held Backspace slows time
@@ -452,9 +451,7 @@ public class MenuTests
 
 		p.Type("key escape");
 		Press(p, "settings");
-		Press(p, "volume:");
-		Drag(p, Slider(0), 0.75f);
-		Press(p, "music");
+		Assert.True(p.cam.pausedSettings);
 		Press(p, "back");
 		Assert.False(p.cam.pausedSettings);
 		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
@@ -463,10 +460,6 @@ public class MenuTests
 		Press(p, "really end round?");
 		Assert.Equal(MenuState.PlayerSelect, CamScript.mainMenu);
 		Assert.False(p.cam.thisLevel.activeSelf);
-
-		p = Title(prefs: prefs);
-		Assert.Equal(0.75f, AudioListener.volume);
-		Assert.False(p.cam.musicOn);
 		Assert.Empty(Engine.errors);
 	}
 

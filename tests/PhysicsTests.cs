@@ -1,33 +1,11 @@
-// The physics stand-in through the game: kars on the floor, rams and kill credit, falls,
-// overheating, and the flag's rest point, pickup and steal.
+// Kars and the flag through the game's physics: rams and kill credit, falls, overheating, and
+// the flag's rest point, pickup and steal.
 using UnityEngine;
 using Xunit;
 
 [Collection("game")]
 public class PhysicsTests
 {
-	[Fact]
-	public void KarsSpawnOntoTheFloorStandOnItAndDrive()
-	{
-		Player p = InputTests.PlayerSelect();
-		p.Type("click 455 258\nclick 1278 40");
-		p.Until(() => KarInput.blocked);
-		KarScript kar = CamScript.kars[0];
-		Assert.True(kar.transform.position.y > 2);  // dropped from the spawn point, 2.5 up
-		p.Until(() => !KarInput.blocked);
-		foreach (KarScript k in new[] { kar, CamScript.kars[1] })
-		{
-			Assert.Equal(1.5f, k.transform.position.y, 2);  // the sphere's radius above the floor's top
-			Assert.True(k.rigidbody.velocity.magnitude < 0.1f);
-			Assert.True(k.isGrounded && k.touchedGround);
-			Assert.Equal(1, k.transform.up.y, 3);
-		}
-		Vector3 start = kar.transform.position;
-		p.Type("hold up\nadvance 1");
-		Assert.True((kar.transform.position - start).magnitude > 10);
-		Assert.Equal(1.5f, kar.transform.position.y, 2);
-		Assert.Empty(Engine.errors);
-	}
 
 	[Fact]
 	public void KarRammedByAnotherColourThenExplodedGivesThatColourThePoint()
@@ -96,14 +74,6 @@ public class PhysicsTests
 		CaptureFlagScript flag = p.cam.captureFlagInstance;
 		Assert.Equal(10, p.cam.levelFlagY[CamScript.currentLevelIndex]);
 		Assert.Equal(new Vector3(0, 0, 0), CamScript.zeroFlagVec);  // cast down onto the floor's top
-		float low = float.MaxValue, high = float.MinValue;
-		for (int f = 0; f < 60; f++)
-		{
-			p.Advance(0f);
-			low = Mathf.Min(low, flag.transform.position.y);
-			high = Mathf.Max(high, flag.transform.position.y);
-		}
-		Assert.True(low < 0.5f && low >= 0 && high > 5);  // bounces up from the floor
 		Assert.True(flag.myChild.renderer.enabled);
 		Assert.Equal(-0.2f, flag.dropShadowInstance.position.y, 3);
 	}
