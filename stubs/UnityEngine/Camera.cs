@@ -40,12 +40,6 @@ namespace UnityEngine
 		}
 
 		// Screen points are in pixels from the bottom left.
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-		}
-
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));

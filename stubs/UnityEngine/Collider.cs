@@ -7,7 +7,6 @@ namespace UnityEngine
 		public float staticFriction = 0.6f;
 		public float bounciness = 0f;
 
-		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
 

@@ -4,13 +4,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.log.WriteLine(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log("Warning: " + (message == null ? "Null" : message.ToString())); }
-		public static void LogError(object message) { Log("Error: " + (message == null ? "Null" : message.ToString())); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class Gizmos

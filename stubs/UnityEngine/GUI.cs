@@ -142,10 +142,7 @@ namespace UnityEngine
 		{
 			Drawn d = Record(kind, position);
 			if (content != null)
-			{
 				d.text = content.text ?? "";
-				if (content.image != null) d.texture = content.image.name;
-			}
 			d.style = style != null ? style.name : defaultStyle;
 		}
 

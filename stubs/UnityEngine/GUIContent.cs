@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, written for this project: GUIContent, the text, image and tooltip of a GUI element.
+// Stand-in for the Unity engine, written for this project: GUIContent, the text and tooltip of a GUI element.
 namespace UnityEngine
 {
 	public class GUIContent
@@ -6,12 +6,10 @@ namespace UnityEngine
 		string m_Text = "";
 		string m_Tooltip = "";
 
-		public GUIContent() { }
 		public GUIContent(string text) { m_Text = text; }
 		public GUIContent(string text, string tooltip) { m_Text = text; m_Tooltip = tooltip; }
 
-		public string text { get { return m_Text; } set { m_Text = value; } }
-		public string tooltip { get { return m_Tooltip; } set { m_Tooltip = value; } }
-		public Texture image { get; set; }
+		public string text { get { return m_Text; } }
+		public string tooltip { get { return m_Tooltip; } }
 	}
 }

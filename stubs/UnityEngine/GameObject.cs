@@ -14,7 +14,6 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -29,7 +28,6 @@ namespace UnityEngine
 		{
 			get { return activeSelfField && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		// Part of the running scene: not a prefab, not destroyed.
 		internal bool inScene { get { return !destroyed && !transform.root.gameObject.isAsset; } }
 
@@ -66,12 +64,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -79,7 +71,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		// Calls a message such as OnCollisionEnter on each live script of this object.
 		public void SendMessage(string methodName, object value)

@@ -45,8 +45,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keys.Contains(KeyNames.Of(key)); }
 		public static bool GetKey(string name) { return keys.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(KeyNames.Of(key)); }
-		public static bool GetKeyDown(string name) { return keysDown.Contains(name); }
-		public static bool anyKey { get { return keys.Count > 0 || buttons.Count > 0; } }
 
 		// Buttons are named "{button}button{pad}"; "{button}buttonAny" is that button on any pad.
 		public static bool GetButton(string name) { return Any(buttons, name); }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine, written for this project: Matrix4x4 (math).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Matrix4x4 : IEquatable<Matrix4x4>
+	public struct Matrix4x4
 	{
 		public float m00;
 		public float m10;
@@ -22,14 +21,6 @@ namespace UnityEngine
 		public float m13;
 		public float m23;
 		public float m33;
-
-		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-		{
-			m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-			m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-			m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-			m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-		}
 
 		public float this[int row, int column]
 		{
@@ -105,56 +96,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isIdentity
-		{
-			get { return this == identity; }
-		}
-
-		public Vector4 GetColumn(int index)
-		{
-			switch (index)
-			{
-			case 0: return new Vector4(m00, m10, m20, m30);
-			case 1: return new Vector4(m01, m11, m21, m31);
-			case 2: return new Vector4(m02, m12, m22, m32);
-			case 3: return new Vector4(m03, m13, m23, m33);
-			default: throw new IndexOutOfRangeException("Invalid column index!");
-			}
-		}
-
-		public Vector4 GetRow(int index)
-		{
-			switch (index)
-			{
-			case 0: return new Vector4(m00, m01, m02, m03);
-			case 1: return new Vector4(m10, m11, m12, m13);
-			case 2: return new Vector4(m20, m21, m22, m23);
-			case 3: return new Vector4(m30, m31, m32, m33);
-			default: throw new IndexOutOfRangeException("Invalid row index!");
-			}
-		}
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x;
-			this[1, index] = column.y;
-			this[2, index] = column.z;
-			this[3, index] = column.w;
-		}
-
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x;
-			this[index, 1] = row.y;
-			this[index, 2] = row.z;
-			this[index, 3] = row.w;
-		}
-
-		public Vector3 GetPosition()
-		{
-			return new Vector3(m03, m13, m23);
-		}
-
 		public Vector3 MultiplyPoint(Vector3 point)
 		{
 			Vector3 result;
@@ -212,40 +153,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-		{
-			Vector4 r;
-			r.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-			r.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-			r.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-			r.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-			return r;
-		}
-
-		public static Matrix4x4 Scale(Vector3 vector)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = vector.x;
-			m.m11 = vector.y;
-			m.m22 = vector.z;
-			m.m33 = 1f;
-			return m;
-		}
-
-		public static Matrix4x4 Translate(Vector3 vector)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = vector.x;
-			m.m13 = vector.y;
-			m.m23 = vector.z;
-			return m;
-		}
-
-		public static Matrix4x4 Rotate(Quaternion q)
-		{
-			return TRS(Vector3.zero, q, Vector3.one);
-		}
-
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			float x2 = q.x * 2f;
@@ -284,16 +191,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
-		}
-
-		public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-		{
-			return TRS(from, Quaternion.LookRotation(to - from, up), Vector3.one);
-		}
-
 		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
 			double f = 1.0 / Math.Tan(fov * (Math.PI / 180.0) * 0.5);
@@ -305,44 +202,6 @@ namespace UnityEngine
 			m.m23 = (float)(2.0 * zFar * zNear / depth);
 			m.m32 = -1f;
 			return m;
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public Matrix4x4 transpose
-		{
-			get { return Transpose(this); }
-		}
-
-		public static Matrix4x4 Transpose(Matrix4x4 m)
-		{
-			Matrix4x4 r;
-			r.m00 = m.m00; r.m01 = m.m10; r.m02 = m.m20; r.m03 = m.m30;
-			r.m10 = m.m01; r.m11 = m.m11; r.m12 = m.m21; r.m13 = m.m31;
-			r.m20 = m.m02; r.m21 = m.m12; r.m22 = m.m22; r.m23 = m.m32;
-			r.m30 = m.m03; r.m31 = m.m13; r.m32 = m.m23; r.m33 = m.m33;
-			return r;
-		}
-
-		public float determinant
-		{
-			get { return Determinant(this); }
-		}
-
-		public static float Determinant(Matrix4x4 m)
-		{
-			Cofactors(m, out double det);
-			return (float)det;
 		}
 
 		public Matrix4x4 inverse
@@ -412,72 +271,6 @@ namespace UnityEngine
 
 			det = a00 * c[0] + a01 * c[4] + a02 * c[8] + a03 * c[12];
 			return c;
-		}
-
-		public Quaternion rotation
-		{
-			get
-			{
-				double sx = Math.Sqrt((double)m00 * m00 + (double)m10 * m10 + (double)m20 * m20);
-				double sy = Math.Sqrt((double)m01 * m01 + (double)m11 * m11 + (double)m21 * m21);
-				double sz = Math.Sqrt((double)m02 * m02 + (double)m12 * m12 + (double)m22 * m22);
-				if (sx == 0.0 || sy == 0.0 || sz == 0.0)
-					return Quaternion.identity;
-				if (Determinant(this) < 0f)
-					sx = -sx;
-				return Quaternion.FromRotationMatrix(
-					m00 / sx, m01 / sy, m02 / sz,
-					m10 / sx, m11 / sy, m12 / sz,
-					m20 / sx, m21 / sy, m22 / sz);
-			}
-		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return lhs.GetColumn(0) == rhs.GetColumn(0)
-				&& lhs.GetColumn(1) == rhs.GetColumn(1)
-				&& lhs.GetColumn(2) == rhs.GetColumn(2)
-				&& lhs.GetColumn(3) == rhs.GetColumn(3);
-		}
-
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Matrix4x4))
-				return false;
-			return Equals((Matrix4x4)other);
-		}
-
-		public bool Equals(Matrix4x4 other)
-		{
-			return GetColumn(0).Equals(other.GetColumn(0))
-				&& GetColumn(1).Equals(other.GetColumn(1))
-				&& GetColumn(2).Equals(other.GetColumn(2))
-				&& GetColumn(3).Equals(other.GetColumn(3));
-		}
-
-		public override int GetHashCode()
-		{
-			return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-		}
-
-		public override string ToString()
-		{
-			return ToString("F5");
-		}
-
-		public string ToString(string format)
-		{
-			CultureInfo ci = CultureInfo.InvariantCulture;
-			return string.Format(ci, "{0}\t{1}\t{2}\t{3}\n{4}\t{5}\t{6}\t{7}\n{8}\t{9}\t{10}\t{11}\n{12}\t{13}\t{14}\t{15}\n",
-				m00.ToString(format, ci), m01.ToString(format, ci), m02.ToString(format, ci), m03.ToString(format, ci),
-				m10.ToString(format, ci), m11.ToString(format, ci), m12.ToString(format, ci), m13.ToString(format, ci),
-				m20.ToString(format, ci), m21.ToString(format, ci), m22.ToString(format, ci), m23.ToString(format, ci),
-				m30.ToString(format, ci), m31.ToString(format, ci), m32.ToString(format, ci), m33.ToString(format, ci));
 		}
 	}
 }

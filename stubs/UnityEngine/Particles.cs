@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class ParticleEmitter : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool emit { get; set; } = true;
 		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
 		public Vector3 worldVelocity { get; set; }

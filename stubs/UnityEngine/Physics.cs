@@ -7,22 +7,10 @@ namespace UnityEngine
 	{
 		internal Vector3 m_Point, m_Normal;
 		internal float m_Distance;
-		internal Collider m_Collider;
 
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public Collider collider { get { return m_Collider; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody body = rigidbody;
-				if (body != null) return body.transform;
-				return m_Collider != null ? m_Collider.transform : null;
-			}
-		}
+		public Vector3 point { get { return m_Point; } }
+		public Vector3 normal { get { return m_Normal; } }
+		public float distance { get { return m_Distance; } }
 	}
 
 	public struct ContactPoint
@@ -44,8 +32,6 @@ namespace UnityEngine
 
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public Rigidbody rigidbody { get { return m_Rigidbody; } }
-		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Rigidbody != null ? m_Rigidbody.transform : m_Collider.transform; } }
 		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 	}
@@ -109,11 +95,6 @@ namespace UnityEngine
 			foreach (Transform child in t.children) Gather(child, body, into);
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Raycast(origin, direction, out hitInfo, Mathf.Infinity, defaultLayers);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
 			return Raycast(origin, direction, out hitInfo, maxDistance, defaultLayers);
@@ -139,7 +120,6 @@ namespace UnityEngine
 				hitInfo.m_Distance = d;
 				hitInfo.m_Point = origin + dir * d;
 				hitInfo.m_Normal = n;
-				hitInfo.m_Collider = col;
 			}
 			return found;
 		}

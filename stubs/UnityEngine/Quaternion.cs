@@ -1,13 +1,10 @@
 // Stand-in for the Unity engine, written for this project: Quaternion (math).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Quaternion : IEquatable<Quaternion>
+	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -21,49 +18,12 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-				case 0: return x;
-				case 1: return y;
-				case 2: return z;
-				case 3: return w;
-				default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-				case 0: x = value; break;
-				case 1: y = value; break;
-				case 2: z = value; break;
-				case 3: w = value; break;
-				default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
-
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
 		public Vector3 eulerAngles
 		{
 			get { return ToEulerDegrees(this); }
-			set { this = Euler(value); }
 		}
-
-		public Quaternion normalized { get { return Normalize(this); } }
 
 		public static Quaternion Normalize(Quaternion q)
 		{
@@ -71,11 +31,6 @@ namespace UnityEngine
 			if (mag < Mathf.Epsilon)
 				return identity;
 			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
-		}
-
-		public void Normalize()
-		{
-			this = Normalize(this);
 		}
 
 		public static float Dot(Quaternion a, Quaternion b)
@@ -212,26 +167,6 @@ namespace UnityEngine
 			return new Quaternion((float)(ax * s), (float)(ay * s), (float)(az * s), (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			double qw = Math.Max(-1.0, Math.Min(1.0, (double)q.w));
-			double half = Math.Acos(qw);
-			double s = Math.Sin(half);
-			angle = (float)(half * 2.0 * (180.0 / Math.PI));
-			if (Math.Abs(s) < 1e-7)
-			{
-				axis = new Vector3(1f, 0f, 0f);
-				return;
-			}
-			axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
-		}
-
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			double fx = forward.x, fy = forward.y, fz = forward.z;
@@ -257,16 +192,6 @@ namespace UnityEngine
 				rx, vx, fx,
 				ry, vy, fy,
 				rz, vz, fz);
-		}
-
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up)
-		{
-			this = LookRotation(view, up);
 		}
 
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
@@ -301,96 +226,12 @@ namespace UnityEngine
 			return new Quaternion((float)(qx / n), (float)(qy / n), (float)(qz / n), (float)(qw / n));
 		}
 
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			this = FromToRotation(fromDirection, toDirection);
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
 			if (n < Mathf.Epsilon)
 				return identity;
 			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			double ax = a.x, ay = a.y, az = a.z, aw = a.w;
-			double bx = b.x, by = b.y, bz = b.z, bw = b.w;
-			double an = Math.Sqrt(ax * ax + ay * ay + az * az + aw * aw);
-			double bn = Math.Sqrt(bx * bx + by * by + bz * bz + bw * bw);
-			if (an < 1e-30 || bn < 1e-30)
-				return identity;
-			ax /= an; ay /= an; az /= an; aw /= an;
-			bx /= bn; by /= bn; bz /= bn; bw /= bn;
-			double d = ax * bx + ay * by + az * bz + aw * bw;
-			if (d < 0.0)
-			{
-				bx = -bx; by = -by; bz = -bz; bw = -bw;
-				d = -d;
-			}
-			double wa, wb;
-			if (d > 0.9999995)
-			{
-				wa = 1.0 - t;
-				wb = t;
-			}
-			else
-			{
-				double theta = Math.Acos(Math.Min(1.0, d));
-				double sinTheta = Math.Sin(theta);
-				wa = Math.Sin((1.0 - t) * theta) / sinTheta;
-				wb = Math.Sin(t * theta) / sinTheta;
-			}
-			double rx = ax * wa + bx * wb;
-			double ry = ay * wa + by * wb;
-			double rz = az * wa + bz * wb;
-			double rw = aw * wa + bw * wb;
-			double n = Math.Sqrt(rx * rx + ry * ry + rz * rz + rw * rw);
-			if (n < 1e-30)
-				return identity;
-			return new Quaternion((float)(rx / n), (float)(ry / n), (float)(rz / n), (float)(rw / n));
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
-		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float sign = Dot(a, b) < 0f ? -1f : 1f;
-			float wa = 1f - t;
-			float wb = t * sign;
-			Quaternion r = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			return Normalize(r);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			if (IsEqualUsingDot(dot))
-				return 0f;
-			return (float)(Math.Acos(dot) * 2.0 * (180.0 / Math.PI));
-		}
-
-		static bool IsEqualUsingDot(float dot)
-		{
-			return dot > 1f - kEpsilon;
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -421,47 +262,6 @@ namespace UnityEngine
 			result.y = (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z;
 			result.z = (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z;
 			return result;
-		}
-
-		public static bool operator ==(Quaternion lhs, Quaternion rhs)
-		{
-			return IsEqualUsingDot(Dot(lhs, rhs));
-		}
-
-		public static bool operator !=(Quaternion lhs, Quaternion rhs)
-		{
-			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion))
-				return false;
-			return Equals((Quaternion)other);
-		}
-
-		public bool Equals(Quaternion other)
-		{
-			return x == other.x && y == other.y && z == other.z && w == other.w;
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
-
-		public string ToString(string format)
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-				x.ToString(format, CultureInfo.InvariantCulture),
-				y.ToString(format, CultureInfo.InvariantCulture),
-				z.ToString(format, CultureInfo.InvariantCulture),
-				w.ToString(format, CultureInfo.InvariantCulture));
 		}
 	}
 }

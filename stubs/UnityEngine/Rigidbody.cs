@@ -23,7 +23,7 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
 		// In the body's unscaled local frame; by default the middle of its colliders.
 		public Vector3 centerOfMass

@@ -5,12 +5,11 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
 	{
-		const int desktopWidth = 1440, desktopHeight = 1080, refreshRate = 60;
+		const int desktopWidth = 1440, desktopHeight = 1080;
 		static int m_Width = desktopWidth, m_Height = desktopHeight;
 
 		public static int width { get { return m_Width; } }
@@ -24,8 +23,8 @@ namespace UnityEngine
 			get
 			{
 				return fullScreen
-					? new Resolution { width = m_Width, height = m_Height, refreshRate = refreshRate }
-					: new Resolution { width = desktopWidth, height = desktopHeight, refreshRate = refreshRate };
+					? new Resolution { width = m_Width, height = m_Height }
+					: new Resolution { width = desktopWidth, height = desktopHeight };
 			}
 		}
 

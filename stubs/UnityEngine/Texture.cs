@@ -4,9 +4,6 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		protected int m_Width, m_Height;
-
-		public int width { get { return m_Width; } }
-		public int height { get { return m_Height; } }
 	}
 
 	public class Texture2D : Texture
@@ -40,16 +37,6 @@ namespace UnityEngine
 			Paint();
 			m_Pixels[y * m_Width + x] = c;
 		}
-
-		// Rows from the bottom, left to right, as in Unity.
-		public void SetPixels(Color[] colors)
-		{
-			if (colors.Length < m_Width * m_Height) throw new System.ArgumentException("SetPixels: the array must hold width * height colours");
-			m_Pixels = new Color[m_Width * m_Height];
-			System.Array.Copy(colors, m_Pixels, m_Pixels.Length);
-		}
-
-		public void Apply() { }
 
 		// u, v in 0..1 across the texture; pixel centres at (i + 0.5) / size; repeats outside.
 		public Color GetPixelBilinear(float u, float v)

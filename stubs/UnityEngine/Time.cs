@@ -10,11 +10,9 @@ namespace UnityEngine
 
 		public static float time { get { return (float)(inFixedStep ? fixedTimeD : frameTime); } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-		public static float unscaledDeltaTime { get { return Engine.frameLength; } }
 		public static float fixedTime { get { return (float)fixedTimeD; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return (float)unscaledTime; } }
-		public static int frameCount { get { return Engine.frame; } }
 		public static float timeScale
 		{
 			get { return m_TimeScale; }

@@ -23,7 +23,6 @@ namespace UnityEngine
 				position = p; rotation = r;
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 
 		internal void SetParentRaw(Transform p)
 		{
@@ -33,8 +32,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		public Matrix4x4 localToWorldMatrix
@@ -64,9 +61,9 @@ namespace UnityEngine
 			get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
@@ -79,6 +76,5 @@ namespace UnityEngine
 			Vector3 d = target - position;
 			if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 	}
 }
