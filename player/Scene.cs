@@ -286,7 +286,7 @@ public static class Scene
 		go.AddComponent<Rigidbody>().mass = mass;
 		var sphere = go.AddComponent<SphereCollider>();
 		sphere.radius = 1.5f;
-		go.AddComponent<AudioSource>().clip = new AudioClip(name + "Crash", 1);
+		go.AddComponent<AudioSource>().clip = new AudioClip(name + "Crash");
 		go.AddComponent<ParticleSystem>();
 		KarScript k = go.AddComponent<KarScript>();
 		if (parts == null)
@@ -592,7 +592,7 @@ public static class Scene
 		if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
 		if (type == typeof(Material)) return new Material(shader) { name = name };
 		if (type == typeof(Shader)) return new Shader { name = name };
-		if (type == typeof(AudioClip)) return new AudioClip(name, name == "musicFile" ? 120 : 2);
+		if (type == typeof(AudioClip)) return new AudioClip(name);
 		return null;
 	}
 }

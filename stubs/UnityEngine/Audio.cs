@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		// The host's part: a named clip; its length in seconds is not kept.
-		public AudioClip(string name, float length) { this.name = name; }
+		// The host's part: a named clip.
+		public AudioClip(string name) { this.name = name; }
 	}
 
 	public class AudioSource : Behaviour
