@@ -20,12 +20,11 @@ public class BallScript : MonoBehaviour {
 			gameObject.SetActive(false);
 			return;
 		}
-		if (transform.position.y > 0) {
-			inPlay = true;
+		inPlay = transform.position.y > 0;
+		if (inPlay) {
 			CamScript.ballActive = isHeavy ? 5.0f : 1.0f;
 			checkGoals();
 		}
-		else inPlay = false;
 	}
 
 	/// <summary>

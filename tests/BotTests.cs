@@ -290,8 +290,6 @@ public class BotTests
 	public void ThePrototypeKarSettlesOnItsRaycastWheelsAndDrivesAndTurnsWithTheArrowKeys()
 	{
 		var p = Game.Start(prototype: true);
-		var screen = new System.IO.StringWriter();
-		p.output = screen;
 		KarScriptBackup kar = p.prototype;
 		GameObject go = kar.gameObject;
 		p.Advance(1.5f);
@@ -316,9 +314,9 @@ public class BotTests
 		Assert.Equal(0, kar.wheelSpeed);
 		// Its two labels and no menus.
 		Assert.Equal(new[] { "" + kar.friction, "" + kar.spinSpeed }, GUI.drawn.Select(d => d.text));
-		p.Type("print");
-		Assert.Contains("label [5,5 100x20] \"" + kar.friction + "\"", screen.ToString());
-		Assert.Contains("prototype " + go.transform.position, screen.ToString());
+		string screen = p.Screen();
+		Assert.Contains("label [5,5 100x20] \"" + kar.friction + "\"", screen);
+		Assert.Contains("prototype " + go.transform.position, screen);
 		Assert.Empty(Engine.errors);
 	}
 }
