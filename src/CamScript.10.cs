@@ -24,7 +24,7 @@ public partial class CamScript : MonoBehaviour
 			// Each scan sector is 22.5 degrees, so +2 and +14 (that is, -2) modulo 16 are the
 			// sectors 45 degrees to either side of the heading. An area above 160 means enough
 			// open ground, and a grass distance above 50 or 90 means the edge is not close.
-			if (BotArea[adjustedId, dir] > 160 && BotNearestGrass[adjustedId, (dir + 14) % 16] > 50)
+			if (BotArea[adjustedId, dir] > 160 && BotNearestGrass[adjustedId, dir] > 50)
 			{
 				yield return StartCoroutine(BotTapBoost(adjustedId));
 				yield break;
@@ -57,14 +57,14 @@ public partial class CamScript : MonoBehaviour
 		{
 			Vector3 relPos = kars[BotStates[adjustedId].myId].rigidbody.transform.position - kars[threatId].rigidbody.position;
 			Vector3 transformDir = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(relPos);
-			// Pick the side from the threat's relative x, but flip it when the sector on that side
-			// is cramped (area below 160 or grass below 90), so the bot never sidesteps toward the
-			// edge it has just rejected.
-			if (relPos.x > 0)
+			// Pick the side from the threat's x in the kar's own frame, but flip it when the sector
+			// on that side is cramped (area below 160 or grass below 90), so the bot never sidesteps
+			// toward the edge it has just rejected.
+			if (transformDir.x > 0)
 			{
 				if (BotArea[adjustedId, (dir + 14) % 16] < 160 || BotNearestGrass[adjustedId, (dir + 14) % 16] < 90)
 				{
-					relPos.x = -relPos.x;
+					transformDir.x = -transformDir.x;
 				}
 
 			}
@@ -72,11 +72,11 @@ public partial class CamScript : MonoBehaviour
 			{
 				if (BotArea[adjustedId, (dir + 2) % 16] < 160 || BotNearestGrass[adjustedId, (dir + 2) % 16] < 90)
 				{
-					relPos.x = -relPos.x;
+					transformDir.x = -transformDir.x;
 				}
 			}
 
-			if (relPos.x > 0)
+			if (transformDir.x > 0)
 			{
 				KarInput.botInputs[adjustedId, 2] = 1;
 				KarInput.botInputs[adjustedId, 3] = 0;
@@ -120,7 +120,8 @@ public partial class CamScript : MonoBehaviour
 		{
 			// tempVec is a shared field, refreshed every step before it is measured against the
 			// stop distance.
-			tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
+			if (BotStates[adjustedId].targetId >= 0)
+				tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
 			// Steer sign is fixed once, from which side the target point lies on at the start.
 			transformDir = Mathf.Sign(kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).x);
 			while (BotStates[adjustedId].targetId >= 0 && tempVec.magnitude > stopThreshold)
@@ -134,7 +135,8 @@ public partial class CamScript : MonoBehaviour
 				KarInput.botInputs[adjustedId, 2] = Mathf.Max(KarInput.botInputs[adjustedId, 2], 0);
 				KarInput.botInputs[adjustedId, 3] = Mathf.Max(KarInput.botInputs[adjustedId, 3], 0);
 				yield return new WaitForFixedUpdate();
-				tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
+				if (BotStates[adjustedId].targetId >= 0)
+					tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
 			}
 			KarInput.botInputs[adjustedId, 0] = 0;
 			KarInput.botInputs[adjustedId, 1] = 1;

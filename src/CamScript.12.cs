@@ -341,6 +341,7 @@ public partial class CamScript : MonoBehaviour
                         switch (BotStates[bot].targetId)
                         {
                             case -2:
+                            case -6:
                                 targDist = (kars[id].transform.position - BotStates[bot].targetVec).magnitude;
                                 // From here on, targetVec.y holds the distance to the target
                                 // rather than a height. The trigger and boost checks below read

@@ -85,9 +85,8 @@ public partial class CamScript : MonoBehaviour
                         {
                             // Sector offsets are taken mod 16 over the scanned table: +2 is two
                             // sectors one way, and +14 is two sectors the other way (16 - 2). The
-                            // area test uses the current sector, while the grass test uses sector
-                            // +14.
-                            if (self.BotArea[adjustedId, dirIndex] > 160f && self.BotNearestGrass[adjustedId, (dirIndex + 14) % 16] > 50f)
+                            // area and grass tests ahead both use the current sector.
+                            if (self.BotArea[adjustedId, dirIndex] > 160f && self.BotNearestGrass[adjustedId, dirIndex] > 50f)
                             {
                                 // Goes to state 2, which has no case, so after the boost the
                                 // coroutine ends without the 60-update loop.
@@ -115,25 +114,25 @@ public partial class CamScript : MonoBehaviour
                             // but never read in this method.
                             noEscapeRoute = true;
                         }
-                        // Sideways fallback. It uses the world-space x of the away vector;
-                        // localAwayVec is computed but does not feed the decision.
+                        // Sideways fallback. It uses the x of the away vector in the kar's own
+                        // frame.
                         awayVec = CamScript.kars[self.BotStates[adjustedId].myId].rigidbody.transform.position - CamScript.kars[threatId].rigidbody.position;
                         localAwayVec = CamScript.kars[self.BotStates[adjustedId].myId].transform.InverseTransformDirection(awayVec);
                         // If the side the away vector points to lacks enough area (under 160) or
                         // grass clearance (under 90), x is negated so the bot steers to the other
                         // side. The other side is not rechecked.
-                        if (awayVec.x > 0)
+                        if (localAwayVec.x > 0)
                         {
                             if (self.BotArea[adjustedId, (dirIndex + 14) % 16] < 160f || !(self.BotNearestGrass[adjustedId, (dirIndex + 14) % 16] >= 90f))
                             {
-                                awayVec.x = -awayVec.x;
+                                localAwayVec.x = -localAwayVec.x;
                             }
                         }
                         else if (self.BotArea[adjustedId, (dirIndex + 2) % 16] < 160f || !(self.BotNearestGrass[adjustedId, (dirIndex + 2) % 16] >= 90f))
                         {
-                            awayVec.x = -awayVec.x;
+                            localAwayVec.x = -localAwayVec.x;
                         }
-                        if (awayVec.x > 0)
+                        if (localAwayVec.x > 0)
                         {
                             KarInput.botInputs[adjustedId, 2] = 1f;
                             KarInput.botInputs[adjustedId, 3] = 0;

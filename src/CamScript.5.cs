@@ -2385,14 +2385,14 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 							UnityEngine.GUI.backgroundColor = col;
 						}
 						
-						// Spreads the boxes across 1920. With 2 boxes: 1920 * 0.5 / 2.5 - 45 = 339
-						// and 1920 * 1.5 / 2.5 - 45 = 1107.
-						float placement = 1920 * (i + 0.5f) / (start + 0.5f) - 45;
+						// Centres the boxes at even spacing, as the round row does. With 2 boxes:
+						// 1920 * 1 / 3 - 90 = 550 and 1920 * 2 / 3 - 90 = 1190.
+						float placement = 1920 * (i + 1.0f) / (start + 1.0f) - 90;
 						
-						// The box style follows orderIncrement, which is the slot number.
-						if (orderIncrement < 4)
+						// The box style follows the kar index: keyboard, gamepad or bot.
+						if (targetIndices [orderIncrement] < 4)
 							UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxA]);
-						else if (orderIncrement < 12)
+						else if (targetIndices [orderIncrement] < 12)
 							UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxB]);
 						else
 							UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxC]);
@@ -2474,9 +2474,9 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 					// = 390, then 870 and 1350.
 					float placement = 1920 * (i + 1.0f) / (start + 1.0f) - 90;
 					
-					if (orderIncrement < 4)
+					if (targetIndices [orderIncrement] < 4)
 						UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxA]);
-					else if (orderIncrement < 12)
+					else if (targetIndices [orderIncrement] < 12)
 						UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxB]);
 					else
 						UnityEngine.GUI.Box (new UnityEngine.Rect (placement, height, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.ScoreBoxC]);

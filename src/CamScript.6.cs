@@ -246,7 +246,9 @@ public partial class CamScript : MonoBehaviour {
                             ++k;
                             if (kars[j].showScore && !kars[j].teamChill && !kars[j].gameObject.activeSelf)
                                 ++numSkipped;
-                            break;
+                            if (k > kars.Length * kars.Length) {
+                                break;
+                            }
                         }
                         if (k > kars.Length * kars.Length) {
                             break;

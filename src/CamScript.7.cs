@@ -176,6 +176,7 @@ public partial class CamScript : MonoBehaviour
 			winnerId = targetIndices[k];
 			roundOver = true;
 			StartCoroutine(postGameToResults());
+			break;
 		    }
 		    if (targetIndices[k] < 12 && kars[targetIndices[k]].score > gambleLossValue) {
 			l++;

@@ -458,6 +458,7 @@ public partial class CamScript : MonoBehaviour
 									switch( BotStates[adjustedId].targetId )
 									{
 									case -2:
+									case -6:
 										//Call the flag target.
 										targDist = (kars[(int)myId].transform.position - BotStates[adjustedId].targetVec).magnitude;
 										// The y of targetVec is reused to hold distance to the

@@ -25,7 +25,7 @@ public class DelayedDingScript : MonoBehaviour {
 				if(CamScript.kars[i].colourChoice == CamScript.kars[index].colourChoice)
 					if(CamScript.kars[i].lives > minLife)
 						CamScript.kars[i].lives = Mathf.Max(0, CamScript.kars[i].lives + deltaScore);
-					else if(i == index) yield break;
+					else if(i == index) { Destroy(gameObject); yield break; }
 			// After this, minLife is the larger of that count and kar index's new lives, and every
 			// kart of the colour is later set to that score.
 			minLife = Mathf.Max(minLife, CamScript.kars[index].lives);

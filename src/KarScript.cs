@@ -197,6 +197,7 @@ public class KarScript : MonoBehaviour
 		dustEmitter.enabled = true;
 		dustEmitter.maxEmission = 0;
 		dustEmitter.minEmission = 0;
+		DontDestroyOnLoad(dustEmitter);
 
 		// The round stamp lets Update detect a new round. Update then resets heat, the hill flag,
 		// dust and colours.

@@ -167,7 +167,7 @@ public class KarScriptBackup : MonoBehaviour
 				num4 *= Mathf.Pow(wheelLengths[i], suspensionCurve) * suspensionPressureStrength;
 				// The suspension only ever pushes; a zero or negative result is dropped rather
 				// than pulling the body down.
-				if (!(num4 <= 0f))
+				if (num4 > 0f)
 				{
 					ApplyPointVelocity(rigidbody, hitPositions[i], up * num4);
 				}

@@ -318,10 +318,9 @@ public class NavTri
 				{
 					continue;
 				}
-				// On re-open, heat is left out of the cost, unlike the first visit.
 				vectorResult = midPoint(vertices[i], vertices[(i != 2) ? (i + 1) : 0]);
 				dx = (vectorResult - target).magnitude;
-				dy = cost + (vectorResult - parentPortal).magnitude;
+				dy = cost + (vectorResult - parentPortal).magnitude * heat;
 				if (!(allTris[neighbours[i]].heuristic + allTris[neighbours[i]].cost <= dx + dy))
 				{
 					allTris[neighbours[i]].parent = index;

@@ -120,6 +120,34 @@ public class BotTests
 		Assert.True(gripping);
 	}
 
+	[Fact]
+	public void ADodgingBotBoostsAheadOnlyWithoutGrassThereAndSidestepsByTheThreatsSideInItsOwnFrame()
+	{
+		var p = Game.Start();
+		p.Type(Klassic + TwoBots + Play);
+		Countdown(p);
+		CamScript cam = p.cam;
+		// Kar 12 faces +x (sector 4), so its left is +z; all round is open, with grass 30 m ahead.
+		Kar(12).transform.rotation = Quaternion.Euler(0, 90, 0);
+		Kar(12).transform.position = new Vector3(0, 1.5f, 0);
+		void Scan(float grassAhead)
+		{
+			for (int s = 0; s < 16; s++) { cam.BotArea[0, s] = 200; cam.BotNearestGrass[0, s] = s == 4 ? grassAhead : 100; }
+		}
+		// Threat behind: no boost toward the grass; the bot turns right into the open sector.
+		Kar(13).transform.position = new Vector3(-10, 1.5f, 0);
+		Scan(30);
+		cam.StartCoroutine(cam.BotDodgeThreat(0, 13));
+		Assert.Equal(0f, KarInput.botInputs[0, (int)Inputs.BOOSTCHARGE]);
+		Assert.Equal(1f, KarInput.botInputs[0, (int)Inputs.TURNRIGHT]);
+		// Threat ahead on the left, at a world x above the kar's: the side is the one in its frame.
+		Kar(13).transform.position = new Vector3(5, 1.5f, 10);
+		Scan(100);
+		cam.StartCoroutine(cam.BotDodgeThreat(0, 13));
+		Assert.Equal(1f, KarInput.botInputs[0, (int)Inputs.TURNLEFT]);
+		Assert.Equal(0f, KarInput.botInputs[0, (int)Inputs.TURNRIGHT]);
+	}
+
 	// Heat scores at heatGoalPos, chill at chillGoalPos: heat bots attack +x (their side is -x).
 	static void Goals()
 	{
@@ -158,6 +186,13 @@ public class BotTests
 		Assert.All(linedUp, Assert.True);
 		// At least 15 m nearer heat's goal; usually it is driven most of the way there.
 		Assert.True(Flat(CamScript.heatGoalPos - CamScript.ballInstance.transform.position).magnitude < start - 15);
+
+		// A bot past the ball in the half it attacks heads back toward its own end.
+		CamScript.ballInstance.transform.position = new Vector3(20, 3, 30);
+		Kar(12).transform.position = new Vector3(40, 1.5f, -30);
+		int backing = 0;
+		Frames(p, 1, () => backing += p.cam.BotStates[0].targetId == -6 && Flat(p.cam.BotStates[0].targetVec) == Flat(CamScript.chillGoalPos) ? 1 : 0);
+		Assert.True(backing > 30);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -317,6 +352,14 @@ public class BotTests
 		string screen = p.Screen();
 		Assert.Contains("label [5,5 100x20] \"" + kar.friction + "\"", screen);
 		Assert.Contains("prototype " + go.transform.position, screen);
+
+		// A wheel leaving the ground with a negative damping base and a fractional curve pushes
+		// nothing.
+		kar.minPressureFactor = -1;
+		kar.dampingCurve = 0.5f;
+		go.rigidbody.velocity = new Vector3(0, 3, 0);
+		p.Advance(0.1f);
+		Assert.False(float.IsNaN(go.rigidbody.velocity.y) || float.IsNaN(go.transform.position.y));
 		Assert.Empty(Engine.errors);
 	}
 }

@@ -178,6 +178,17 @@ public class GambleTests
 	}
 
 	[Fact]
+	public void WhenTwoKarsReachTheWinValueTogetherTheFirstWinsAlone()
+	{
+		Player p = Gamble(2);
+		CamScript.kars[0].score = CamScript.kars[1].score = 20;
+		p.Until(() => CamScript.mainMenu == MenuState.Victory, 10);
+		Assert.Equal(0, CamScript.winnerId);
+		Assert.Equal(0, CamScript.kars[1].roundsWon);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
 	public void TheLastHumanAboveTheLossValueWinsTheMatchFromSlot9()
 	{
 		Player p = Gamble(9);

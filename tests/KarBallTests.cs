@@ -62,7 +62,7 @@ public class KarBallTests
 		p.Type(KarBall + "click 608 40\nadvance 1\nclick 1278 40\nadvance 8");  // keyboard 1 (heat, idle) and a bot
 		Assert.Equal("Bottleneck(Clone)", p.cam.thisLevel.name);
 		BallScript ball = CamScript.ballInstance;
-		ball.transform.position = new Vector3(-0.5f, 3, -17);  // beside the end of the lower middle wall
+		ball.transform.position = new Vector3(-0.5f, 3, 17);  // beside the end of the upper middle wall
 		ball.rigidbody.velocity = Vector3.zero;
 		p.Until(() => CamScript.chillScore == 1, 40);
 		Assert.Equal(0, CamScript.heatScore);

@@ -112,6 +112,10 @@ public class NavTriTests
 		AssertPath(3, 3, 3, 11);
 		Path(0, 1, 10, 1, 12, 3);
 		AssertPath(11, 3);
+		// Through grass (heat 3) the way round tri 2 costs more, so tri 1 keeps its first parent.
+		NavTri.allTris[2].heat = 3f;
+		Path(0, 1, 2, 1, 2, 13);
+		AssertPath(11, 3);
 	}
 
 	[Fact]
