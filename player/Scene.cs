@@ -4,8 +4,9 @@
 // renderers, each named after the field or object that holds it.
 //
 // Scale: the scripts' own distances (a respawn needs a spawn point more than 40 from every kar,
-// CamScript.8.cs; bots look for 160 of open ground) ask for more room than a 50 m level gives, so
-// the floors are 120 m square (160 x 100 for KarBall, 200 for Overgrowth) and kars are 3 m.
+// CamScript.WinnerAndFixedUpdate.cs; bots look for 160 of open ground) ask for more room than a
+// 50 m level gives, so the floors are 120 m square (160 x 100 for KarBall, 200 for Overgrowth) and
+// kars are 3 m.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -257,8 +258,9 @@ public static class Scene
 		cam.karSmall = Kar(cam.kar, "karSmall", KartWeight.Small, 0.85f, 0.8f, 0.9f, 28, 0.11f, -0.8f, 0.75f);
 		cam.karBig = Kar(cam.kar, "karBig", KartWeight.Large, 1.2f, 1.3f, 0.7f, 32, 0.09f, -1.1f, 1.25f);
 
-		// The battle ball is the heavy one: its respawn clears the kar it marked (CamScript.8.cs), and
-		// it sets off no weak spot (KarScript.OnCollisionEnter); the KarBall ball is light.
+		// The battle ball is the heavy one: its respawn clears the kar it marked
+		// (CamScript.WinnerAndFixedUpdate.cs), and it sets off no weak spot
+		// (KarScript.OnCollisionEnter); the KarBall ball is light.
 		cam.ball = Ball("ball", false, 3, 0.5f);
 		cam.battleBall = Ball("battleBall", true, 2, 3);
 		cam.flag = Shape("flag", new Vector3(1, 4, 2));

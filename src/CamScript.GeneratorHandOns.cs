@@ -1,43 +1,44 @@
 using UnityEngine;
 using System.Collections;
 
-// The rest of the four partial Boo generator classes of CamScript.11.cs and CamScript.13.cs.
+// The rest of the four partial Boo generator classes of CamScript.MenuAndRoundGenerators.cs and
+// CamScript.BotGenerators.cs.
 // Each missing GetEnumerator or MoveNext hands on to the C# coroutine the class repeats.
 public partial class CamScript : MonoBehaviour
 {
-	internal sealed partial class h
+	internal sealed partial class DrawTopGenerator
 	{
-		internal int cn;
-		internal CamScript co;
+		internal int blank;
+		internal CamScript self;
 
 		// Hands on to drawTop: steps its IEnumerator and yields what it yields.
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
 		{
-			IEnumerator inner = co.drawTop(cn);
+			IEnumerator inner = self.drawTop(blank);
 			while (inner.MoveNext())
 				yield return inner.Current;
 		}
 
-		internal sealed partial class o
+		internal sealed partial class DrawTopEnumerator
 		{
-			internal int cp;
-			internal CamScript cq;
+			internal int blank;
+			internal CamScript self;
 		}
 	}
 
-	internal sealed partial class aj
+	internal sealed partial class BotAIGenerator
 	{
-		internal sealed partial class ak
+		internal sealed partial class BotAIEnumerator
 		{
-			internal IEnumerator dv;
+			internal IEnumerator inner;
 
 			// Hands on to BotAI: steps its IEnumerator and yields what it yields.
 			public override bool MoveNext()
 			{
-				if (dv == null)
-					dv = du.BotAI(dt);
-				if (_state != 1 && dv.MoveNext())
-					return Yield(2, (YieldInstruction)dv.Current);
+				if (inner == null)
+					inner = self.BotAI(myId);
+				if (_state != 1 && inner.MoveNext())
+					return Yield(2, (YieldInstruction)inner.Current);
 				YieldDefault(1);
 				return false;
 			}

@@ -3,9 +3,9 @@ using System.Collections;
 
 public partial class CamScript : MonoBehaviour
 {
-	internal sealed partial class h : Boo.Lang.GenericGenerator<object>
+	internal sealed partial class DrawTopGenerator : Boo.Lang.GenericGenerator<object>
 	{
-		internal sealed partial class o : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
+		internal sealed partial class DrawTopEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -19,140 +19,140 @@ public partial class CamScript : MonoBehaviour
 					CamScript.heatRoundsWon = 0;
 					CamScript.chillRoundsWon = 0;
 					CamScript.heatScore = CamScript.chillScore = 0;
-					for (cq.i = 0; cq.i < 24; cq.i = cq.i + 1)
+					for (self.i = 0; self.i < 24; self.i = self.i + 1)
 					{
-						CamScript.kars[cq.i].roundsWon = 0;
-						CamScript.kars[cq.i].score = 0;
+						CamScript.kars[self.i].roundsWon = 0;
+						CamScript.kars[self.i].score = 0;
 					}
-					if ((Object)(cq.thisLevel) != (Object)(null))
-						Object.Destroy((Object)(cq.thisLevel));
-					cq.thisLevel = (GameObject)Object.Instantiate(cq.levels[CamScript.currentLevelIndex], Vector3.zero, Quaternion.identity);
+					if ((Object)(self.thisLevel) != (Object)(null))
+						Object.Destroy((Object)(self.thisLevel));
+					self.thisLevel = (GameObject)Object.Instantiate(self.levels[CamScript.currentLevelIndex], Vector3.zero, Quaternion.identity);
 					if (CamScript.currentLevelIndex == 0)
-						cq.levelRenderer[CamScript.currentLevelIndex] = cq.thisLevel.renderer;
+						self.levelRenderer[CamScript.currentLevelIndex] = self.thisLevel.renderer;
 					return YieldDefault(4);
 				case 4:
 					Time.timeScale = 1f;
 					if (CamScript.gameMode == 3)
 					{
 						CamScript.mainMenu = MenuState.Gambling;
-						cq.StartCoroutine_Auto(cq.giveRandomAnte());
+						self.StartCoroutine_Auto(self.giveRandomAnte());
 					}
 					else
 					{
 						CamScript.mainMenu = MenuState.Playing;
-						cq.rumbleSource.Play();
+						self.rumbleSource.Play();
 					}
-					cq.initialiseKars();
+					self.initialiseKars();
 					return false;
 				}
 
-				cq.swapMat = GUI.matrix;
-				GUI.matrix = Matrix4x4.TRS(new Vector3(cq.offsetVec.x, 0f, cq.offsetVec.z), Quaternion.identity, cq.scale);
-				GUI.DrawTexture(new Rect(0f, 0f, 1440f, 125f), cq.topTex);
-				if ((!cq.isDemo && cq.GUIButton(new Rect(50f, 0f, 224f, 80f), new GUIContent("< back", "Change game mode, change settings, or just enjoy that lovely title screen."))) || (cq.isDemo && cq.GUIButton(new Rect(50f, 0f, 268f, 80f), new GUIContent("< back", "Change game mode, find out more about KarBOOM, change settings, or just enjoy that lovely title screen."))))
+				self.swapMat = GUI.matrix;
+				GUI.matrix = Matrix4x4.TRS(new Vector3(self.offsetVec.x, 0f, self.offsetVec.z), Quaternion.identity, self.scale);
+				GUI.DrawTexture(new Rect(0f, 0f, 1440f, 125f), self.topTex);
+				if ((!self.isDemo && self.GUIButton(new Rect(50f, 0f, 224f, 80f), new GUIContent("< back", "Change game mode, change settings, or just enjoy that lovely title screen."))) || (self.isDemo && self.GUIButton(new Rect(50f, 0f, 268f, 80f), new GUIContent("< back", "Change game mode, find out more about KarBOOM, change settings, or just enjoy that lovely title screen."))))
 					CamScript.mainMenu = MenuState.MainMenu;
-				if (!cq.isDemo)
+				if (!self.isDemo)
 				{
-					if (cp == 0)
-						GUI.Label(new Rect(274f, 0f, 223f, 80f), "stage", cq.mainSkin.customStyles[19]);
-					else if (cq.GUIButton(new Rect(274f, 0f, 223f, 80f), new GUIContent("stage", "Where do you want to play?")))
+					if (blank == 0)
+						GUI.Label(new Rect(274f, 0f, 223f, 80f), "stage", self.mainSkin.customStyles[19]);
+					else if (self.GUIButton(new Rect(274f, 0f, 223f, 80f), new GUIContent("stage", "Where do you want to play?")))
 						CamScript.mainMenu = MenuState.LevelSelect;
 				}
-				if (cp == 2)
+				if (blank == 2)
 				{
-					if (!cq.isDemo)
-						GUI.Label(new Rect(497f, 0f, 223f, 80f), "players", cq.mainSkin.customStyles[19]);
+					if (!self.isDemo)
+						GUI.Label(new Rect(497f, 0f, 223f, 80f), "players", self.mainSkin.customStyles[19]);
 					else
-						GUI.Label(new Rect(318f, 0f, 268f, 80f), "players", cq.mainSkin.customStyles[19]);
+						GUI.Label(new Rect(318f, 0f, 268f, 80f), "players", self.mainSkin.customStyles[19]);
 				}
-				else if ((!cq.isDemo && cq.GUIButton(new Rect(497f, 0f, 223f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))) || (cq.isDemo && cq.GUIButton(new Rect(318f, 0f, 268f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))))
+				else if ((!self.isDemo && self.GUIButton(new Rect(497f, 0f, 223f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))) || (self.isDemo && self.GUIButton(new Rect(318f, 0f, 268f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))))
 					CamScript.mainMenu = MenuState.PlayerSelect;
-				if (cp == 1)
+				if (blank == 1)
 				{
-					if (!cq.isDemo)
-						GUI.Label(new Rect(720f, 0f, 223f, 80f), "rules", cq.mainSkin.customStyles[19]);
+					if (!self.isDemo)
+						GUI.Label(new Rect(720f, 0f, 223f, 80f), "rules", self.mainSkin.customStyles[19]);
 					else
-						GUI.Label(new Rect(586f, 0f, 268f, 80f), "rules", cq.mainSkin.customStyles[19]);
+						GUI.Label(new Rect(586f, 0f, 268f, 80f), "rules", self.mainSkin.customStyles[19]);
 				}
-				else if ((!cq.isDemo && cq.GUIButton(new Rect(720f, 0f, 223f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))) || (cq.isDemo && cq.GUIButton(new Rect(586f, 0f, 268f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))))
+				else if ((!self.isDemo && self.GUIButton(new Rect(720f, 0f, 223f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))) || (self.isDemo && self.GUIButton(new Rect(586f, 0f, 268f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))))
 					CamScript.mainMenu = MenuState.Rules;
-				if (cp == 3)
+				if (blank == 3)
 				{
-					if (!cq.isDemo)
-						GUI.Label(new Rect(943f, 0f, 223f, 80f), "mutators", cq.mainSkin.customStyles[19]);
+					if (!self.isDemo)
+						GUI.Label(new Rect(943f, 0f, 223f, 80f), "mutators", self.mainSkin.customStyles[19]);
 					else
-						GUI.Label(new Rect(854f, 0f, 268f, 80f), "mutators", cq.mainSkin.customStyles[19]);
+						GUI.Label(new Rect(854f, 0f, 268f, 80f), "mutators", self.mainSkin.customStyles[19]);
 				}
-				else if ((!cq.isDemo && cq.GUIButton(new Rect(943f, 0f, 223f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))) || (cq.isDemo && cq.GUIButton(new Rect(854f, 0f, 268f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))))
+				else if ((!self.isDemo && self.GUIButton(new Rect(943f, 0f, 223f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))) || (self.isDemo && self.GUIButton(new Rect(854f, 0f, 268f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))))
 					CamScript.mainMenu = MenuState.MutatorSelect;
 				if (CamScript.gameMode == 3)
 				{
-					cq.j = 0;
-					cq.k = 0;
-					cq.l = 0;
-					for (cq.i = 0; cq.i < 12; cq.i = cq.i + 1)
+					self.j = 0;
+					self.k = 0;
+					self.l = 0;
+					for (self.i = 0; self.i < 12; self.i = self.i + 1)
 					{
-						if (CamScript.targetIndices[cq.i] >= 0)
+						if (CamScript.targetIndices[self.i] >= 0)
 						{
-							cq.k = cq.k + 1;
-							if (CamScript.targetIndices[cq.i] < 12)
-								cq.j = cq.j + 1;
+							self.k = self.k + 1;
+							if (CamScript.targetIndices[self.i] < 12)
+								self.j = self.j + 1;
 						}
 					}
 				}
 				else
 				{
-					cq.j = 12;
-					cq.l = 12;
-					cq.k = 0;
-					for (cq.i = 0; cq.i < 12; cq.i = cq.i + 1)
+					self.j = 12;
+					self.l = 12;
+					self.k = 0;
+					for (self.i = 0; self.i < 12; self.i = self.i + 1)
 					{
-						if (CamScript.targetIndices[cq.i] >= 0)
-							cq.k = cq.k + 1;
+						if (CamScript.targetIndices[self.i] >= 0)
+							self.k = self.k + 1;
 					}
 				}
-				string playTip = (CamScript.gameMode == 3 && cq.teamsPlaying) ? "Gamble can't be played in teams - change your kar's colour to change teams." : cq.j >= 2 ? cq.k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play." : "Two or more human players required for Gamble.";
-				bool playPressed = (!cq.isDemo && cq.GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", playTip))) || (cq.isDemo && cq.GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", playTip)));
+				string playTip = (CamScript.gameMode == 3 && self.teamsPlaying) ? "Gamble can't be played in teams - change your kar's colour to change teams." : self.j >= 2 ? self.k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play." : "Two or more human players required for Gamble.";
+				bool playPressed = (!self.isDemo && self.GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", playTip))) || (self.isDemo && self.GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", playTip)));
 				if (!playPressed)
 				{
-					GUI.matrix = cq.swapMat;
+					GUI.matrix = self.swapMat;
 					YieldDefault(1);
 					return false;
 				}
-				if ((CamScript.gameMode == 3 && cq.teamsPlaying) || cq.k < 2 || cq.j < 2)
+				if ((CamScript.gameMode == 3 && self.teamsPlaying) || self.k < 2 || self.j < 2)
 				{
-					GUI.matrix = cq.swapMat;
+					GUI.matrix = self.swapMat;
 					return false;
 				}
 				CamScript.mainMenu = MenuState.Loading;
-				GUI.matrix = cq.swapMat;
+				GUI.matrix = self.swapMat;
 				return YieldDefault(2);
 			}
 		}
 	}
 
 	[System.Serializable]
-	internal sealed class q : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed class GambleTargetScoresGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
 		internal CamScript owner;
 
-		public q(CamScript self_)
+		public GambleTargetScoresGenerator(CamScript self_)
 		{
 			owner = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new s(owner);
+			return new GambleTargetScoresEnumerator(owner);
 		}
 
 		[System.Serializable]
-		internal sealed class s : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+		internal sealed class GambleTargetScoresEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
 		{
 			internal float stepDelay;
 			internal CamScript owner;
 
-			public s(CamScript self_)
+			public GambleTargetScoresEnumerator(CamScript self_)
 			{
 				owner = self_;
 			}
@@ -225,26 +225,26 @@ public partial class CamScript : MonoBehaviour
 	}
 
 	[System.Serializable]
-	internal sealed class ac : Boo.Lang.GenericGenerator<Coroutine>
+	internal sealed class RespawnAllKarsGenerator : Boo.Lang.GenericGenerator<Coroutine>
 	{
 		internal CamScript owner;
 
-		public ac(CamScript self_)
+		public RespawnAllKarsGenerator(CamScript self_)
 		{
 			owner = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new ae(owner);
+			return new RespawnAllKarsEnumerator(owner);
 		}
 
 		[System.Serializable]
-		internal sealed class ae : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class RespawnAllKarsEnumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal CamScript owner;
 
-			public ae(CamScript self_)
+			public RespawnAllKarsEnumerator(CamScript self_)
 			{
 				owner = self_;
 			}
@@ -288,26 +288,26 @@ public partial class CamScript : MonoBehaviour
 	}
 
 	[System.Serializable]
-	internal sealed class ah : Boo.Lang.GenericGenerator<Coroutine>
+	internal sealed class PostGameToResultsGenerator : Boo.Lang.GenericGenerator<Coroutine>
 	{
 		internal CamScript owner;
 
-		public ah(CamScript self_)
+		public PostGameToResultsGenerator(CamScript self_)
 		{
 			owner = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator()
 		{
-			return new ai(owner);
+			return new PostGameToResultsEnumerator(owner);
 		}
 
 		[System.Serializable]
-		internal sealed class ai : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
+		internal sealed class PostGameToResultsEnumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, IEnumerator
 		{
 			internal CamScript owner;
 
-			public ai(CamScript self_)
+			public PostGameToResultsEnumerator(CamScript self_)
 			{
 				owner = self_;
 			}
@@ -487,43 +487,32 @@ public partial class CamScript : MonoBehaviour
 	}
 
 	[System.Serializable]
-	internal sealed partial class aj : Boo.Lang.GenericGenerator<YieldInstruction>
+	internal sealed partial class BotAIGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
 	{
-		internal PlayerKey df;
-		internal CamScript dg;
+		internal PlayerKey myId;
+		internal CamScript self;
 
-		public aj(PlayerKey myId, CamScript self_)
+		public BotAIGenerator(PlayerKey myId, CamScript self_)
 		{
-			df = myId;
-			dg = self_;
+			this.myId = myId;
+			self = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<YieldInstruction> GetEnumerator()
 		{
-			return new ak(df, dg);
+			return new BotAIEnumerator(myId, self);
 		}
 
 		[System.Serializable]
-		internal sealed partial class ak : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+		internal sealed partial class BotAIEnumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
 		{
-			internal int dh;
-			internal int di;
-			internal int dj;
-			internal float dk;
-			internal int dl;
-			internal int dm;
-			internal int dn;
-			internal int dp;
-			internal float dq;
-			internal float dr;
-			internal float ds;
-			internal PlayerKey dt;
-			internal CamScript du;
+			internal PlayerKey myId;
+			internal CamScript self;
 
-			public ak(PlayerKey myId, CamScript self_)
+			public BotAIEnumerator(PlayerKey myId, CamScript self_)
 			{
-				dt = myId;
-				du = self_;
+				this.myId = myId;
+				self = self_;
 			}
 		}
 	}
