@@ -89,13 +89,13 @@ public class KarScriptBackup : MonoBehaviour
 		// measures lever arms from.
 		rigidbody.centerOfMass = Vector3.zero;
 		rayCastHitInfo = new RaycastHit[4];
-		int num = 0;
-		while (num < 4)
+		int wheelIndex = 0;
+		while (wheelIndex < 4)
 		{
-			wheels[num] = (Transform)Instantiate(wheel, transform.position, transform.rotation);
-			wheels[num].parent = transform;
-			wheels[num].localPosition = localPositions[num];
-			num++;
+			wheels[wheelIndex] = (Transform)Instantiate(wheel, transform.position, transform.rotation);
+			wheels[wheelIndex].parent = transform;
+			wheels[wheelIndex].localPosition = localPositions[wheelIndex];
+			wheelIndex++;
 		}
 		// Wheels 0 and 1 both get wheel 1's yaw plus 180 degrees, so that pair faces the opposite
 		// way to wheels 2 and 3.
@@ -120,38 +120,38 @@ public class KarScriptBackup : MonoBehaviour
 	{
 		// Gravity is taken off vertical velocity by hand every step, scaled neither by mass nor by
 		// the time step.
-		float num2 = rigidbody.velocity.y - gravityForce;
+		float verticalSpeed = rigidbody.velocity.y - gravityForce;
 		Vector3 velocity = rigidbody.velocity;
-		velocity.y = num2;
+		velocity.y = verticalSpeed;
 		rigidbody.velocity = velocity;
 		Vector3 up = transform.up;
 		Vector3 normalized = -up;
 		sharedNormal = new Vector3(0f, 0f, 0f);
 		numGroundContacts = 0f;
 		averageWheelLength = 0f;
-		int num3 = 0;
-		while (num3 < 4)
+		int wheelIndex = 0;
+		while (wheelIndex < 4)
 		{
-			hitPositions[num3] = transform.TransformPoint(localPositions[num3]);
-			if (Physics.Raycast(hitPositions[num3], normalized, out rayCastHitInfo[num3], wheelLength))
+			hitPositions[wheelIndex] = transform.TransformPoint(localPositions[wheelIndex]);
+			if (Physics.Raycast(hitPositions[wheelIndex], normalized, out rayCastHitInfo[wheelIndex], wheelLength))
 			{
-				Debug.DrawLine(hitPositions[num3], rayCastHitInfo[num3].point, Color.green);
-				hitPositions[num3] = rayCastHitInfo[num3].point;
-				sharedNormal += rayCastHitInfo[num3].normal;
-				averageWheelLength += rayCastHitInfo[num3].distance;
-				generalVectors[num3] = rigidbody.GetPointVelocity(hitPositions[num3]);
+				Debug.DrawLine(hitPositions[wheelIndex], rayCastHitInfo[wheelIndex].point, Color.green);
+				hitPositions[wheelIndex] = rayCastHitInfo[wheelIndex].point;
+				sharedNormal += rayCastHitInfo[wheelIndex].normal;
+				averageWheelLength += rayCastHitInfo[wheelIndex].distance;
+				generalVectors[wheelIndex] = rigidbody.GetPointVelocity(hitPositions[wheelIndex]);
 				// Compression runs 0 to 1: a hit at distance 0 gives 1, a hit at the full
 				// wheelLength gives nearly 0. A value of 0 also marks "not grounded" below.
-				wheelLengths[num3] = 1f - rayCastHitInfo[num3].distance / wheelLength;
+				wheelLengths[wheelIndex] = 1f - rayCastHitInfo[wheelIndex].distance / wheelLength;
 				numGroundContacts++;
 			}
 			else
 			{
-				Debug.DrawLine(hitPositions[num3], hitPositions[num3] + normalized * wheelLength, Color.red);
-				generalVectors[num3] = new Vector3(0f, 0f, 0f);
-				wheelLengths[num3] = 0f;
+				Debug.DrawLine(hitPositions[wheelIndex], hitPositions[wheelIndex] + normalized * wheelLength, Color.red);
+				generalVectors[wheelIndex] = new Vector3(0f, 0f, 0f);
+				wheelLengths[wheelIndex] = 0f;
 			}
-			num3++;
+			wheelIndex++;
 		}
 		for (int i = 0; i < 4; i++)
 		{
@@ -159,17 +159,17 @@ public class KarScriptBackup : MonoBehaviour
 			{
 				// Closing speed along the ray, shifted by the offset and clamped, so the damping
 				// base stays inside [minPressureFactor, maxPressureFactor].
-				float num4 = Mathf.Clamp(Vector3.Dot(generalVectors[i], normalized) + dampingPressureOffset, minPressureFactor, maxPressureFactor);
-				num4 *= dampingPressureStrength;
+				float pressure = Mathf.Clamp(Vector3.Dot(generalVectors[i], normalized) + dampingPressureOffset, minPressureFactor, maxPressureFactor);
+				pressure *= dampingPressureStrength;
 				// Mathf.Pow of a negative base with a non-integer curve gives NaN, and NaN fails
 				// the test below, so that wheel pushes nothing.
-				num4 = Mathf.Pow(num4, dampingCurve);
-				num4 *= Mathf.Pow(wheelLengths[i], suspensionCurve) * suspensionPressureStrength;
+				pressure = Mathf.Pow(pressure, dampingCurve);
+				pressure *= Mathf.Pow(wheelLengths[i], suspensionCurve) * suspensionPressureStrength;
 				// The suspension only ever pushes; a zero or negative result is dropped rather
 				// than pulling the body down.
-				if (num4 > 0f)
+				if (pressure > 0f)
 				{
-					ApplyPointVelocity(rigidbody, hitPositions[i], up * num4);
+					ApplyPointVelocity(rigidbody, hitPositions[i], up * pressure);
 				}
 			}
 		}
@@ -233,27 +233,27 @@ public class KarScriptBackup : MonoBehaviour
 				generalVectors[1] = transform.TransformDirection(new Vector3(1f, 0f, 0f));
 				generalVectors[0] = sharedContactVel - generalVectors[1] * Vector3.Dot(generalVectors[1], sharedContactVel);
 				generalVectors[0] = generalVectors[0] - up * Vector3.Dot(generalVectors[0], up);
-				float num5 = Vector3.Dot(transform.TransformDirection(new Vector3(0f, 0f, 1f)), generalVectors[0]);
-				// wheelSpeed is set equal to num5 first, so the drag step after it leaves the
-				// value unchanged; the wheels freewheel at ground speed.
-				wheelSpeed = num5;
-				if (wheelSpeed > num5)
+				float groundSpeed = Vector3.Dot(transform.TransformDirection(new Vector3(0f, 0f, 1f)), generalVectors[0]);
+				// wheelSpeed is set equal to groundSpeed first, so the drag step after it leaves
+				// the value unchanged; the wheels freewheel at ground speed.
+				wheelSpeed = groundSpeed;
+				if (wheelSpeed > groundSpeed)
 				{
-					wheelSpeed = Mathf.Max(wheelSpeed - wheelDrag, num5);
+					wheelSpeed = Mathf.Max(wheelSpeed - wheelDrag, groundSpeed);
 				}
 				else
 				{
-					wheelSpeed = Mathf.Min(wheelSpeed + wheelDrag, num5);
+					wheelSpeed = Mathf.Min(wheelSpeed + wheelDrag, groundSpeed);
 				}
 			}
 			generalVectors[0] = transform.TransformDirection(new Vector3(0f, 0f, 1f));
 			generalVectors[0] = generalVectors[0] - sharedNormal * Vector3.Dot(generalVectors[0], sharedNormal);
 			// Turn scale is the mean of half the forward ground speed and half the wheel speed; it
 			// also flips steering when reversing.
-			float result2 = Vector3.Dot(generalVectors[0], sharedContactVel) * 0.5f;
+			float turnScale = Vector3.Dot(generalVectors[0], sharedContactVel) * 0.5f;
 			generalVectors[0].Normalize();
 			generalVectors[0] = generalVectors[0] * wheelSpeed;
-			result2 += wheelSpeed * 0.5f;
+			turnScale += wheelSpeed * 0.5f;
 			// What is left is slip: contact velocity minus the velocity the wheels want to roll
 			// at.
 			sharedContactVel -= generalVectors[0];
@@ -262,7 +262,7 @@ public class KarScriptBackup : MonoBehaviour
 			ApplyPointVelocity(rigidbody, sharedContact, sharedContactVel * (0f - friction));
 			// Each step pulls yaw rate toward spinSpeed times the turn scale, by the fraction
 			// friction.
-			rigidbody.angularVelocity = rigidbody.angularVelocity - new Vector3(0f, (rigidbody.angularVelocity.y - spinSpeed * result2) * friction, 0f);
+			rigidbody.angularVelocity = rigidbody.angularVelocity - new Vector3(0f, (rigidbody.angularVelocity.y - spinSpeed * turnScale) * friction, 0f);
 		}
 	}
 
@@ -287,22 +287,22 @@ public class KarScriptBackup : MonoBehaviour
 	/// </summary>
 	public virtual void ApplyPointVelocity(Rigidbody rigidbody, Vector3 position, Vector3 velocity, float inverseMoment)
 	{
-		Vector3 vector = position - rigidbody.position;
-		Vector3 vector2 = Vector3.Cross(vector, velocity) * inverseMoment;
-		float num = vector2.magnitude * vector.magnitude + velocity.magnitude;
-		float num2 = velocity.magnitude;
-		if (num != 0f)
+		Vector3 pointPos = position - rigidbody.position;
+		Vector3 angleVelAdd = Vector3.Cross(pointPos, velocity) * inverseMoment;
+		float angleVelAddMag = angleVelAdd.magnitude * pointPos.magnitude + velocity.magnitude;
+		float velMag = velocity.magnitude;
+		if (angleVelAddMag != 0f)
 		{
-			num2 /= num;
+			velMag /= angleVelAddMag;
 		}
 		else
 		{
 			// A zero velocity gives a denominator of 0; the scale is then 1, applied to a zero
 			// vector.
-			num2 = 1f;
+			velMag = 1f;
 		}
-		rigidbody.velocity = rigidbody.velocity + velocity * num2;
-		rigidbody.angularVelocity = rigidbody.angularVelocity + vector2 * num2;
+		rigidbody.velocity = rigidbody.velocity + velocity * velMag;
+		rigidbody.angularVelocity = rigidbody.angularVelocity + angleVelAdd * velMag;
 	}
 
 	/// <summary>
@@ -313,13 +313,13 @@ public class KarScriptBackup : MonoBehaviour
 	{
 		diff *= inverseFrictionScale;
 		// A negative slip would index below zero; magnitudes passed in are never negative.
-		int num2 = Mathf.FloorToInt(diff);
-		diff -= (float)num2;
-		if (num2 >= 5)
+		int diffInd = Mathf.FloorToInt(diff);
+		diff -= diffInd;
+		if (diffInd >= 5)
 		{
 			return frictionLookup[5];
 		}
-		return frictionLookup[num2] * (1f - diff) + frictionLookup[num2 + 1] * diff;
+		return frictionLookup[diffInd] * (1f - diff) + frictionLookup[diffInd + 1] * diff;
 	}
 
 	public virtual void Main()

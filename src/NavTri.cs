@@ -293,8 +293,8 @@ public class NavTri
 			{
 				continue;
 			}
-			int num = allTris[neighbours[i]].colour;
-			if (num == 0)
+			int neighbourColour = allTris[neighbours[i]].colour;
+			if (neighbourColour == 0)
 			{
 				allTris[neighbours[i]].colour = 1;
 				allTris[neighbours[i]].parent = index;
@@ -314,7 +314,7 @@ public class NavTri
 			}
 			else
 			{
-				if (num != 1)
+				if (neighbourColour != 1)
 				{
 					continue;
 				}
@@ -360,35 +360,35 @@ public class NavTri
 
 	public virtual bool HasLOS(Vector2 startVec, Vector2 targetVec)
 	{
-		Vector2 b = new Vector2(0f, 0f);
+		Vector2 crossing = new Vector2(0f, 0f);
 		bool result = false;
 		float magnitude = (startVec - targetVec).magnitude;
 		colour = 2;
 		for (int k = 0; k < 3; k++)
 		{
-			// b.x is the position along the edge (0 to 1); b.y is the fraction of the way from
-			// startVec to targetVec.
-			b = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
-			if (!(b.x < 0f) && !(b.x > 1f))
+			// crossing.x is the position along the edge (0 to 1); crossing.y is the fraction of
+			// the way from startVec to targetVec.
+			crossing = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
+			if (!(crossing.x < 0f) && !(crossing.x > 1f))
 			{
 				// The target lies inside this tri, so the line is clear.
-				if (!(b.y < 1f))
+				if (!(crossing.y < 1f))
 				{
 					colour = 0;
 					return true;
 				}
-				if (!(b.y < 0f) && neighbours[k] >= 0 && (ignoreGrass || !(allTris[neighbours[k]].heat > 1.5f)))
+				if (!(crossing.y < 0f) && neighbours[k] >= 0 && (ignoreGrass || !(allTris[neighbours[k]].heat > 1.5f)))
 				{
 					// Hard edges block only beyond 10 units out. There, the crossing must be at
 					// least min(8, distance travelled) from the hard corner.
-					if (!ignorePressure && !(magnitude * b.y <= 10f))
+					if (!ignorePressure && !(magnitude * crossing.y <= 10f))
 					{
-						if (hardEdge[k] && !(b.x * lengths[k] >= Mathf.Min(8f, b.y * magnitude)))
+						if (hardEdge[k] && !(crossing.x * lengths[k] >= Mathf.Min(8f, crossing.y * magnitude)))
 						{
 							colour = 0;
 							return false;
 						}
-						if (hardEdge[(k != 2) ? (k + 1) : 0] && !((1f - b.x) * lengths[k] >= Mathf.Min(8f, b.y * magnitude)))
+						if (hardEdge[(k != 2) ? (k + 1) : 0] && !((1f - crossing.x) * lengths[k] >= Mathf.Min(8f, crossing.y * magnitude)))
 						{
 							colour = 0;
 							return false;
@@ -414,35 +414,35 @@ public class NavTri
 	/// </summary>
 	public virtual float GetLOS(Vector2 startVec, Vector2 targetVec)
 	{
-		Vector2 b = new Vector2(0f, 0f);
+		Vector2 crossing = new Vector2(0f, 0f);
 		float result = 0f;
 		float magnitude = (startVec - targetVec).magnitude;
 		colour = 2;
 		for (int k = 0; k < 3; k++)
 		{
-			b = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
-			if (!(b.x < 0f) && !(b.x > 1f))
+			crossing = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
+			if (!(crossing.x < 0f) && !(crossing.x > 1f))
 			{
-				if (!(b.y < 1f))
+				if (!(crossing.y < 1f))
 				{
 					colour = 0;
 					return 1f;
 				}
-				if (!(b.y < 0f))
+				if (!(crossing.y < 0f))
 				{
 					if (neighbours[k] >= 0 && (ignoreGrass || !(allTris[neighbours[k]].heat > 1.5f)))
 					{
-						if (!ignorePressure && !(magnitude * b.y <= 10f))
+						if (!ignorePressure && !(magnitude * crossing.y <= 10f))
 						{
-							if (hardEdge[k] && !(b.x * lengths[k] >= Mathf.Min(8f, b.y * magnitude)))
+							if (hardEdge[k] && !(crossing.x * lengths[k] >= Mathf.Min(8f, crossing.y * magnitude)))
 							{
 								colour = 0;
-								return b.y;
+								return crossing.y;
 							}
-							if (hardEdge[(k != 2) ? (k + 1) : 0] && !((1f - b.x) * lengths[k] >= Mathf.Min(8f, b.y * magnitude)))
+							if (hardEdge[(k != 2) ? (k + 1) : 0] && !((1f - crossing.x) * lengths[k] >= Mathf.Min(8f, crossing.y * magnitude)))
 							{
 								colour = 0;
-								return b.y;
+								return crossing.y;
 							}
 						}
 						if (allTris[neighbours[k]].colour == 0)
@@ -453,7 +453,7 @@ public class NavTri
 						}
 						continue;
 					}
-					result = Mathf.Max(result, b.y);
+					result = Mathf.Max(result, crossing.y);
 				}
 			}
 		}
@@ -467,27 +467,27 @@ public class NavTri
 	/// </summary>
 	public virtual float GetEnvironment(Vector2 startVec, Vector2 targetVec)
 	{
-		Vector2 b = new Vector2(0f, 0f);
+		Vector2 crossing = new Vector2(0f, 0f);
 		float result = 0f;
 		float magnitude = (startVec - targetVec).magnitude;
 		colour = 2;
 		for (int k = 0; k < 3; k++)
 		{
-			b = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
-			if (!(b.x < 0f) && !(b.x > 1f))
+			crossing = rayRayIntersection(vertices[k], vertices[(k != 2) ? (k + 1) : 0] - vertices[k], startVec, targetVec - startVec);
+			if (!(crossing.x < 0f) && !(crossing.x > 1f))
 			{
-				if (!(b.y < 1f))
+				if (!(crossing.y < 1f))
 				{
 					colour = 0;
 					return 1f;
 				}
-				if (!(b.y < 0f))
+				if (!(crossing.y < 0f))
 				{
 					if (neighbours[k] >= 0)
 					{
-						if (!(b.y >= boundary) && (allTris[neighbours[k]].heat > 1.5f) != (heat > 1.5f))
+						if (!(crossing.y >= boundary) && (allTris[neighbours[k]].heat > 1.5f) != (heat > 1.5f))
 						{
-							boundary = b.y;
+							boundary = crossing.y;
 						}
 						if (allTris[neighbours[k]].colour == 0)
 						{
@@ -498,7 +498,7 @@ public class NavTri
 					}
 					else
 					{
-						result = Mathf.Max(result, b.y);
+						result = Mathf.Max(result, crossing.y);
 					}
 				}
 			}
@@ -546,13 +546,13 @@ public class NavTri
 		return (a + b) * 0.5f;
 	}
 
-	public static void PathPop(int adjustedId, int num)
+	public static void PathPop(int adjustedId, int count)
 	{
-		for (int k = 0; k < CamScript.singletonCam.BotStates[adjustedId].pathLength - num; k++)
+		for (int k = 0; k < CamScript.singletonCam.BotStates[adjustedId].pathLength - count; k++)
 		{
-			CamScript.singletonCam.BotPaths[adjustedId, k] = CamScript.singletonCam.BotPaths[adjustedId, k + num];
+			CamScript.singletonCam.BotPaths[adjustedId, k] = CamScript.singletonCam.BotPaths[adjustedId, k + count];
 		}
-		CamScript.singletonCam.BotStates[adjustedId].pathLength = CamScript.singletonCam.BotStates[adjustedId].pathLength - num;
+		CamScript.singletonCam.BotStates[adjustedId].pathLength = CamScript.singletonCam.BotStates[adjustedId].pathLength - count;
 	}
 
 	/// <summary>
@@ -561,18 +561,18 @@ public class NavTri
 	/// </summary>
 	public static Vector2 PathPoint(int adjustedId, float index)
 	{
-		int num = Mathf.Min(Mathf.FloorToInt(index), CamScript.singletonCam.BotStates[adjustedId].pathLength - 1);
+		int portal = Mathf.Min(Mathf.FloorToInt(index), CamScript.singletonCam.BotStates[adjustedId].pathLength - 1);
 		index -= Mathf.Floor(index);
-		Vector3 a = default(Vector3);
-		if (num < CamScript.singletonCam.BotStates[adjustedId].pathLength - 1)
+		Vector3 point = default(Vector3);
+		if (portal < CamScript.singletonCam.BotStates[adjustedId].pathLength - 1)
 		{
-			a = Vector3.Lerp(CamScript.singletonCam.BotPaths[adjustedId, num], CamScript.singletonCam.BotPaths[adjustedId, num + 1], index);
+			point = Vector3.Lerp(CamScript.singletonCam.BotPaths[adjustedId, portal], CamScript.singletonCam.BotPaths[adjustedId, portal + 1], index);
 		}
 		else
 		{
-			a = Vector3.Lerp(CamScript.singletonCam.BotPaths[adjustedId, num], CamScript.singletonCam.BotStates[adjustedId].pathEnd, index);
+			point = Vector3.Lerp(CamScript.singletonCam.BotPaths[adjustedId, portal], CamScript.singletonCam.BotStates[adjustedId].pathEnd, index);
 		}
-		return new Vector2(a.x, a.z);
+		return new Vector2(point.x, point.z);
 	}
 
 	/// <summary>
@@ -581,39 +581,39 @@ public class NavTri
 	/// </summary>
 	public static Vector2 RefineBinary(int adjustedId, int startTri, Vector2 startPos, int maxPoints, int resolution)
 	{
-		Vector2 vector = startPos;
-		Vector2 b = default(Vector2);
-		float num = default(float);
-		float num2 = default(float);
-		num = Mathf.Min(CamScript.singletonCam.BotStates[adjustedId].pathLength, maxPoints);
-		if (num <= 0 || startTri < 0)
+		Vector2 bestPoint = startPos;
+		Vector2 candidate = default(Vector2);
+		float guess = default(float);
+		float step = default(float);
+		guess = Mathf.Min(CamScript.singletonCam.BotStates[adjustedId].pathLength, maxPoints);
+		if (guess <= 0 || startTri < 0)
 		{
 			return startPos;
 		}
-		num *= 0.5f;
-		num2 = num * 0.5f;
+		guess *= 0.5f;
+		step = guess * 0.5f;
 		WhitenAll();
 		for (int k = 0; k < resolution; k++)
 		{
-			b = PathPoint(adjustedId, num);
-			if (allTris[startTri].HasLOS(startPos, b))
+			candidate = PathPoint(adjustedId, guess);
+			if (allTris[startTri].HasLOS(startPos, candidate))
 			{
-				vector = b;
-				num += num2;
+				bestPoint = candidate;
+				guess += step;
 			}
 			else
 			{
-				num -= num2;
+				guess -= step;
 			}
-			num2 *= 0.5f;
+			step *= 0.5f;
 		}
-		if (!(num < 2f))
+		if (!(guess < 2f))
 		{
 			// Drops the portals before the chosen point; it keeps one more when the search reached
 			// the end of the path.
-			PathPop(adjustedId, Mathf.FloorToInt(num) - ((!(num < CamScript.singletonCam.BotStates[adjustedId].pathLength)) ? 2 : 1));
+			PathPop(adjustedId, Mathf.FloorToInt(guess) - ((!(guess < CamScript.singletonCam.BotStates[adjustedId].pathLength)) ? 2 : 1));
 		}
-		return vector;
+		return bestPoint;
 	}
 
 	public static Vector2 rayRayIntersection(Vector2 aa, Vector2 ad, Vector2 ba, Vector2 bd)
