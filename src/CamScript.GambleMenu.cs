@@ -153,9 +153,9 @@ public partial class CamScript : MonoBehaviour
                 			{
                 				// The width is always measured with style 26, so both the shadow
                 				// and face labels use the same measured width.
-                				temp2 = mainSkin.customStyles[26].CalcSize(new GUIContent(karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")")).x;
-                				GUI.Label(new Rect(Mathf.Min(115+l, 670-temp2), 57f+53.333f*j,180f,125f),karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[26]);
-                				GUI.Label(new Rect(Mathf.Min(115+l, 670-temp2), 57f+53.333f*j,180f,125f),karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[24]);
+                				temp2 = mainSkin.customStyles[26].CalcSize(new GUIContent(karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")")).x;
+                				GUI.Label(new Rect(Mathf.Min(115+l, 670-temp2), 57f+53.333f*j,180f,125f),karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[26]);
+                				GUI.Label(new Rect(Mathf.Min(115+l, 670-temp2), 57f+53.333f*j,180f,125f),karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[24]);
                 			}
                 			else
                 			{
@@ -165,9 +165,9 @@ public partial class CamScript : MonoBehaviour
                 			}	
                 			else if(i==gambleTarget || i==gambleBetter)
                 			{
-                				temp2 = mainSkin.customStyles[26].CalcSize(new GUIContent(karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")")).x;
-                				GUI.Label(new Rect(0f, 55f+53.333f*j, Mathf.Max(90f+l, 110f+temp2),125f),karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[27]);
-                				GUI.Label(new Rect(0f, 55f+53.333f*j, Mathf.Max(90f+l, 110f+temp2),125f),karScoreStrings[targetIndices[i]]+((float)gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[25]);
+                				temp2 = mainSkin.customStyles[26].CalcSize(new GUIContent(karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")")).x;
+                				GUI.Label(new Rect(0f, 55f+53.333f*j, Mathf.Max(90f+l, 110f+temp2),125f),karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[27]);
+                				GUI.Label(new Rect(0f, 55f+53.333f*j, Mathf.Max(90f+l, 110f+temp2),125f),karScoreStrings[targetIndices[i]]+(gambleTimes[i] < 0f?" (":" (+")+gambleTimes[i]+")",mainSkin.customStyles[25]);
                 			}
                 			else
                 			{

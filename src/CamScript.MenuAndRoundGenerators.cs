@@ -24,8 +24,8 @@ public partial class CamScript : MonoBehaviour
 						CamScript.kars[self.i].roundsWon = 0;
 						CamScript.kars[self.i].score = 0;
 					}
-					if ((Object)(self.thisLevel) != (Object)(null))
-						Object.Destroy((Object)(self.thisLevel));
+					if (self.thisLevel != null)
+						Object.Destroy(self.thisLevel);
 					self.thisLevel = (GameObject)Object.Instantiate(self.levels[CamScript.currentLevelIndex], Vector3.zero, Quaternion.identity);
 					if (CamScript.currentLevelIndex == 0)
 						self.levelRenderer[CamScript.currentLevelIndex] = self.thisLevel.renderer;

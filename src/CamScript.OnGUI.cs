@@ -149,7 +149,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 					
 					// i is reused as whole seconds of timeLimit. The label is h:mm:ss.mmm, so
 					// 3725.5 shows as 1:02:05.500.
-					i = (int) UnityEngine.Mathf.FloorToInt (timeLimit);
+					i = UnityEngine.Mathf.FloorToInt (timeLimit);
 					
 					UnityEngine.GUI.Box (new UnityEngine.Rect (760, -35, 400, 125), string.Empty, mainSkin.customStyles [23]);
 					
@@ -209,7 +209,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 					// added is the limit picked on the rules screen, and scoreLimit may have grown
 					// past it during play. With a pick of 10 and a current limit of 12, the box
 					// reads "10 +2". When nothing was added, only the limit is shown.
-					int added = scoreLimits [(int) UnityEngine.Mathf.FloorToInt (scoreChoice)];
+					int added = scoreLimits [UnityEngine.Mathf.FloorToInt (scoreChoice)];
 					int limit = scoreLimit - added;
 					
 					if (limit == 0) {
@@ -2275,8 +2275,8 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 				UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS (UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity, scale);
 				
 				if (flagBonusAwarded) {
-					UnityEngine.GUI.Label (new UnityEngine.Rect (575, height - 80, 770, 600), bonusNames [(int) UnityEngine.Mathf.FloorToInt (bonusChoice)] + " flag bonus awarded\n\n", mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
-					UnityEngine.GUI.Label (new UnityEngine.Rect (575, height - 80, 770, 600), bonusNames [(int) UnityEngine.Mathf.FloorToInt (bonusChoice)] + " flag bonus awarded\n\n", mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
+					UnityEngine.GUI.Label (new UnityEngine.Rect (575, height - 80, 770, 600), bonusNames [UnityEngine.Mathf.FloorToInt (bonusChoice)] + " flag bonus awarded\n\n", mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
+					UnityEngine.GUI.Label (new UnityEngine.Rect (575, height - 80, 770, 600), bonusNames [UnityEngine.Mathf.FloorToInt (bonusChoice)] + " flag bonus awarded\n\n", mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
 				}
 				
 				if (gameMode == (int) GameMode.Gamble && mainMenu != MenuState.Victory) {
@@ -2484,8 +2484,8 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 					// The "won/needed" form only applies to a finite round count. Choice 10 or
 					// higher, or below 1, shows the bare count.
 					if (roundsChoice >= 1 && roundsChoice < 10) {
-						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon + "/" + roundsChoices [(int) UnityEngine.Mathf.FloorToInt (roundsChoice)], mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
-						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon + "/" + roundsChoices [(int) UnityEngine.Mathf.FloorToInt (roundsChoice)], mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
+						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon + "/" + roundsChoices [UnityEngine.Mathf.FloorToInt (roundsChoice)], mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
+						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon + "/" + roundsChoices [UnityEngine.Mathf.FloorToInt (roundsChoice)], mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
 					} else {
 						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon.ToString (), mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
 						UnityEngine.GUI.Label (new UnityEngine.Rect (placement + scoreOffsetX [targetIndices [orderIncrement]], height + scoreOffsetY [targetIndices [orderIncrement]], 180, 125), kars [targetIndices [orderIncrement]].roundsWon.ToString (), mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);

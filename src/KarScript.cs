@@ -146,9 +146,9 @@ public class KarScript : MonoBehaviour
 				wheel, transform.position, transform.rotation
 			);
 
-			(wheels[i] as Transform).transform.parent = transform;
-			(wheels[i] as Transform).transform.localPosition = localPositions[i];
-			(wheels[i] as Transform).transform.localScale = new Vector3(wheelScale, wheelScale, wheelScale);
+			wheels[i].transform.parent = transform;
+			wheels[i].transform.localPosition = localPositions[i];
+			wheels[i].transform.localScale = new Vector3(wheelScale, wheelScale, wheelScale);
 		} // right wheels need 180 degree y rotations
 		float tempy;
 		Vector3 tempv;
@@ -186,7 +186,7 @@ public class KarScript : MonoBehaviour
 		DropProject = (Transform)Object.Instantiate(DropProject, transform.position, Quaternion.identity);
 		DropProject.parent = transform;
 		(DropProject).transform.eulerAngles = new Vector3(0, 0, 0);
-		Projector proj = (Projector)(DropProject as Transform).GetComponent(typeof(Projector));
+		Projector proj = (Projector)DropProject.GetComponent(typeof(Projector));
 		proj.material = new Material(DropProjectMat);
 		proj.orthographicSize = transform.lossyScale.x * 2.75f;
 
@@ -613,10 +613,10 @@ public class KarScript : MonoBehaviour
 	}
 	public virtual void LateUpdate(){
 		dropReflectionInstance.transform.eulerAngles = new Vector3(50, 0, 0);
-		(DropProject as Transform).transform.eulerAngles = new Vector3(90f, transform.rotation.eulerAngles.y + 90, 0);
+		DropProject.transform.eulerAngles = new Vector3(90f, transform.rotation.eulerAngles.y + 90, 0);
 		DropProject.position = transform.position;
 		dropReflectionInstance.transform.position = new Vector3(transform.position.x, -transform.position.y, transform.position.z);
-		dropReflectionInstance.transform.position += (dropReflectionInstance.transform.position - (Camera.main as Camera).transform.position).normalized * 10;
+		dropReflectionInstance.transform.position += (dropReflectionInstance.transform.position - Camera.main.transform.position).normalized * 10;
 		// Reflection opacity is 0.75 up to a height of 10, then falls as 7.5/y.
 		float temp = 0.75f / Mathf.Max(transform.position.y * 0.1f, 1);
 		Color tempColor = dropReflectionInstance.renderer.material.color;
@@ -626,8 +626,8 @@ public class KarScript : MonoBehaviour
 		// bit outta the way so the camera doesn't clip
 		dropBoostInstance.transform.position = new Vector3(transform.position.x, transform.position.y - 4, transform.position.z);
 		dropBoostInstance.transform.eulerAngles = new Vector3(0, 0, 0);
-		boostFlashInst.transform.LookAt((Camera.main as Camera).transform.position);
-		selectorInst.transform.LookAt((Camera.main as Camera).transform.position);
+		boostFlashInst.transform.LookAt(Camera.main.transform.position);
+		selectorInst.transform.LookAt(Camera.main.transform.position);
 
 		dustEmitter.transform.position = transform.position;
 		dustEmitter.worldVelocity = rigidbody.velocity + GetLocalVel() - transform.forward * wheelSpeed;
