@@ -64,13 +64,13 @@ public partial class CamScript : MonoBehaviour
                 if (BotStates[bot].targetBoostCharge < 0)
                     BotStates[bot].targetBoostCharge = Mathf.Max(0f, Mathf.Pow(Random.Range(0f, BotStates[bot].courage * 0.2f), 2f) - 0.05f);
                 else if (startupCountdown < BotStates[bot].targetBoostCharge)
-                    KarInput.botInputs[bot, 5] = 1f;
+                    KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 1f;
             }
             else if (startupCountdown > -0.1f)
             {
                 // Releases boost in the brief window just after the countdown ends, between 0 and
                 // -0.1, before normal driving takes over.
-                KarInput.botInputs[bot, 5] = 0;
+                KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 0;
             }
             else if (kars[id].showScore && (mainMenu == MenuState.Playing || mainMenu == MenuState.Paused))
             {
@@ -292,26 +292,26 @@ public partial class CamScript : MonoBehaviour
                 if (kars[id].goingAgainstAWall > 30f - 15f * BotStates[bot].smarts)
                 {
                     kars[id].goingAgainstAWall = 0;
-                    KarInput.botInputs[bot, 4] = 0;
-                    KarInput.botInputs[bot, 0] = 0;
-                    KarInput.botInputs[bot, 2] = 0;
-                    KarInput.botInputs[bot, 3] = 0;
-                    KarInput.botInputs[bot, 1] = 1f;
+                    KarInput.botInputs[bot, (int)Inputs.GRIP] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.BRAKE] = 1f;
                     Debug.Log("Pressed against a wall!");
                     yield return StartCoroutine(WaitScannedUpdates(bot, 40));
-                    KarInput.botInputs[bot, 4] = 0;
-                    KarInput.botInputs[bot, 0] = 0;
-                    KarInput.botInputs[bot, 2] = 0;
-                    KarInput.botInputs[bot, 3] = 0;
-                    KarInput.botInputs[bot, 1] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.GRIP] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                 }
                 else if (BotStates[bot].zoneSafe)
                 {
-                    KarInput.botInputs[bot, 4] = 0;
-                    KarInput.botInputs[bot, 0] = 0;
-                    KarInput.botInputs[bot, 2] = 0;
-                    KarInput.botInputs[bot, 3] = 0;
-                    KarInput.botInputs[bot, 1] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.GRIP] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                     BotStates[bot].safetyColour = getSafetyColour(kars[BotStates[bot].myId].transform.position);
                     BotStates[bot].surfaceColour = getBoundaryColour(kars[BotStates[bot].myId].transform.position);
 
@@ -478,7 +478,7 @@ public partial class CamScript : MonoBehaviour
                                 break;
                             case 1:
                                 BotStates[bot].triggerRange = 0;
-                                KarInput.botInputs[bot, 5] = 1f;
+                                KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 1f;
                                 break;
                         }
                     }
@@ -488,16 +488,16 @@ public partial class CamScript : MonoBehaviour
                     if (tempVec.z < 0.7f)
                     {
                         BotStates[bot].behindCount = 0;
-                        if (kars[id].isGrounded && kars[id].friction > 0.6f) KarInput.botInputs[bot, 0] = 1f;
-                        else KarInput.botInputs[bot, 0] = 0;
-                        KarInput.botInputs[bot, 1] = 0;
+                        if (kars[id].isGrounded && kars[id].friction > 0.6f) KarInput.botInputs[bot, (int)Inputs.ACCEL] = 1f;
+                        else KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                         // Releases boost early if the kar is heating at all while the target is
                         // ahead.
-                        if (kars[id].heatFactor > 0 && KarInput.botInputs[bot, 5] > 0) KarInput.botInputs[bot, 5] = 0;
-                        KarInput.botInputs[bot, 4] = 0;
+                        if (kars[id].heatFactor > 0 && KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] > 0) KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[bot, (int)Inputs.GRIP] = 0;
                         // Proportional steering that saturates at 0.2 rad of error.
-                        KarInput.botInputs[bot, 2] = Mathf.Clamp(-tempVec.x * 5f, 0f, 1f);
-                        KarInput.botInputs[bot, 3] = Mathf.Clamp(tempVec.x * 5f, 0f, 1f);
+                        KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = Mathf.Clamp(-tempVec.x * 5f, 0f, 1f);
+                        KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = Mathf.Clamp(tempVec.x * 5f, 0f, 1f);
                         // Boost taps happen when well aligned and close: within 40*(wheelHeat+1),
                         // or within 30 and under 1 rad off.
                         if (Mathf.Abs(tempVec.x) < 0.25f && BotStates[bot].targetVec.y < 40f * (kars[id].wheelHeat + 1f)
@@ -521,7 +521,7 @@ public partial class CamScript : MonoBehaviour
                     }
                     else
                     {
-                        if (kars[id].heatFactor > 0.9f && KarInput.botInputs[bot, 5] > 0) KarInput.botInputs[bot, 5] = 0;
+                        if (kars[id].heatFactor > 0.9f && KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] > 0) KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 0;
                         // After more than 80 consecutive steps (about 1.6s at 50Hz) with the
                         // target behind, the bot does a full turn.
                         BotStates[bot].behindCount = BotStates[bot].behindCount + 1;
@@ -532,13 +532,13 @@ public partial class CamScript : MonoBehaviour
                         }
                         if (tempVec.x < 0)
                         {
-                            KarInput.botInputs[bot, 2] = 1f;
-                            KarInput.botInputs[bot, 3] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 1f;
+                            KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
                         }
                         else
                         {
-                            KarInput.botInputs[bot, 2] = 0;
-                            KarInput.botInputs[bot, 3] = 1f;
+                            KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 1f;
                         }
                         // Probes 80 ahead. GetLOS gives the clear fraction, and 1 when off the
                         // mesh.
@@ -556,25 +556,25 @@ public partial class CamScript : MonoBehaviour
                         // fraction. Inside that band the inputs stay as they are.
                         if (genericVec2.x <= 0.25f && wheelSpeed >= 0 || genericVec2.x <= 0.6f && wheelSpeed < 5f)
                         {
-                            KarInput.botInputs[bot, 2] = 1f - KarInput.botInputs[bot, 2];
-                            KarInput.botInputs[bot, 3] = 1f - KarInput.botInputs[bot, 3];
-                            KarInput.botInputs[bot, 0] = 0;
-                            KarInput.botInputs[bot, 1] = 1f;
+                            KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 1f - KarInput.botInputs[bot, (int)Inputs.TURNLEFT];
+                            KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 1f - KarInput.botInputs[bot, (int)Inputs.TURNRIGHT];
+                            KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.BRAKE] = 1f;
                         }
                         else if (wheelSpeed > maxWheelSpeed * genericVec2.x * 1.2f)
                         {
-                            KarInput.botInputs[bot, 0] = 0;
-                            KarInput.botInputs[bot, 1] = 1f;
+                            KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.BRAKE] = 1f;
                         }
                         else if (wheelSpeed > maxWheelSpeed * genericVec2.x)
                         {
-                            KarInput.botInputs[bot, 0] = 0;
-                            KarInput.botInputs[bot, 1] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                         }
                         else if (wheelSpeed < maxWheelSpeed * genericVec2.x * 0.8f)
                         {
-                            KarInput.botInputs[bot, 0] = 1f;
-                            KarInput.botInputs[bot, 1] = 0;
+                            KarInput.botInputs[bot, (int)Inputs.ACCEL] = 1f;
+                            KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                         }
                     }
 
@@ -597,12 +597,12 @@ public partial class CamScript : MonoBehaviour
                 {
                     // Off the mesh, or with no target, the bot drives forward and just avoids
                     // grass.
-                    KarInput.botInputs[bot, 4] = 0;
-                    KarInput.botInputs[bot, 0] = 1f;
-                    KarInput.botInputs[bot, 5] = 0;
-                    KarInput.botInputs[bot, 2] = 0;
-                    KarInput.botInputs[bot, 3] = 0;
-                    KarInput.botInputs[bot, 1] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.GRIP] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.ACCEL] = 1f;
+                    KarInput.botInputs[bot, (int)Inputs.BOOSTCHARGE] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
+                    KarInput.botInputs[bot, (int)Inputs.BRAKE] = 0;
                     BotStates[bot].safetyColour = getSafetyColour(kars[BotStates[bot].myId].transform.position);
                     BotStates[bot].surfaceColour = getBoundaryColour(kars[BotStates[bot].myId].transform.position);
 
@@ -633,38 +633,38 @@ public partial class CamScript : MonoBehaviour
                                 float aheadGrass = BotNearestGrass[bot, dirIndex];
                                 if (sideGrass < 50f && otherSideGrass < 50f && aheadGrass < 30f)
                                 {
-                                    KarInput.botInputs[bot, 0] = 0;
-                                    KarInput.botInputs[bot, 1] = 1f;
+                                    KarInput.botInputs[bot, (int)Inputs.ACCEL] = 0;
+                                    KarInput.botInputs[bot, (int)Inputs.BRAKE] = 1f;
                                     Debug.Log("Cornered from all directions!");
                                     // Reverses while steering toward the side with the closer
                                     // grass, which swings the nose away from it.
                                     if (sideGrass < otherSideGrass)
                                     {
-                                        KarInput.botInputs[bot, 2] = 0;
-                                        KarInput.botInputs[bot, 3] = 1f;
+                                        KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                                        KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 1f;
                                     }
                                     else
                                     {
-                                        KarInput.botInputs[bot, 2] = 1f;
-                                        KarInput.botInputs[bot, 3] = 0;
+                                        KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 1f;
+                                        KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
                                     }
                                     yield return StartCoroutine(WaitScannedUpdates(bot, 60));
                                 }
                                 else if (sideGrass < otherSideGrass)
                                 {
-                                    KarInput.botInputs[bot, 2] = 1f;
-                                    KarInput.botInputs[bot, 3] = 0;
+                                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 1f;
+                                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
                                 }
                                 else
                                 {
-                                    KarInput.botInputs[bot, 2] = 0;
-                                    KarInput.botInputs[bot, 3] = 1f;
+                                    KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
+                                    KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 1f;
                                 }
                             }
                             else
                             {
-                                KarInput.botInputs[bot, 3] = 0;
-                                KarInput.botInputs[bot, 2] = 1f;
+                                KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 0;
+                                KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 1f;
                             }
                         }
                         else
@@ -672,8 +672,8 @@ public partial class CamScript : MonoBehaviour
                             sideGrass = BotNearestGrass[bot, (dirIndex + 14) % 16];
                             if (sideGrass < 80f && sideGrass > 0)
                             {
-                                KarInput.botInputs[bot, 3] = 1f;
-                                KarInput.botInputs[bot, 2] = 0;
+                                KarInput.botInputs[bot, (int)Inputs.TURNRIGHT] = 1f;
+                                KarInput.botInputs[bot, (int)Inputs.TURNLEFT] = 0;
                             }
                         }
                     }

@@ -70,10 +70,10 @@ public partial class CamScript : MonoBehaviour
                     case 0:
                         // Clears input slots 0, 1, 4 and 5 first, so evasion starts from no pedal
                         // input. Steering slots 2 and 3 are set below on every path.
-                        KarInput.botInputs[adjustedId, 0] = 0;
-                        KarInput.botInputs[adjustedId, 1] = 0;
-                        KarInput.botInputs[adjustedId, 5] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         updatesLeft = 60;
                         noEscapeRoute = false;
                         dirIndex = self.DirToIndex(adjustedId);
@@ -98,16 +98,16 @@ public partial class CamScript : MonoBehaviour
                             {
                                 // Steering slots 2 and 3 are always set as an exclusive pair: one
                                 // is 1 and the other is 0.
-                                KarInput.botInputs[adjustedId, 3] = 1f;
-                                KarInput.botInputs[adjustedId, 2] = 0;
+                                KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
+                                KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
                                 // Holds the turn for 40 scanned updates, then state 3 tap boosts
                                 // and ends the coroutine through undefined state 4.
                                 return Yield(3, self.StartCoroutine_Auto(self.WaitScannedUpdates(adjustedId, 40)));
                             }
                             if (self.BotArea[adjustedId, (dirIndex + 14) % 16] > 160f && self.BotNearestGrass[adjustedId, (dirIndex + 14) % 16] > 90f)
                             {
-                                KarInput.botInputs[adjustedId, 2] = 1f;
-                                KarInput.botInputs[adjustedId, 3] = 0;
+                                KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
+                                KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
                                 return Yield(5, self.StartCoroutine_Auto(self.WaitScannedUpdates(adjustedId, 40)));
                             }
                             // Reached only when no escape option applied. noEscapeRoute is written
@@ -134,13 +134,13 @@ public partial class CamScript : MonoBehaviour
                         }
                         if (localAwayVec.x > 0)
                         {
-                            KarInput.botInputs[adjustedId, 2] = 1f;
-                            KarInput.botInputs[adjustedId, 3] = 0;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
                         }
                         else
                         {
-                            KarInput.botInputs[adjustedId, 2] = 0;
-                            KarInput.botInputs[adjustedId, 3] = 1f;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
                         }
                         break;
                     case 3:
@@ -369,9 +369,9 @@ public partial class CamScript : MonoBehaviour
                         updates = 0;
                         done = false;
                         Steer();
-                        KarInput.botInputs[adjustedId, 1] = 0;
-                        KarInput.botInputs[adjustedId, 5] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         break;
                     case 3:
                         done = true;
@@ -397,18 +397,18 @@ public partial class CamScript : MonoBehaviour
                     // releases over 50 and presses under 40.
                     if (CamScript.kars[self.BotStates[adjustedId].myId].wheelSpeed > CamScript.kars[self.BotStates[adjustedId].myId].maxWheelSpeed * 0.5f)
                     {
-                        KarInput.botInputs[adjustedId, 0] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
                     }
                     else if (CamScript.kars[self.BotStates[adjustedId].myId].wheelSpeed < CamScript.kars[self.BotStates[adjustedId].myId].maxWheelSpeed * 0.4f)
                     {
-                        KarInput.botInputs[adjustedId, 0] = 1f;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1f;
                     }
                     // Once the target is in front (local z > 0), throttle is released and the
                     // steer reapplied for 12 more scanned updates. State 3 then sets done and
                     // takes one last update, and the loop exits into Finish.
                     if (CamScript.kars[self.BotStates[adjustedId].myId].transform.InverseTransformPoint(self.BotStates[adjustedId].targetVec).z > 0)
                     {
-                        KarInput.botInputs[adjustedId, 0] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
                         Steer();
                         return Yield(3, self.StartCoroutine_Auto(self.WaitScannedUpdates(adjustedId, 12)));
                     }
@@ -431,13 +431,13 @@ public partial class CamScript : MonoBehaviour
             {
                 if (dir > 0)
                 {
-                    KarInput.botInputs[adjustedId, 3] = 1f;
-                    KarInput.botInputs[adjustedId, 2] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
                 }
                 else
                 {
-                    KarInput.botInputs[adjustedId, 3] = 0;
-                    KarInput.botInputs[adjustedId, 2] = 1f;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
                 }
             }
 
@@ -456,10 +456,10 @@ public partial class CamScript : MonoBehaviour
             /// </summary>
             private bool Finish()
             {
-                KarInput.botInputs[adjustedId, 0] = 0;
-                KarInput.botInputs[adjustedId, 1] = 0;
-                KarInput.botInputs[adjustedId, 5] = 0;
-                KarInput.botInputs[adjustedId, 4] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                 YieldDefault(1);
                 return false;
             }
@@ -520,19 +520,19 @@ public partial class CamScript : MonoBehaviour
                         done = false;
                         if (dir < 0)
                         {
-                            KarInput.botInputs[adjustedId, 3] = 1f;
-                            KarInput.botInputs[adjustedId, 2] = 0;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
                         }
                         else
                         {
-                            KarInput.botInputs[adjustedId, 3] = 0;
-                            KarInput.botInputs[adjustedId, 2] = 1f;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+                            KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
                         }
-                        KarInput.botInputs[adjustedId, 0] = 0;
-                        KarInput.botInputs[adjustedId, 1] = 1f;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 1f;
                         Debug.Log("Reverse to Target!");
-                        KarInput.botInputs[adjustedId, 5] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         break;
                     case 3:
                         done = true;
@@ -576,10 +576,10 @@ public partial class CamScript : MonoBehaviour
 
             private bool Finish()
             {
-                KarInput.botInputs[adjustedId, 0] = 0;
-                KarInput.botInputs[adjustedId, 1] = 0;
-                KarInput.botInputs[adjustedId, 5] = 0;
-                KarInput.botInputs[adjustedId, 4] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                 YieldDefault(1);
                 return false;
             }
@@ -692,9 +692,9 @@ public partial class CamScript : MonoBehaviour
                     case 0:
                         return Yield(2, self.StartCoroutine_Auto(self.WaitScannedUpdates(adjustedId, 10)));
                     case 2:
-                        KarInput.botInputs[adjustedId, 0] = 0;
-                        KarInput.botInputs[adjustedId, 1] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         return Yield(3, self.StartCoroutine_Auto(self.WaitScannedUpdates(adjustedId, 20)));
                     case 3:
                         Debug.Log("Trying to RECOVER");
@@ -727,21 +727,21 @@ public partial class CamScript : MonoBehaviour
                     // = -1 < 0, so slot 3 is set.
                     if (self.tempVec.x * Mathf.Sign(self.tempVec.y) >= 0)
                     {
-                        KarInput.botInputs[adjustedId, 3] = 0;
-                        KarInput.botInputs[adjustedId, 2] = 1f;
+                        KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
                     }
                     else
                     {
-                        KarInput.botInputs[adjustedId, 3] = 1f;
-                        KarInput.botInputs[adjustedId, 2] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
+                        KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
                     }
                     self.ScanEnvironment(adjustedId);
                     return Yield(4, new WaitForFixedUpdate());
                 }
-                KarInput.botInputs[adjustedId, 0] = 0;
-                KarInput.botInputs[adjustedId, 1] = 0;
-                KarInput.botInputs[adjustedId, 5] = 0;
-                KarInput.botInputs[adjustedId, 4] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                 YieldDefault(1);
                 return false;
             }
@@ -823,10 +823,10 @@ public partial class CamScript : MonoBehaviour
                 // refreshes them from the current position.
                 if (CamScript.roundNum != self.BotStates[adjustedId].roundNum || !(self.BotStates[adjustedId].surfaceColour.r > 0.1f) && !(self.BotStates[adjustedId].safetyColour.a > 0.5f))
                 {
-                    KarInput.botInputs[adjustedId, 0] = 0;
-                    KarInput.botInputs[adjustedId, 1] = 0;
-                    KarInput.botInputs[adjustedId, 5] = 0;
-                    KarInput.botInputs[adjustedId, 4] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                     YieldDefault(1);
                     return false;
                 }
@@ -899,21 +899,21 @@ public partial class CamScript : MonoBehaviour
                 // aligned, the bot centres the steering and boosts, then resumes through DriveOn.
                 if (currentDir == targetDir || currentDir == (targetDir + 16) % 16)
                 {
-                    KarInput.botInputs[adjustedId, 2] = 0;
-                    KarInput.botInputs[adjustedId, 3] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
                     return Yield(3, self.StartCoroutine_Auto(self.BotTapBoost(adjustedId)));
                 }
                 // A target within the half-turn from currentDir to currentDir+8 sets slot 3, and
                 // otherwise slot 2.
                 if (self.IsBetween(targetDir, currentDir, (currentDir + 8) % 16))
                 {
-                    KarInput.botInputs[adjustedId, 2] = 0;
-                    KarInput.botInputs[adjustedId, 3] = 1f;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1f;
                 }
                 else
                 {
-                    KarInput.botInputs[adjustedId, 2] = 1f;
-                    KarInput.botInputs[adjustedId, 3] = 0;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1f;
+                    KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
                 }
                 return DriveOn();
             }
@@ -924,10 +924,10 @@ public partial class CamScript : MonoBehaviour
             /// </summary>
             private bool DriveOn()
             {
-                KarInput.botInputs[adjustedId, 0] = 1f;
-                KarInput.botInputs[adjustedId, 1] = 0;
-                KarInput.botInputs[adjustedId, 5] = 0;
-                KarInput.botInputs[adjustedId, 4] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1f;
+                KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                 self.ScanEnvironment(adjustedId);
                 return Yield(4, new WaitForFixedUpdate());
             }
@@ -979,13 +979,13 @@ public partial class CamScript : MonoBehaviour
                 switch (_state)
                 {
                     case 0:
-                        KarInput.botInputs[adjustedId, 0] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
                         return Yield(2, self.StartCoroutine_Auto(self.Bot180(adjustedId, dir)));
                     case 2:
-                        KarInput.botInputs[adjustedId, 0] = 0;
-                        KarInput.botInputs[adjustedId, 1] = 0;
-                        KarInput.botInputs[adjustedId, 5] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         YieldDefault(1);
                         return false;
                     default:
@@ -1040,13 +1040,13 @@ public partial class CamScript : MonoBehaviour
                 switch (_state)
                 {
                     case 0:
-                        KarInput.botInputs[adjustedId, 0] = 1f;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1f;
                         return Yield(2, self.StartCoroutine_Auto(self.Bot180(adjustedId, dir)));
                     case 2:
-                        KarInput.botInputs[adjustedId, 0] = 0;
-                        KarInput.botInputs[adjustedId, 1] = 0;
-                        KarInput.botInputs[adjustedId, 5] = 0;
-                        KarInput.botInputs[adjustedId, 4] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+                        KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
                         YieldDefault(1);
                         return false;
                     default:

@@ -8,10 +8,10 @@ public partial class CamScript : MonoBehaviour
 {
 	public new IEnumerator BotDodgeThreat(int adjustedId, int threatId)
 	{
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 		int effortTime = 60;
 		bool trapped = false;
 		int dir = DirToIndex(adjustedId);
@@ -33,16 +33,16 @@ public partial class CamScript : MonoBehaviour
 			{
 				// Steer into the open side for 40 scanned updates before boosting, so the boost
 				// pushes along the new heading rather than the old one.
-				KarInput.botInputs[adjustedId, 3] = 1;
-				KarInput.botInputs[adjustedId, 2] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
 				yield return StartCoroutine(WaitScannedUpdates(adjustedId, 40));
 				yield return StartCoroutine(BotTapBoost(adjustedId));
 				yield break;
 			}
 			else if (BotArea[adjustedId, (dir + 14) % 16] > 160 && BotNearestGrass[adjustedId, (dir + 14) % 16] > 90)
 			{
-				KarInput.botInputs[adjustedId, 2] = 1;
-				KarInput.botInputs[adjustedId, 3] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
 				yield return StartCoroutine(WaitScannedUpdates(adjustedId, 40));
 				yield return StartCoroutine(BotTapBoost(adjustedId));
 				yield break;
@@ -78,13 +78,13 @@ public partial class CamScript : MonoBehaviour
 
 			if (transformDir.x > 0)
 			{
-				KarInput.botInputs[adjustedId, 2] = 1;
-				KarInput.botInputs[adjustedId, 3] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
 			}
 			else
 			{
-				KarInput.botInputs[adjustedId, 2] = 0;
-				KarInput.botInputs[adjustedId, 3] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
 			}
 		}
 
@@ -111,8 +111,8 @@ public partial class CamScript : MonoBehaviour
 	}
 	public new IEnumerator BotStopDodge(int adjustedId)
 	{
-		KarInput.botInputs[adjustedId, 0] = 1;
-		KarInput.botInputs[adjustedId, 1] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
 
 		// Stop
 		float stopThreshold = UnityEngine.Random.Range(40f, 60f);
@@ -126,20 +126,20 @@ public partial class CamScript : MonoBehaviour
 			transformDir = Mathf.Sign(kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).x);
 			while (BotStates[adjustedId].targetId >= 0 && tempVec.magnitude > stopThreshold)
 			{
-				KarInput.botInputs[adjustedId, 2] = Vector3.Dot(tempVec, kars[BotStates[adjustedId].myId].transform.forward) * transformDir;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = Vector3.Dot(tempVec, kars[BotStates[adjustedId].myId].transform.forward) * transformDir;
 				// Cubing keeps the sign but damps small values, e.g. 0.5 becomes 0.125 and 2
 				// becomes 8. The two Max calls then split the signed value into the left or right
 				// input, leaving the other at zero.
-				KarInput.botInputs[adjustedId, 2] = KarInput.botInputs[adjustedId, 2] * KarInput.botInputs[adjustedId, 2] * KarInput.botInputs[adjustedId, 2];
-				KarInput.botInputs[adjustedId, 3] = -KarInput.botInputs[adjustedId, 2];
-				KarInput.botInputs[adjustedId, 2] = Mathf.Max(KarInput.botInputs[adjustedId, 2], 0);
-				KarInput.botInputs[adjustedId, 3] = Mathf.Max(KarInput.botInputs[adjustedId, 3], 0);
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] * KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] * KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT];
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = -KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT];
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = Mathf.Max(KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT], 0);
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = Mathf.Max(KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT], 0);
 				yield return new WaitForFixedUpdate();
 				if (BotStates[adjustedId].targetId >= 0)
 					tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
 			}
-			KarInput.botInputs[adjustedId, 0] = 0;
-			KarInput.botInputs[adjustedId, 1] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 1;
 
 			Debug.Log("Bot stop dodge!");
 
@@ -147,7 +147,7 @@ public partial class CamScript : MonoBehaviour
 			while (kars[BotStates[adjustedId].myId].wheelSpeed > 20)
 				yield return new WaitForFixedUpdate();
 
-			KarInput.botInputs[adjustedId, 1] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
 		}
 	}
 	public new void ScanEnvironment(int adjustedId)
@@ -248,18 +248,18 @@ public partial class CamScript : MonoBehaviour
 
 		if (dir > 0)
 		{
-			KarInput.botInputs[adjustedId, 3] = 1;
-			KarInput.botInputs[adjustedId, 2] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
 		}
 		else
 		{
-			KarInput.botInputs[adjustedId, 3] = 0;
-			KarInput.botInputs[adjustedId, 2] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 		}
 
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 		// Give up after 120 updates, after finding the target, or when the round changes.
 		while (counter < 120 && !foundTarget && BotStates[adjustedId].roundNum == roundNum)
 		{
@@ -273,24 +273,24 @@ public partial class CamScript : MonoBehaviour
 			// Hysteresis between 40% and 50% of max wheel speed stops the throttle from flickering
 			// every update.
 			if (kars[BotStates[adjustedId].myId].wheelSpeed > kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.5f)
-				KarInput.botInputs[adjustedId, 0] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 			else if (kars[BotStates[adjustedId].myId].wheelSpeed < kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.4f)
-				KarInput.botInputs[adjustedId, 0] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
 
 			// A positive local z means the target point is now ahead of us.
 			if (kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).z > 0)
 			{
-				KarInput.botInputs[adjustedId, 0] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 
 				if (dir > 0)
 				{
-					KarInput.botInputs[adjustedId, 3] = 1;
-					KarInput.botInputs[adjustedId, 2] = 0;
+					KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
+					KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
 				}
 				else
 				{
-					KarInput.botInputs[adjustedId, 3] = 0;
-					KarInput.botInputs[adjustedId, 2] = 1;
+					KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+					KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 				}
 
 				yield return StartCoroutine(WaitScannedUpdates(adjustedId, 12));
@@ -306,10 +306,10 @@ public partial class CamScript : MonoBehaviour
 			yield return StartCoroutine(BotSafe180(adjustedId, -kars[BotStates[adjustedId].myId].rigidbody.angularVelocity.y));
 		}
 
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator BotReverseToTarget(int adjustedId,float dir)
 	{
@@ -318,19 +318,19 @@ public partial class CamScript : MonoBehaviour
 
 		if (dir < 0)
 		{
-			KarInput.botInputs[adjustedId, 3] = 1;
-			KarInput.botInputs[adjustedId, 2] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
 		}
 		else
 		{
-			KarInput.botInputs[adjustedId, 3] = 0;
-			KarInput.botInputs[adjustedId, 2] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 1;
 		Debug.Log("Reverse to Target!");
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 		while (counter < 120 && !foundTarget && BotStates[adjustedId].roundNum == roundNum)
 		{
 			if (kars[BotStates[adjustedId].myId].heatFactor > 0.2f)
@@ -352,10 +352,10 @@ public partial class CamScript : MonoBehaviour
 			yield return StartCoroutine(BotSafe180(adjustedId, -kars[BotStates[adjustedId].myId].rigidbody.angularVelocity.y));
 		}
 
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator WaitScannedUpdates(int adjustedId,int numUpdates)
 	{
@@ -370,9 +370,9 @@ public partial class CamScript : MonoBehaviour
 	{
 		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 10));
 
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 20));
 
 		Debug.Log("Trying to RECOVER");
@@ -388,13 +388,13 @@ public partial class CamScript : MonoBehaviour
 			// opposite input when moving backwards.
 			if ((tempVec.x * Mathf.Sign(tempVec.y)) < 0)
 			{
-				KarInput.botInputs[adjustedId, 3] = 1;
-				KarInput.botInputs[adjustedId, 2] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
 			}
 			else
 			{
-				KarInput.botInputs[adjustedId, 3] = 0;
-				KarInput.botInputs[adjustedId, 2] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 			}
 			ScanEnvironment(adjustedId);
 			yield return new WaitForFixedUpdate();
@@ -404,10 +404,10 @@ public partial class CamScript : MonoBehaviour
 				yield return StartCoroutine(BotTapBoost(adjustedId));
 		}
 
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator BotToSafety(int adjustedId)
 	{
@@ -490,24 +490,24 @@ public partial class CamScript : MonoBehaviour
 			// Already facing the chosen sector, so straighten and boost.
 			if (thisDir == dirChosen || thisDir == (dirChosen + 16) % 16)
 			{
-				KarInput.botInputs[adjustedId, 2] = 0;
-				KarInput.botInputs[adjustedId, 3] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
 				yield return StartCoroutine(BotTapBoost(adjustedId));
 			}
 			else if (!IsBetween(dirChosen, thisDir, (thisDir + 8) % 16))
 			{
-				KarInput.botInputs[adjustedId, 2] = 1;
-				KarInput.botInputs[adjustedId, 3] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
 			}
 			else
 			{
-				KarInput.botInputs[adjustedId, 2] = 0;
-				KarInput.botInputs[adjustedId, 3] = 1;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
 			}
-			KarInput.botInputs[adjustedId, 0] = 1;
-			KarInput.botInputs[adjustedId, 1] = 0;
-			KarInput.botInputs[adjustedId, 5] = 0;
-			KarInput.botInputs[adjustedId, 4] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+			KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 
 			ScanEnvironment(adjustedId);
 			yield return new WaitForFixedUpdate();
@@ -517,10 +517,10 @@ public partial class CamScript : MonoBehaviour
 			BotStates[adjustedId].safetyColour = getSafetyColour(kars[BotStates[adjustedId].myId].transform.position);
 			BotStates[adjustedId].surfaceColour = getBoundaryColour(kars[BotStates[adjustedId].myId].transform.position);
 		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	/// <summary>
 	/// Circular range test on sector indices. Without wrap-around it is first inclusive and last
@@ -558,37 +558,37 @@ public partial class CamScript : MonoBehaviour
 	}
 	public new IEnumerator BotSafe180(int adjustedId, float dir)
 	{
-		KarInput.botInputs[adjustedId, 0] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 		yield return StartCoroutine(Bot180(adjustedId, dir));
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 
 	public new IEnumerator BotFull180(int adjustedId, float dir)
 	{
 
-		KarInput.botInputs[adjustedId, 0] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
 		yield return StartCoroutine(Bot180(adjustedId, dir));
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator Bot180(int adjustedId, float dir)
 	{
 		if (dir > 0)
 		{
-			KarInput.botInputs[adjustedId, 2] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 		}
 		else
 		{
-			KarInput.botInputs[adjustedId, 3] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 1;
 		}
 		// Hold the steer for 24 scanned updates before input 4 is engaged.
 		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 24));
-		KarInput.botInputs[adjustedId, 4] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 1;
 
 		ScanEnvironment(adjustedId);
 		yield return new WaitForFixedUpdate();
@@ -601,54 +601,54 @@ public partial class CamScript : MonoBehaviour
 			ScanEnvironment(adjustedId);
 			yield return new WaitForFixedUpdate();
 		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 2] = KarInput.botInputs[adjustedId, 3] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
 		while (kars[BotStates[adjustedId].myId].friction < 0.8f)
 		{
 			ScanEnvironment(adjustedId);
 			yield return new WaitForFixedUpdate();
 		}
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator BotForward180(int adjustedId)
 	{
-		KarInput.botInputs[adjustedId, 0] = 1;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 2] = 0;
-		KarInput.botInputs[adjustedId, 3] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 60));
 		// Boost first when sliding, i.e. forward velocity below 80% of wheel speed, or when below
 		// 95% of top wheel speed.
 		if (Vector3.Dot(kars[BotStates[adjustedId].myId].rigidbody.velocity, kars[BotStates[adjustedId].myId].transform.forward) < kars[BotStates[adjustedId].myId].wheelSpeed * 0.8f || kars[BotStates[adjustedId].myId].wheelSpeed < kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.95f)
 		{
 			if (kars[BotStates[adjustedId].myId].friction < 0.7f)
-				KarInput.botInputs[adjustedId, 0] = 0;
+				KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 			yield return StartCoroutine(BotTapBoost(adjustedId));
 
 			yield return StartCoroutine(WaitScannedUpdates(adjustedId, 12));
-			KarInput.botInputs[adjustedId, 0] = 1;
+			KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
 			yield return StartCoroutine(WaitScannedUpdates(adjustedId, 24));
 		}
 
 		// A random sign picks the turn side.
 		yield return StartCoroutine(Bot180(adjustedId, UnityEngine.Random.Range(-1f, 1f)));
-		KarInput.botInputs[adjustedId, 0] = 0;
-		KarInput.botInputs[adjustedId, 1] = 0;
-		KarInput.botInputs[adjustedId, 5] = 0;
-		KarInput.botInputs[adjustedId, 4] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 	public new IEnumerator BotTapBoost(int adjustedId)
 	{
 		// A boost pulse lasting exactly one fixed update, followed by one update with boost off.
-		KarInput.botInputs[adjustedId, 5] = 1;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 1;
 		ScanEnvironment(adjustedId);
 		yield return new WaitForFixedUpdate();
-		KarInput.botInputs[adjustedId, 5] = 0;
+		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		ScanEnvironment(adjustedId);
 		yield return new WaitForFixedUpdate();
 	}
