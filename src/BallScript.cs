@@ -46,7 +46,7 @@ public class BallScript : MonoBehaviour {
 	// A selected kar shows no weak spot: the respawn puts the glow back on every kar.
 	void select(KarScript kar, bool on) {
 		kar.selected = on;
-		if (CamScript.mutators[0])
+		if (CamScript.mutators[(int)MutatorChoice.WeakSpot])
 			kar.renderer.material.SetTexture("_GlowMap", on ? CamScript.singletonCam.textureNoGlow : CamScript.singletonCam.textureGlow);
 	}
 
@@ -56,7 +56,7 @@ public class BallScript : MonoBehaviour {
 	/// celebration holds further goals until respawnAllKars kicks off again.
 	/// </summary>
 	public virtual void checkGoals() {
-		if (CamScript.gameMode != 4 || CamScript.roundOver || CamScript.celebratingGoal) return;
+		if (CamScript.gameMode != (int)GameMode.CTF || CamScript.roundOver || CamScript.celebratingGoal) return;
 		if (Vector3.Magnitude(rigidbody.position - CamScript.chillGoalPos) <= CamScript.chillGoalRange) {
 			CamScript.chillGoodTime = Time.time;
 			CamScript.chillLightUp = 1.0f;

@@ -105,7 +105,7 @@ public partial class CamScript : MonoBehaviour
 								{
 								case -1:
 									//Reset.
-									if( mutators[3] && gameMode!=0 && gameMode!=3 )
+									if( mutators[(int)MutatorChoice.CTF] && gameMode!=(int)GameMode.Showdown && gameMode!=(int)GameMode.Gamble )
 									{
 										// The flag is free or held by a rival (other colour, or
 										// other team when teams are on), so the bot chases the
@@ -118,7 +118,7 @@ public partial class CamScript : MonoBehaviour
 										else if( captureFlagInstance.followTarget == (int)myId )
 										{
 											//This kart has the flag.
-											if( gameMode == 4 )
+											if( gameMode == (int)GameMode.CTF )
 											{
 												//In Karbyball, move forwards to score.
 												BotStates[adjustedId].targetId = -4;
@@ -136,12 +136,12 @@ public partial class CamScript : MonoBehaviour
 											PickTarget(adjustedId);
 										}
 									}
-									else if( gameMode == 4 )
+									else if( gameMode == (int)GameMode.CTF )
 									{
 										//Orient towards the ball.
 										BotStates[adjustedId].targetId = -3;
 									}
-									else if( gameMode==3 )
+									else if( gameMode==(int)GameMode.Gamble )
 									{
 										//Go after the gamble target if it is valid.
 										if( gambleTarget>=0 && targetIndices[gambleTarget]!=(int)myId )
@@ -159,7 +159,7 @@ public partial class CamScript : MonoBehaviour
 									break;
 								case -2:
 									//Pursue the flag.
-									if( !mutators[3] || gameMode==0 || gameMode==3 )
+									if( !mutators[(int)MutatorChoice.CTF] || gameMode==(int)GameMode.Showdown || gameMode==(int)GameMode.Gamble )
 									{
 										BotStates[adjustedId].targetId = -1;
 									}
@@ -193,7 +193,7 @@ public partial class CamScript : MonoBehaviour
 									break;
 								case -3:
 									//Find an angle to line this opponent up with to hit.
-									if( mutators[3] || gameMode!=4 )
+									if( mutators[(int)MutatorChoice.CTF] || gameMode!=(int)GameMode.CTF )
 									{
 										//Extra failsafe.
 										BotStates[adjustedId].targetId = -1;
@@ -221,7 +221,7 @@ public partial class CamScript : MonoBehaviour
 									break;
 								case -4:
 									//Try to score!
-									if( !mutators[3] || gameMode!=4 || captureFlagInstance.followTarget!=(int)myId )
+									if( !mutators[(int)MutatorChoice.CTF] || gameMode!=(int)GameMode.CTF || captureFlagInstance.followTarget!=(int)myId )
 									{
 										//You lost the ball.
 										BotStates[adjustedId].targetId = -1;
@@ -232,7 +232,7 @@ public partial class CamScript : MonoBehaviour
 									break;
 								case -6:
 									//Find an angle to line this opponent up with to hit.
-									if( mutators[3] || gameMode!=4 )
+									if( mutators[(int)MutatorChoice.CTF] || gameMode!=(int)GameMode.CTF )
 									{
 										//Extra failsafe.
 										BotStates[adjustedId].targetId = -1;
@@ -277,7 +277,7 @@ public partial class CamScript : MonoBehaviour
 									//Target is boostless or out of bounds.
 									BotStates[adjustedId].targetId = -1;
 								}
-								else if( mutators[3] && gameMode!=3 && gameMode!=0 )
+								else if( mutators[(int)MutatorChoice.CTF] && gameMode!=(int)GameMode.Gamble && gameMode!=(int)GameMode.Showdown )
 								{
 									//Check these too if the mutator is in effect.
 									if( captureFlagInstance.followTarget < 0 || (!teamEnabled && kars[captureFlagInstance.followTarget].colourChoice!=kars[(int)myId].colourChoice || teamEnabled && kars[captureFlagInstance.followTarget].teamChill!=kars[(int)myId].teamChill) )
@@ -285,13 +285,13 @@ public partial class CamScript : MonoBehaviour
 										//The flag is in the safe zone.
 										BotStates[adjustedId].targetId = -1;
 									}
-									else if( captureFlagInstance.followTarget == (int)myId && gameMode==4 )
+									else if( captureFlagInstance.followTarget == (int)myId && gameMode==(int)GameMode.CTF )
 									{
 										//Special rule for this gamemode, reset constantly to attack.
 										BotStates[adjustedId].targetId = -1;
 									}
 								}
-								else if( mutators[2] && gameMode==1 && !teamEnabled && kars[BotStates[adjustedId].targetId].selected )
+								else if( mutators[(int)MutatorChoice.BattleBall] && gameMode==(int)GameMode.Classic && !teamEnabled && kars[BotStates[adjustedId].targetId].selected )
 								{
 									//Check to see if the target has been tagged.
 									PickTarget(adjustedId);
@@ -585,7 +585,7 @@ public partial class CamScript : MonoBehaviour
 												// courage 1, range 50 on a normal level gives
 												// 1*1.0*100*0.03 = 3. On level index 10 the reach is
 												// 50 instead of 150.
-												stratWeights[1] = genericVec2.x*(0.2f + Mathf.Abs(targDist))*Mathf.Max((currentLevelIndex!=10?150.0f:50.0f)*BotStates[adjustedId].courage - BotStates[adjustedId].targetVec.y, 0)*0.03f*BotStates[adjustedId].courage;
+												stratWeights[1] = genericVec2.x*(0.2f + Mathf.Abs(targDist))*Mathf.Max((currentLevelIndex!=(int)LevelChoice.Intercrossing?150.0f:50.0f)*BotStates[adjustedId].courage - BotStates[adjustedId].targetVec.y, 0)*0.03f*BotStates[adjustedId].courage;
 											}
 											else
 											{

@@ -38,15 +38,15 @@ public partial class CamScript : MonoBehaviour
                 // than 0, 1 or 2 leaves both untouched.
                 switch (BotStates[bot].botDifficulty)
                 {
-                    case 0:
+                    case (int)AIDifficulty.EASY:
                         BotStates[bot].courage = BotStates[bot].baseCourage = 0.2f;
                         BotStates[bot].smarts = BotStates[bot].baseSmarts = 0.5f;
                         break;
-                    case 1:
+                    case (int)AIDifficulty.MEDIUM:
                         BotStates[bot].courage = BotStates[bot].baseCourage = 1f;
                         BotStates[bot].smarts = BotStates[bot].baseSmarts = 0.7f;
                         break;
-                    case 2:
+                    case (int)AIDifficulty.HARD:
                         BotStates[bot].courage = BotStates[bot].baseCourage = 4f;
                         BotStates[bot].smarts = BotStates[bot].baseSmarts = 1f;
                         break;
@@ -92,7 +92,7 @@ public partial class CamScript : MonoBehaviour
                         case -1:
                             // Flag mode is active when mutator 3 is on and the game mode is
                             // neither 0 nor 3.
-                            if (mutators[3] && gameMode != 0 && gameMode != 3)
+                            if (mutators[(int)MutatorChoice.CTF] && gameMode != (int)GameMode.Showdown && gameMode != (int)GameMode.Gamble)
                             {
                                 // Chases the flag when it is loose or held by the other side.
                                 // Sides are compared by team when teams are on, and by colour
@@ -105,14 +105,14 @@ public partial class CamScript : MonoBehaviour
                                 {
                                     // A carrier in mode 4 heads for its goal. In other modes the
                                     // id is left at -1, so it is checked again next step.
-                                    if (gameMode == 4) BotStates[bot].targetId = -4;
+                                    if (gameMode == (int)GameMode.CTF) BotStates[bot].targetId = -4;
                                     else BotStates[bot].targetId = -1;
                                 }
                                 else PickTarget(bot);
                             }
-                            else if (gameMode == 4)
+                            else if (gameMode == (int)GameMode.CTF)
                                 BotStates[bot].targetId = -3;
-                            else if (gameMode == 3)
+                            else if (gameMode == (int)GameMode.Gamble)
                             {
                                 // Mode 3 only follows the kar at gambleTarget, and never itself.
                                 // If no gambleTarget is set, the target stays -1.
@@ -124,7 +124,7 @@ public partial class CamScript : MonoBehaviour
                         case -2:
                             // Drops the flag chase once the flag is no longer reachable, or no
                             // longer worth chasing.
-                            if (!mutators[3] || gameMode == 0 || gameMode == 3)
+                            if (!mutators[(int)MutatorChoice.CTF] || gameMode == (int)GameMode.Showdown || gameMode == (int)GameMode.Gamble)
                                 BotStates[bot].targetId = -1;
                             else if (captureFlagInstance.followTarget == id)
                                 BotStates[bot].targetId = -1;
@@ -137,7 +137,7 @@ public partial class CamScript : MonoBehaviour
                                 BotStates[bot].targetId = -1;
                             break;
                         case -3:
-                            if (mutators[3] || gameMode != 4)
+                            if (mutators[(int)MutatorChoice.CTF] || gameMode != (int)GameMode.CTF)
                                 BotStates[bot].targetId = -1;
                             else if (!(ballInstance.transform.position.y > 0))
                                 BotStates[bot].targetId = -1;
@@ -155,13 +155,13 @@ public partial class CamScript : MonoBehaviour
                             break;
                         case -4:
                             // Stays in -4 only while still carrying the flag in mode 4.
-                            if (!mutators[3] || gameMode != 4 || captureFlagInstance.followTarget != id)
+                            if (!mutators[(int)MutatorChoice.CTF] || gameMode != (int)GameMode.CTF || captureFlagInstance.followTarget != id)
                                 BotStates[bot].targetId = -1;
                             break;
                         case -5:
                             break;
                         case -6:
-                            if (mutators[3] || gameMode != 4)
+                            if (mutators[(int)MutatorChoice.CTF] || gameMode != (int)GameMode.CTF)
                                 BotStates[bot].targetId = -1;
                             else if (!(ballInstance.transform.position.y > 0))
                                 BotStates[bot].targetId = -1;
@@ -190,7 +190,7 @@ public partial class CamScript : MonoBehaviour
                     if (getSafetyColour(kars[BotStates[bot].targetId].transform.position).a > 0.99f
                         || karsActive[BotStates[bot].targetId] < 0.9f)
                         BotStates[bot].targetId = -1;
-                    else if (mutators[3] && gameMode != 3 && gameMode != 0)
+                    else if (mutators[(int)MutatorChoice.CTF] && gameMode != (int)GameMode.Gamble && gameMode != (int)GameMode.Showdown)
                     {
                         // In flag mode, ram a rival only while our side holds the flag. A carrier
                         // in mode 4 drops rivals and heads for the goal.
@@ -198,10 +198,10 @@ public partial class CamScript : MonoBehaviour
                             || (!teamEnabled && kars[captureFlagInstance.followTarget].colourChoice != kars[id].colourChoice
                                 || teamEnabled && kars[captureFlagInstance.followTarget].teamChill != kars[id].teamChill))
                             BotStates[bot].targetId = -1;
-                        else if (captureFlagInstance.followTarget == id && gameMode == 4)
+                        else if (captureFlagInstance.followTarget == id && gameMode == (int)GameMode.CTF)
                             BotStates[bot].targetId = -1;
                     }
-                    else if (mutators[2] && gameMode == 1 && !teamEnabled && kars[BotStates[bot].targetId].selected)
+                    else if (mutators[(int)MutatorChoice.BattleBall] && gameMode == (int)GameMode.Classic && !teamEnabled && kars[BotStates[bot].targetId].selected)
                         PickTarget(bot);
                 }
 
@@ -449,7 +449,7 @@ public partial class CamScript : MonoBehaviour
                                     // courage 1, dist 50 and a head-on hit: 1*1.2*100*0.03*1 = 3.6
                                     // against weight 1 for doing nothing.
                                     stratWeights[1] = genericVec2.x * (0.2f + Mathf.Abs(targDist))
-                                        * Mathf.Max((currentLevelIndex != 10 ? 150f : 50f) * BotStates[bot].courage - BotStates[bot].targetVec.y, 0f)
+                                        * Mathf.Max((currentLevelIndex != (int)LevelChoice.Intercrossing ? 150f : 50f) * BotStates[bot].courage - BotStates[bot].targetVec.y, 0f)
                                         * 0.03f * BotStates[bot].courage;
                                 }
                                 else stratWeights[1] = 0;
@@ -510,7 +510,7 @@ public partial class CamScript : MonoBehaviour
                                 if (BotArea[bot, DirToIndex(bot)] > 140)
                                     yield return StartCoroutine(BotTapBoost(bot));
                             }
-                            else if (BotStates[bot].botDifficulty == 2)
+                            else if (BotStates[bot].botDifficulty == (int)AIDifficulty.HARD)
                             {
                                 if (kars[id].wheelHeat > 0.7f || BotStates[bot].targetVec.y < 20f)
                                     yield return StartCoroutine(BotTapBoost(bot));

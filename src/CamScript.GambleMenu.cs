@@ -31,7 +31,7 @@ public partial class CamScript : MonoBehaviour
                 if(i == 12)
                 {
                         mainMenu = MenuState.Playing;
-                        victory = 0;
+                        victory = (int)VictoryType.Time;
                         initialiseKars();
                         
                         // Covers all 24 kart slots, while the gamble arrays only cover the first
@@ -116,7 +116,7 @@ public partial class CamScript : MonoBehaviour
                     		 }
                     		 // A colourChoice of 13 is shown as grey instead of indexing the
                     		 // colours table.
-                    		 GUI.color = kars[targetIndices[i]].colourChoice != 13 ? colours[kars[targetIndices[i]].colourChoice] : Color.grey;
+                    		 GUI.color = kars[targetIndices[i]].colourChoice != (int)ColourChoice.KarBall ? colours[kars[targetIndices[i]].colourChoice] : Color.grey;
                     		GUI.DrawTexture(new Rect(m, 90f+53.333f*j, n, 42.667f), scoreBar);
                     		if(i==gambleTarget || i==gambleBetter)
                     		{
@@ -273,7 +273,7 @@ public partial class CamScript : MonoBehaviour
                       		
                       		// Game mode 3 goes back into gambling and deals a fresh random ante;
                       		// any other mode resumes normal play.
-                      		if(gameMode == 3)
+                      		if(gameMode == (int)GameMode.Gamble)
                       		{
                       			mainMenu = MenuState.Gambling;
                      			StartCoroutine(giveRandomAnte());

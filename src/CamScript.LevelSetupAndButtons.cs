@@ -113,7 +113,7 @@ public partial class CamScript : MonoBehaviour
 			case 0:
 			{
 				UnityEngine.Debug.Log("Showdown");
-				if(currentLevelIndex == 0)
+				if(currentLevelIndex == (int)LevelChoice.Sandstorm)
 				{
 					bDropInstance.renderer.material = sandyDropMat;
 					bDropInstance.animated = true;
@@ -126,7 +126,7 @@ public partial class CamScript : MonoBehaviour
 					bDropInstance.animSpeed = 0.01f;
 					bDropInstance.renderer.material.SetTexture("_CloudTex", levelClouds[currentLevelIndex]);
 				}
-				if(currentLevelIndex == 6)
+				if(currentLevelIndex == (int)LevelChoice.Turntable)
 				{
 					levelSpins = true;
 				}
@@ -152,7 +152,7 @@ public partial class CamScript : MonoBehaviour
 				transform.position = new Vector3(0, 600, 500);
 				// With victory 1, only kars that show a score get lifeLimit lives. The others keep
 				// whatever lives they had before.
-				if(victory == 1)
+				if(victory == (int)VictoryType.Lives)
 				{
 					for(i=0; i<kars.Length; i++)
 					{

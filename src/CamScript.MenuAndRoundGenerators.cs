@@ -27,12 +27,12 @@ public partial class CamScript : MonoBehaviour
 					if (self.thisLevel != null)
 						Object.Destroy(self.thisLevel);
 					self.thisLevel = (GameObject)Object.Instantiate(self.levels[CamScript.currentLevelIndex], Vector3.zero, Quaternion.identity);
-					if (CamScript.currentLevelIndex == 0)
+					if (CamScript.currentLevelIndex == (int)LevelChoice.Sandstorm)
 						self.levelRenderer[CamScript.currentLevelIndex] = self.thisLevel.renderer;
 					return YieldDefault(4);
 				case 4:
 					Time.timeScale = 1f;
-					if (CamScript.gameMode == 3)
+					if (CamScript.gameMode == (int)GameMode.Gamble)
 					{
 						CamScript.mainMenu = MenuState.Gambling;
 						self.StartCoroutine_Auto(self.giveRandomAnte());
@@ -85,7 +85,7 @@ public partial class CamScript : MonoBehaviour
 				}
 				else if ((!self.isDemo && self.GUIButton(new Rect(943f, 0f, 223f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))) || (self.isDemo && self.GUIButton(new Rect(854f, 0f, 268f, 80f), new GUIContent("mutators", "Weird ways you can change the game."))))
 					CamScript.mainMenu = MenuState.MutatorSelect;
-				if (CamScript.gameMode == 3)
+				if (CamScript.gameMode == (int)GameMode.Gamble)
 				{
 					self.j = 0;
 					self.k = 0;
@@ -111,7 +111,7 @@ public partial class CamScript : MonoBehaviour
 							self.k = self.k + 1;
 					}
 				}
-				string playTip = (CamScript.gameMode == 3 && self.teamsPlaying) ? "Gamble can't be played in teams - change your kar's colour to change teams." : self.j >= 2 ? self.k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play." : "Two or more human players required for Gamble.";
+				string playTip = (CamScript.gameMode == (int)GameMode.Gamble && self.teamsPlaying) ? "Gamble can't be played in teams - change your kar's colour to change teams." : self.j >= 2 ? self.k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play." : "Two or more human players required for Gamble.";
 				bool playPressed = (!self.isDemo && self.GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", playTip))) || (self.isDemo && self.GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", playTip)));
 				if (!playPressed)
 				{
@@ -119,7 +119,7 @@ public partial class CamScript : MonoBehaviour
 					YieldDefault(1);
 					return false;
 				}
-				if ((CamScript.gameMode == 3 && self.teamsPlaying) || self.k < 2 || self.j < 2)
+				if ((CamScript.gameMode == (int)GameMode.Gamble && self.teamsPlaying) || self.k < 2 || self.j < 2)
 				{
 					GUI.matrix = self.swapMat;
 					return false;
@@ -274,7 +274,7 @@ public partial class CamScript : MonoBehaviour
 
 				CamScript.respawnTriggering = false;
 				CamScript.celebratingGoal = true;
-				if (CamScript.victory == 2)
+				if (CamScript.victory == (int)VictoryType.Points)
 				{
 					if (CamScript.chillScore >= CamScript.scoreLimit || CamScript.heatScore >= CamScript.scoreLimit)
 						return false;
@@ -358,7 +358,7 @@ public partial class CamScript : MonoBehaviour
 							{
 								owner.tempColor = owner.colours[CamScript.kars[CamScript.winnerId].colourChoice];
 								owner.temp = Mathf.Sqrt(owner.tempColor.r * owner.tempColor.r + owner.tempColor.g * owner.tempColor.g + owner.tempColor.b * owner.tempColor.b);
-								if (!(owner.temp <= 0) && CamScript.kars[CamScript.winnerId].colourChoice != 13)
+								if (!(owner.temp <= 0) && CamScript.kars[CamScript.winnerId].colourChoice != (int)ColourChoice.KarBall)
 								{
 									owner.temp = 0.694f / owner.temp;
 									owner.tempColor.r = owner.tempColor.r * owner.temp;
@@ -375,7 +375,7 @@ public partial class CamScript : MonoBehaviour
 							owner.overlayColour.b = (1f - owner.overlayColour.b / 0.694f) * 0.7f;
 						}
 					}
-					else if (CamScript.gameMode == 3)
+					else if (CamScript.gameMode == (int)GameMode.Gamble)
 					{
 						CamScript.mainMenu = MenuState.Gambling;
 						owner.initialiseKars();
@@ -395,7 +395,7 @@ public partial class CamScript : MonoBehaviour
 				}
 
 				owner.outroSource.PlayOneShot(owner.outroFile, 0.75f * AudioListener.volume);
-				if (CamScript.gameMode == 3 && CamScript.winnerId >= 0)
+				if (CamScript.gameMode == (int)GameMode.Gamble && CamScript.winnerId >= 0)
 				{
 					if (CamScript.kars[CamScript.winnerId].score >= owner.gambleWinValue)
 						CamScript.kars[CamScript.winnerId].roundsWon = CamScript.kars[CamScript.winnerId].roundsWon + 1;

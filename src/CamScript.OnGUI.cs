@@ -1428,7 +1428,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 							int findStyle = kars [targetIndices [j]].styleChoice;
 							// Weight cycles through 1 to 3. The look is saved before setWeight and
 							// written back after it, the same as in the control swaps.
-							int findWeight = (kars [targetIndices [j]].weightChoice != 1) ? kars [targetIndices [j]].weightChoice - 1 : 3;
+							int findWeight = (kars [targetIndices [j]].weightChoice != (int) KartWeight.Small) ? kars [targetIndices [j]].weightChoice - 1 : (int) KartWeight.Large;
 							
 							int findTeamColour = kars [targetIndices [j]].teamColourChoice;
 							

@@ -140,7 +140,7 @@ public partial class CamScript : MonoBehaviour {
 		}
 		// k counts occupied slots. In mode 3, j counts slots with an index below 12, which the
 		// Gamble tooltip calls human players. Other modes set j to 12, so only k limits them.
-		if (gameMode == 3) {
+		if (gameMode == (int)GameMode.Gamble) {
 			j = 0;
 			k = 0;
 			l = 0;
@@ -163,10 +163,10 @@ public partial class CamScript : MonoBehaviour {
 				}
 			}
 		}
-		if (isDemo ? GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", teamsPlaying && gameMode == 3 ? "Gamble can't be played in teams - change your kar's colour to change teams." : (j >= 2 ? (k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play.") : "Two or more human players required for Gamble."))) : GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", teamsPlaying && gameMode == 3 ? "Gamble can't be played in teams - change your kar's colour to change teams." : (j >= 2 ? (k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play.") : "Two or more human players required for Gamble.")))) {
+		if (isDemo ? GUIButton(new Rect(1122f, 0f, 268f, 80f), new GUIContent("play >", teamsPlaying && gameMode == (int)GameMode.Gamble ? "Gamble can't be played in teams - change your kar's colour to change teams." : (j >= 2 ? (k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play.") : "Two or more human players required for Gamble."))) : GUIButton(new Rect(1166f, 0f, 224f, 80f), new GUIContent("play >", teamsPlaying && gameMode == (int)GameMode.Gamble ? "Gamble can't be played in teams - change your kar's colour to change teams." : (j >= 2 ? (k >= 2 ? "PLAY Kar<b>BOOM</b> <i>NOW</i>!" : "Two or more players required to play.") : "Two or more human players required for Gamble.")))) {
 			// Every exit path resets GUI.matrix to the saved one, so later GUI code is not drawn
 			// with the top bar's scale.
-			if ((teamsPlaying && gameMode == 3) || k < 2 || j < 2) {
+			if ((teamsPlaying && gameMode == (int)GameMode.Gamble) || k < 2 || j < 2) {
 				GUI.matrix = swapMat;
 				yield break;
 			}
@@ -188,14 +188,14 @@ public partial class CamScript : MonoBehaviour {
 			}
 			// The old level is destroyed first, so only one level instance exists at a time.
 			thisLevel = (GameObject)Instantiate(levels[currentLevelIndex], Vector3.zero, Quaternion.identity);
-			if (currentLevelIndex == 0) {
+			if (currentLevelIndex == (int)LevelChoice.Sandstorm) {
 				levelRenderer[currentLevelIndex] = thisLevel.renderer;
 			}
 			yield return null;
 			// Unpauses time before Gamble's timed ante or play starts. WaitForSeconds would not
 			// advance while timeScale is 0.
 			Time.timeScale = 1f;
-			if (gameMode == 3) {
+			if (gameMode == (int)GameMode.Gamble) {
 				CamScript.mainMenu = MenuState.Gambling;
 				StartCoroutine(giveRandomAnte());
 			}

@@ -62,7 +62,7 @@ public partial class CamScript : MonoBehaviour {
         respawnTriggering = false;
         CamScript.celebratingGoal = true;
         // A round that reached the score limit, or any round under overtime, skips the respawn.
-        if (victory == 2) {
+        if (victory == (int)VictoryType.Points) {
             if (CamScript.chillScore >= scoreLimit || CamScript.heatScore >= scoreLimit) {
                 yield break;
             }
@@ -91,14 +91,14 @@ public partial class CamScript : MonoBehaviour {
 	public virtual void initialiseKars() {
         musicSource.Stop();
         musicSource.PlayOneShot(introFile, musicOn ? 1f * AudioListener.volume : 0);
-        if (mutators[0])
+        if (mutators[(int)MutatorChoice.WeakSpot])
             enableWeakSpot();
         else
             disableWeakSpot();
         // The time limit and level setup are applied only at 0-0, which means at the start of a
         // match. Later rounds keep the remaining time and the level state.
         if (heatScore == 0 && chillScore == 0)
-            timeLimit = (gameMode == 3) ? (targetValue) : (timeLimits[Mathf.FloorToInt(timeChoice)]);
+            timeLimit = (gameMode == (int)GameMode.Gamble) ? (targetValue) : (timeLimits[Mathf.FloorToInt(timeChoice)]);
         scoreLimit = scoreLimits[Mathf.FloorToInt(scoreChoice)];
         lifeLimit = lifeLimits[Mathf.FloorToInt(lifeChoice)];
         thisLevel.gameObject.SetActive(true);
@@ -117,7 +117,7 @@ public partial class CamScript : MonoBehaviour {
         if (heatScore == 0 && chillScore == 0) {
             // In mode 1 with victory 1, team scores start at lifeLimit and each kar's score starts
             // at its lives, so the score counts down.
-            chillScore = heatScore = (gameMode == 1 && victory == 1) ? lifeLimit : 0;
+            chillScore = heatScore = (gameMode == (int)GameMode.Classic && victory == (int)VictoryType.Lives) ? lifeLimit : 0;
             startupCountdown = 3.5f;
         }
         int numKars = 0;
@@ -125,8 +125,8 @@ public partial class CamScript : MonoBehaviour {
         int numHeat = 0;
         for (i = 0; i < kars.Length; i++) {
             // Mode 3 keeps kar scores across rounds.
-            if (gameMode != 3)
-                kars[i].score = (gameMode == 1 && victory == 1) ? kars[i].lives : 0;
+            if (gameMode != (int)GameMode.Gamble)
+                kars[i].score = (gameMode == (int)GameMode.Classic && victory == (int)VictoryType.Lives) ? kars[i].lives : 0;
             karScoreStrings[i] = kars[i].score.ToString();
             karLightUp[i] = 0;
             if (kars[i].showScore) {
@@ -435,7 +435,7 @@ public partial class CamScript : MonoBehaviour {
 
         // && binds tighter than ||, so the ball appears in mode 4 unless mutator 3 is set, or in
         // any mode other than 0, 3 and 4 when mutator 2 is set.
-        if (!mutators[3] && gameMode == 4 || (mutators[2] && gameMode != 0 && gameMode != 3 && gameMode != 4)) { 
+        if (!mutators[(int)MutatorChoice.CTF] && gameMode == (int)GameMode.CTF || (mutators[(int)MutatorChoice.BattleBall] && gameMode != (int)GameMode.Showdown && gameMode != (int)GameMode.Gamble && gameMode != (int)GameMode.CTF)) { 
 			ballActive = 1;
 			ballInstance.gameObject.SetActive(true);
             // The ball drops from height 100 above the centre with no motion, heat or touch
@@ -462,7 +462,7 @@ public partial class CamScript : MonoBehaviour {
                     ((Projector)singleKar.DropProject.gameObject.GetComponent(typeof(Projector)))
                         .material.GetColor("_Color") * 2);
             }
-            if (mutators[0])
+            if (mutators[(int)MutatorChoice.WeakSpot])
                 singleKar.renderer.material.SetTexture("_GlowMap", textureGlow);
         }
         // A collection between rounds keeps the garbage from round setup from causing a pause

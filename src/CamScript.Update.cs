@@ -286,7 +286,7 @@ public partial class CamScript : MonoBehaviour
 	outroSource.PlayOneShot(outroFile, 0.75f * AudioListener.volume);
 	// The gambling result is checked again by the same rules; if no kar reached the win value and
 	// not exactly one stays above the loss value, nobody is credited.
-	if (gameMode == 3 && winnerId >= 0) {
+	if (gameMode == (int)GameMode.Gamble && winnerId >= 0) {
 	    if (kars[winnerId].score >= gambleWinValue)
 		kars[winnerId].roundsWon++;
 	    else {
@@ -402,7 +402,7 @@ public partial class CamScript : MonoBehaviour
 		    temp = Mathf.Sqrt(tempColor.r * tempColor.r + tempColor.g * tempColor.g + tempColor.b * tempColor.b);
 		    // Scales the colour to a length of 0.694 and caps green at 0.5; colour 13 is left as
 		    // it is. For example, (1,0,0) becomes (0.694,0,0).
-		    if (temp > 0 && kars[winnerId].colourChoice != 13) {
+		    if (temp > 0 && kars[winnerId].colourChoice != (int)ColourChoice.KarBall) {
 			temp = 0.694f / temp;
 			tempColor.r *= temp;
 			tempColor.g *= temp;
@@ -420,7 +420,7 @@ public partial class CamScript : MonoBehaviour
 		overlayColour.b = (1 - overlayColour.b / 0.694f) * 0.7f;
 	    }
 	} else {
-	    if (gameMode == 3) {
+	    if (gameMode == (int)GameMode.Gamble) {
 		mainMenu = MenuState.Gambling;
 		initialiseKars();
 		gambleResults = true;

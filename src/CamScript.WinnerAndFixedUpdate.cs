@@ -34,7 +34,7 @@ public partial class CamScript : MonoBehaviour
 		
 		// In team life mode, team scores decide: both empty is a tie (0), one empty leaves a
 		// single side (1).
-		if (teamEnabled && gameMode == 1 && victory == 1) {
+		if (teamEnabled && gameMode == (int)GameMode.Classic && victory == (int)VictoryType.Lives) {
 			if (heatScore <= 0 && chillScore <= 0)
 				activeLives = 0;	
 			else if (heatScore <= 0 || chillScore <= 0)
@@ -136,7 +136,7 @@ public partial class CamScript : MonoBehaviour
 					
 					breakTheTie = 2.0f;
 				}
-				else if (gameMode == 0) {
+				else if (gameMode == (int)GameMode.Showdown) {
 					roundOver = true;
 					camShake = 15.0f;
 					winnerId = -1;
@@ -184,8 +184,8 @@ public partial class CamScript : MonoBehaviour
 				}
 			}
 		}
-		else if (mainMenu == MenuState.Playing && !roundOver && gameMode != 0) {
-			if (victory == 0) {
+		else if (mainMenu == MenuState.Playing && !roundOver && gameMode != (int)GameMode.Showdown) {
+			if (victory == (int)VictoryType.Time) {
 				if (startupCountdown <= 0)
 					timeLimit -= Time.deltaTime;
 				
@@ -194,7 +194,7 @@ public partial class CamScript : MonoBehaviour
 					
 					Debug.Log("GAME!");
 					
-					if (gameMode == 3) {
+					if (gameMode == (int)GameMode.Gamble) {
 						roundOver = true;
 						camShake = 15.0f;
 						
@@ -204,7 +204,7 @@ public partial class CamScript : MonoBehaviour
 						StartCoroutine(postGameToResults());
 					}
 					else {
-						if (!overtime && gameMode == 1 && mutators[3] && captureFlagInstance.followTarget >= 0 && !flagBonusAwarded && flagBonuses[Mathf.FloorToInt(bonusChoice)] > 0) {
+						if (!overtime && gameMode == (int)GameMode.Classic && mutators[(int)MutatorChoice.CTF] && captureFlagInstance.followTarget >= 0 && !flagBonusAwarded && flagBonuses[Mathf.FloorToInt(bonusChoice)] > 0) {
 							flagBonusAwarded = true;
 							
 							bool soundPlayed = false;
@@ -291,7 +291,7 @@ public partial class CamScript : MonoBehaviour
 						}
 					}
 				}
-				else if (gameMode == 3 && !kars[targetIndices[gambleTarget]].gameObject.activeSelf) {
+				else if (gameMode == (int)GameMode.Gamble && !kars[targetIndices[gambleTarget]].gameObject.activeSelf) {
 					//Gotta win here, we survived the gamble target explosion bluff!
 					winnerId = targetIndices[gambleTarget];
 					roundOver = true;
@@ -303,7 +303,7 @@ public partial class CamScript : MonoBehaviour
 					StartCoroutine(postGameToResults());
 				}
 			}
-			else if (victory == 2) {
+			else if (victory == (int)VictoryType.Points) {
 				arbitraryId = -1;
 				activeLives = 0;
 				
@@ -460,7 +460,7 @@ public partial class CamScript : MonoBehaviour
 					if (karsActive[(int)kar.inputId] <= 0 && kar.showScore && levelSpawnMesh[currentLevelIndex] != null && kars[(int)kar.inputId].lives > l) {
 						// In team life mode a car respawns only while its team score exceeds the
 						// number of its cars already on the field.
-						if (!teamEnabled || gameMode != 1 || victory != 1 || (chillScore > chillTeamCount && kar.teamChill) || (heatScore > heatTeamCount && !kar.teamChill)) {
+						if (!teamEnabled || gameMode != (int)GameMode.Classic || victory != (int)VictoryType.Lives || (chillScore > chillTeamCount && kar.teamChill) || (heatScore > heatTeamCount && !kar.teamChill)) {
 							spawnVec = spawnPos((int)kar.inputId);
 							
 							// spawnPos returns a clearance in w; spawning waits until it exceeds
@@ -525,8 +525,8 @@ public partial class CamScript : MonoBehaviour
 				}
 			}
 			
-			if (ballActive <= 0 && ((gameMode != 4 && mutators[2]) || (gameMode == 4 && !mutators[3]))) {
-				if (gameMode != 0 && gameMode != 3) {
+			if (ballActive <= 0 && ((gameMode != (int)GameMode.CTF && mutators[(int)MutatorChoice.BattleBall]) || (gameMode == (int)GameMode.CTF && !mutators[(int)MutatorChoice.CTF]))) {
+				if (gameMode != (int)GameMode.Showdown && gameMode != (int)GameMode.Gamble) {
 					ballActive = 1.0f;
 					ballInstance.gameObject.SetActive(true);
 					ballInstance.transform.position = new Vector3(0.0f, 100.0f, 0.0f);
@@ -548,7 +548,7 @@ public partial class CamScript : MonoBehaviour
 						if (kar.showScore) {
 							kar.selected = false;
 							
-							if (mutators[0])
+							if (mutators[(int)MutatorChoice.WeakSpot])
 								kar.renderer.material.SetTexture("_GlowMap", textureGlow);
 						}
 					}
@@ -609,7 +609,7 @@ public partial class CamScript : MonoBehaviour
 			// uses double minDist.
 			maxDist = Mathf.Max((maxScreenPos.x - minScreenPos.x)*1.35f, (maxScreenPos.y - minScreenPos.y)*1.35f);
 			
-			camVel.z = -Mathf.Max(minDist*(currentLevelIndex != 6 ? 1.0f : 2.0f) - minScreenPos.z, Mathf.Min(maxDist - Mathf.Lerp(targetDist, upperTargetDist, Mathf.Clamp((minScreenPos.z - minDist*(currentLevelIndex != 6 ? 1.0f : 2.0f))*0.005f, 0.0f, 1.0f)), 1.0f)*retreatSpeed);
+			camVel.z = -Mathf.Max(minDist*(currentLevelIndex != (int)LevelChoice.Turntable ? 1.0f : 2.0f) - minScreenPos.z, Mathf.Min(maxDist - Mathf.Lerp(targetDist, upperTargetDist, Mathf.Clamp((minScreenPos.z - minDist*(currentLevelIndex != (int)LevelChoice.Turntable ? 1.0f : 2.0f))*0.005f, 0.0f, 1.0f)), 1.0f)*retreatSpeed);
 			camVel.x = (Mathf.Max(Mathf.Min(maxScreenPos.x, 1.50f) - borderRight, -0.2f) - Mathf.Max(borderLeft - Mathf.Max(minScreenPos.x, -1.50f), -0.2f))*strafeSpeed;
 			camVel.y = (Mathf.Max(Mathf.Min(maxScreenPos.y, 1.00f) - ((startupCountdown <= 1.5f || chillScore != 0 || heatScore != 0) ? borderUpper : Mathf.Lerp(borderUpper, 0.65f, Mathf.Clamp(startupCountdown - 1.5f, 0.0f, 1.0f))), -0.35f) - Mathf.Max(borderLower - Mathf.Max(minScreenPos.y, -1.00f), -0.15f))*strafeSpeed;
 			
@@ -652,7 +652,7 @@ public partial class CamScript : MonoBehaviour
 			tempColor.a = 1.0f;
 		
 		// Level 7 marks everything inside overGrowthRadius×340 from the origin with red 1.
-		if (currentLevelIndex == 7 && Mathf.Sqrt(Vector3.Dot(new Vector2(pos.x, pos.z), new Vector2(pos.x, pos.z))) < overGrowthRadius*340.0f)
+		if (currentLevelIndex == (int)LevelChoice.Overgrowth && Mathf.Sqrt(Vector3.Dot(new Vector2(pos.x, pos.z), new Vector2(pos.x, pos.z))) < overGrowthRadius*340.0f)
 			tempColor.r = 1.0f;
 		
 		return tempColor;

@@ -555,7 +555,7 @@ public partial class CamScript : MonoBehaviour
 			kars[i].teamColourChoice = (i % 2) * 8;
 			kars[i].inputId = (PlayerKey) i;
 			kars[i].styleChoice = 0;
-			kars[i].weightChoice = 2;
+			kars[i].weightChoice = (int)KartWeight.Medium;
 			// Kar 0 starts as the visible heat player and kar 13 as the visible chill player, each
 			// with a random style from 0 to 3.
 			if (i == 0)
@@ -603,10 +603,10 @@ public partial class CamScript : MonoBehaviour
 		float scoreAlpha = 1.0f;
 		// Modes 0 and 4 never chime, and the doDing setting turns chimes off everywhere. Relies on
 		// singletonCam having been set in Awake.
-		if (!singletonCam.doDing || gameMode == 0 || gameMode == 4) return;
+		if (!singletonCam.doDing || gameMode == (int)GameMode.Showdown || gameMode == (int)GameMode.CTF) return;
 		int lowest = 0;
 		int highest = 0;
-		if (gameMode == 3) //gambleScoring
+		if (gameMode == (int)GameMode.Gamble) //gambleScoring
 		{
 			lowest = singletonCam.gambleLossValue;
 			highest = singletonCam.gambleWinValue;
@@ -667,11 +667,11 @@ public partial class CamScript : MonoBehaviour
 	{
 		int i;
 		float scoreAlpha = 1.0f;
-		if (!singletonCam.doDing || gameMode == 0 || gameMode == 4) return;
+		if (!singletonCam.doDing || gameMode == (int)GameMode.Showdown || gameMode == (int)GameMode.CTF) return;
 		Debug.Log("UnDing!");
 		int lowest = 0;
 		int highest = 0;
-		if (gameMode == 3) //gambleScoring
+		if (gameMode == (int)GameMode.Gamble) //gambleScoring
 		{
 			lowest = singletonCam.gambleLossValue;
 			highest = singletonCam.gambleWinValue;

@@ -27,9 +27,9 @@ public class CaptureFlagScript : MonoBehaviour {
 	public void OnTriggerEnter(Collider collision) {
 		// A grab needs a neutral flag and mutator 3, and only counts in modes 1 and 4; in mode 4
 		// it is blocked while a goal celebration with a nonzero score is running.
-		if(followTarget<0 && CamScript.mutators[3])
-			if(CamScript.gameMode != 4 || !CamScript.celebratingGoal || (CamScript.chillScore == 0 && CamScript.heatScore == 0))
-				if(CamScript.gameMode == 1 || CamScript.gameMode == 4) {
+		if(followTarget<0 && CamScript.mutators[(int)MutatorChoice.CTF])
+			if(CamScript.gameMode != (int)GameMode.CTF || !CamScript.celebratingGoal || (CamScript.chillScore == 0 && CamScript.heatScore == 0))
+				if(CamScript.gameMode == (int)GameMode.Classic || CamScript.gameMode == (int)GameMode.CTF) {
 					KarScript kar = null;
 					kar = collision.gameObject.GetComponent<KarScript>();
 					if(kar != null) {
@@ -39,7 +39,7 @@ public class CaptureFlagScript : MonoBehaviour {
 						// Scales the kart colour to a length of 0.694 and caps green at 0.5; the
 						// zero check skips a black colour, and colour choice 13 is kept unscaled.
 						temp = Mathf.Sqrt(tempColor.r*tempColor.r + tempColor.g*tempColor.g + tempColor.b*tempColor.b);
-						if(temp > 0 && CamScript.kars[followTarget].colourChoice != 13) {			// NOTE: using temp to avoid division by 0
+						if(temp > 0 && CamScript.kars[followTarget].colourChoice != (int)ColourChoice.KarBall) {			// NOTE: using temp to avoid division by 0
 							temp = 0.694f/temp;
 							tempColor.r *= temp;
 							tempColor.g *= temp;
@@ -49,7 +49,7 @@ public class CaptureFlagScript : MonoBehaviour {
 						myChild.renderer.material.SetColor("_Colour1", tempColor);
 						if(CamScript.teamEnabled) myChild.renderer.material.SetColor("_Light", CamScript.singletonCam.teamColours[kar.teamColourChoice]);
 						else myChild.renderer.material.SetColor("_Light", 
-							(kar.colourChoice != 13) ? CamScript.singletonCam.colours[kar.colourChoice] : Color.grey);
+							(kar.colourChoice != (int)ColourChoice.KarBall) ? CamScript.singletonCam.colours[kar.colourChoice] : Color.grey);
 						CamScript.karLightUp[(int)kar.inputId] = 1;
 					}
 				}
@@ -58,8 +58,8 @@ public class CaptureFlagScript : MonoBehaviour {
 	public void LateUpdate() {
 		// The flag and its shadow are hidden in modes 0 and 3, without mutator 3, or during a
 		// scored goal celebration in mode 4.
-		if((CamScript.gameMode == 4 && CamScript.celebratingGoal && (CamScript.chillScore != 0 || CamScript.heatScore != 0))
-		   || CamScript.gameMode == 0 || CamScript.gameMode == 3 || !CamScript.mutators[3]) {
+		if((CamScript.gameMode == (int)GameMode.CTF && CamScript.celebratingGoal && (CamScript.chillScore != 0 || CamScript.heatScore != 0))
+		   || CamScript.gameMode == (int)GameMode.Showdown || CamScript.gameMode == (int)GameMode.Gamble || !CamScript.mutators[(int)MutatorChoice.CTF]) {
 			myChild.renderer.enabled = false;
 			dropShadowInstance.renderer.enabled = false;
 		}
@@ -69,7 +69,7 @@ public class CaptureFlagScript : MonoBehaviour {
 			// Outside mode 4 the timer drains by the carrier's rate, doubled for a selected kart
 			// under mutator 2; each time it drops below zero, one score tick fires and the timer
 			// goes up by one.
-			if(followTarget>=0 && CamScript.gameMode != 4) scoreGiveTimer -= CamScript.kars[followTarget].flagScoreRate*Time.deltaTime*((CamScript.mutators[2] && CamScript.kars[followTarget].selected)?2:1);
+			if(followTarget>=0 && CamScript.gameMode != (int)GameMode.CTF) scoreGiveTimer -= CamScript.kars[followTarget].flagScoreRate*Time.deltaTime*((CamScript.mutators[(int)MutatorChoice.BattleBall] && CamScript.kars[followTarget].selected)?2:1);
 			if(CamScript.mainMenu != MenuState.Playing && CamScript.mainMenu != MenuState.Paused) {
 				followTarget = -1;
 				myChild.renderer.material.SetColor("_Colour1", Color.black);
@@ -103,7 +103,7 @@ public class CaptureFlagScript : MonoBehaviour {
 					if(followTarget >= 0 && !CamScript.roundOver) {
 						// In mode 1 with victory 1, carrying the flag takes points from the other
 						// team or karts instead of adding them.
-						if(CamScript.gameMode == 1 && CamScript.victory == 1) {
+						if(CamScript.gameMode == (int)GameMode.Classic && CamScript.victory == (int)VictoryType.Lives) {
 							if(CamScript.kars[followTarget].teamChill) {
 								CamScript.heatBadTime = Time.time;
 								CamScript.heatLightUp = -0.5f;

@@ -17,7 +17,7 @@ public class DropTargetScript : MonoBehaviour {
 	public void LateUpdate () {
 		// The marker is shown only in mode 3 while playing or paused; resetting lastTarget forces
 		// the colour to be set again next time.
-		if(CamScript.gameMode != 3 || (CamScript.mainMenu != MenuState.Playing && CamScript.mainMenu != MenuState.Paused)) {
+		if(CamScript.gameMode != (int)GameMode.Gamble || (CamScript.mainMenu != MenuState.Playing && CamScript.mainMenu != MenuState.Paused)) {
 			renderer.enabled = false;
 			lastTarget = -1;
 		}

@@ -282,12 +282,12 @@ public class KarScript : MonoBehaviour
 					if (CamScript.teamEnabled)
 						wheels[i].renderer.material.SetColor("_Colour1", CamScript.singletonCam.teamColours[teamColourChoice]);
 					else
-						wheels[i].renderer.material.SetColor("_Colour1", (colourChoice != 13) ? (CamScript.singletonCam.colours[colourChoice]) : (Color.grey));
+						wheels[i].renderer.material.SetColor("_Colour1", (colourChoice != (int)ColourChoice.KarBall) ? (CamScript.singletonCam.colours[colourChoice]) : (Color.grey));
 				}
 				if (CamScript.teamEnabled)
 					renderer.material.SetColor("_Light", CamScript.singletonCam.teamColours[teamColourChoice]);
 				else
-					renderer.material.SetColor("_Light", (colourChoice != 13) ? (CamScript.singletonCam.colours[colourChoice]) : (Color.grey));
+					renderer.material.SetColor("_Light", (colourChoice != (int)ColourChoice.KarBall) ? (CamScript.singletonCam.colours[colourChoice]) : (Color.grey));
 
 				wheelHeat = 0;
 				heatFactor = 0;
@@ -401,7 +401,7 @@ public class KarScript : MonoBehaviour
 				
 				// In gameMode 1 with victory 1 under teams, a team whose score reaches zero loses
 				// all of its kars.
-				if ((lives <= 0 && this.gameObject.activeSelf == true) || (CamScript.teamEnabled && CamScript.gameMode == 1 && CamScript.victory == 1 &&
+				if ((lives <= 0 && this.gameObject.activeSelf == true) || (CamScript.teamEnabled && CamScript.gameMode == (int)GameMode.Classic && CamScript.victory == (int)VictoryType.Lives &&
 				                                                            ((teamChill == true && CamScript.chillScore <= 0) || (teamChill == false && CamScript.heatScore <= 0)))) {// you die
 					// you ded
 					lives = 0;
@@ -467,7 +467,7 @@ public class KarScript : MonoBehaviour
 					// of the current wheelSpeed.
 					if (wheelHeat > 0 && !KarInput.blocked) {// BOOST TIMING
 
-						if (CamScript.mutators[1]) {
+						if (CamScript.mutators[(int)MutatorChoice.SlowMotion]) {
 							Time.timeScale = 0.1f;
 						}
 
@@ -690,10 +690,10 @@ public class KarScript : MonoBehaviour
 		// loses score and lives. Otherwise the last aggressor gains a point, and with none this
 		// car loses one. Mode 0 just spends a life.
 		if (!CamScript.roundOver) {
-			if (CamScript.gameMode == 1 || CamScript.gameMode == 2) {// tag or pushball
+			if (CamScript.gameMode == (int)GameMode.Classic || CamScript.gameMode == (int)GameMode.KOTH) {// tag or pushball
 				delayedDingInst = 
 					(DelayedDingScript)Object.Instantiate(delayedDing, rigidbody.position, Quaternion.identity);
-				if (CamScript.gameMode == 1 && CamScript.victory == 1){
+				if (CamScript.gameMode == (int)GameMode.Classic && CamScript.victory == (int)VictoryType.Lives){
 					// only gets minused
 					delayedDingInst.deltaScore = -1;
 					delayedDingInst.index = (int)inputId;
@@ -711,7 +711,7 @@ public class KarScript : MonoBehaviour
 					delayedDingInst.unDing = true;
 				}
 			}
-			else if (CamScript.gameMode == 0) {
+			else if (CamScript.gameMode == (int)GameMode.Showdown) {
 				if (lives > 0)
 					lives -= 1;
 			}
@@ -806,7 +806,7 @@ public class KarScript : MonoBehaviour
 					// The flag colour is rescaled to a length of 0.694, with green capped at 0.5.
 					// The grey choice 13 and black are left as they are.
 					temp = Mathf.Sqrt(tempColor.r * tempColor.r + tempColor.g * tempColor.g + tempColor.b * tempColor.b);
-					if (temp > 0 && CamScript.kars[(int)kar.inputId].colourChoice != 13) {
+					if (temp > 0 && CamScript.kars[(int)kar.inputId].colourChoice != (int)ColourChoice.KarBall) {
 						temp = 0.694f / temp;
 						tempColor.r = tempColor.r * temp;
 						tempColor.g = tempColor.g * temp;
@@ -818,7 +818,7 @@ public class KarScript : MonoBehaviour
 					if (CamScript.teamEnabled)
 						CamScript.singletonCam.captureFlagInstance.myChild.renderer.material.SetColor("_Light", CamScript.singletonCam.teamColours[kar.teamColourChoice]);
 					else
-						CamScript.singletonCam.captureFlagInstance.myChild.renderer.material.SetColor("_Light", (kar.colourChoice != 13) ? (CamScript.singletonCam.colours[kar.colourChoice]) : (Color.grey));
+						CamScript.singletonCam.captureFlagInstance.myChild.renderer.material.SetColor("_Light", (kar.colourChoice != (int)ColourChoice.KarBall) ? (CamScript.singletonCam.colours[kar.colourChoice]) : (Color.grey));
 					CamScript.karLightUp[(int)kar.inputId] = 1;
 
 					normal = transform.position - kar.transform.position;
@@ -827,14 +827,14 @@ public class KarScript : MonoBehaviour
 
 					// Passing the flag to an opponent resets its score timer unless victory is 1.
 					if (!CamScript.teamEnabled && (kar.colourChoice != colourChoice) || CamScript.teamEnabled && kar.teamChill != teamChill) {
-						if(CamScript.victory != 1)
+						if(CamScript.victory != (int)VictoryType.Lives)
 							CamScript.singletonCam.captureFlagInstance.scoreGiveTimer = 0; }
 				}
 			}
 			
 			
 			// then do weak spot checks
-			if (CamScript.mutators[0] && !selected){
+			if (CamScript.mutators[(int)MutatorChoice.WeakSpot] && !selected){
 				// The weak-spot mutator makes a hit behind local z weakZ explode the car. A ball
 				// hit loses its velocity along the contact normal first. A selected car is immune.
 				if ((ball != null || (!CamScript.teamEnabled && kar.colourChoice != colourChoice) || (kar != null && CamScript.teamEnabled && kar.teamChill != teamChill))) {
@@ -896,7 +896,7 @@ public class KarScript : MonoBehaviour
 		if (CamScript.roundOver) return;
 		// In capture-the-flag, a carrier inside its goal range scores. The car is exploded before
 		// the team score rises.
-		if (CamScript.gameMode == 4 && CamScript.mutators[3]) { // CAPTURE THE FLAG
+		if (CamScript.gameMode == (int)GameMode.CTF && CamScript.mutators[(int)MutatorChoice.CTF]) { // CAPTURE THE FLAG
 				if (CamScript.singletonCam.captureFlagInstance.followTarget == (int)inputId) {// you have le ball
 					if (teamChill) {// blue on HEAT goal g o a a a a a a a a a a a a l
 						if (Vector3.Magnitude(rigidbody.position - CamScript.chillGoalPos) <= CamScript.chillGoalRange) {
