@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 public partial class CamScript : MonoBehaviour
 {
-	public new IEnumerator BotDodgeThreat(int adjustedId, int threatId)
+	public IEnumerator BotDodgeThreat(int adjustedId, int threatId)
 	{
 		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
@@ -97,19 +97,19 @@ public partial class CamScript : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 	}
-	public new IEnumerator BotRunDodge(int adjustedId)
+	public IEnumerator BotRunDodge(int adjustedId)
 	{
 		yield return StartCoroutine(BotStopDodge(adjustedId));
 	}
-	public new IEnumerator BotChaseDodge(int adjustedId)
+	public IEnumerator BotChaseDodge(int adjustedId)
 	{
 		yield return StartCoroutine(BotStopDodge(adjustedId));
 	}
-	public new IEnumerator BotFakeTurnDodge(int adjustedId)
+	public IEnumerator BotFakeTurnDodge(int adjustedId)
 	{
 		yield return StartCoroutine(BotStopDodge(adjustedId));
 	}
-	public new IEnumerator BotStopDodge(int adjustedId)
+	public IEnumerator BotStopDodge(int adjustedId)
 	{
 		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
 		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
@@ -150,7 +150,7 @@ public partial class CamScript : MonoBehaviour
 			KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
 		}
 	}
-	public new void ScanEnvironment(int adjustedId)
+	public void ScanEnvironment(int adjustedId)
 	{
 		ref BotState state = ref BotStates[adjustedId];
 		state.myTri = NavTri.FindTri(new Vector2(
@@ -233,7 +233,7 @@ public partial class CamScript : MonoBehaviour
 				}
 			}
 	}
-	public new IEnumerator WaitForFixedUpdates(int numUpdates)
+	public IEnumerator WaitForFixedUpdates(int numUpdates)
 	{
 		while (numUpdates > 0)
 		{
@@ -241,7 +241,7 @@ public partial class CamScript : MonoBehaviour
 			numUpdates--;
 		}
 	}
-	public new IEnumerator BotForwardToTarget(int adjustedId,float dir)
+	public IEnumerator BotForwardToTarget(int adjustedId,float dir)
 	{
 		int counter = 0;
 		bool foundTarget = false;
@@ -311,7 +311,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator BotReverseToTarget(int adjustedId,float dir)
+	public IEnumerator BotReverseToTarget(int adjustedId,float dir)
 	{
 		int counter = 0;
 		bool foundTarget = false;
@@ -357,7 +357,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator WaitScannedUpdates(int adjustedId,int numUpdates)
+	public IEnumerator WaitScannedUpdates(int adjustedId,int numUpdates)
 	{
 		while (numUpdates > 0)
 		{
@@ -366,7 +366,7 @@ public partial class CamScript : MonoBehaviour
 			numUpdates--;
 		}
 	}
-	public new IEnumerator BotRecovery(int adjustedId)
+	public IEnumerator BotRecovery(int adjustedId)
 	{
 		yield return StartCoroutine(WaitScannedUpdates(adjustedId, 10));
 
@@ -409,7 +409,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator BotToSafety(int adjustedId)
+	public IEnumerator BotToSafety(int adjustedId)
 	{
 		float turnStrength; int dirChosen;
 		bool turnChosen = false;
@@ -526,7 +526,7 @@ public partial class CamScript : MonoBehaviour
 	/// Circular range test on sector indices. Without wrap-around it is first inclusive and last
 	/// exclusive. With wrap-around, e.g. first 12 and last 4, it is true for 13 to 15 and 0 to 4.
 	/// </summary>
-	public new bool IsBetween(int v, int first, int last)
+	public bool IsBetween(int v, int first, int last)
 	{
 		if (first == last)
 		{
@@ -544,19 +544,19 @@ public partial class CamScript : MonoBehaviour
 		}
 		return false;
 	}
-	public new int DirToIndex(int adjustedId)
+	public int DirToIndex(int adjustedId)
 	{
 		// Yaw to sector, e.g. 90 degrees * 16 / 360 = 4. The +16 before the modulo keeps the
 		// result in 0 to 15.
 		return (Mathf.FloorToInt(kars[BotStates[adjustedId].myId].transform.rotation.eulerAngles.y * 16 / 360) + 16) % 16;
 	}
-	public new Vector3 ColourToVec(Color colour)
+	public Vector3 ColourToVec(Color colour)
 	{
 		// Colour channels from 0 to 1 map to -1 to 1, with green negated as x and red as y, then
 		// converted into the level's local space.
 		return levelTransform[currentLevelIndex].InverseTransformDirection(new Vector3(-((colour.g) - (0.5f)) * 2, ((colour.r) - (0.5f)) * 2, 0));
 	}
-	public new IEnumerator BotSafe180(int adjustedId, float dir)
+	public IEnumerator BotSafe180(int adjustedId, float dir)
 	{
 		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 0;
 		yield return StartCoroutine(Bot180(adjustedId, dir));
@@ -566,7 +566,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
 
-	public new IEnumerator BotFull180(int adjustedId, float dir)
+	public IEnumerator BotFull180(int adjustedId, float dir)
 	{
 
 		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
@@ -576,7 +576,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator Bot180(int adjustedId, float dir)
+	public IEnumerator Bot180(int adjustedId, float dir)
 	{
 		if (dir > 0)
 		{
@@ -613,7 +613,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator BotForward180(int adjustedId)
+	public IEnumerator BotForward180(int adjustedId)
 	{
 		KarInput.botInputs[adjustedId, (int)Inputs.ACCEL] = 1;
 		KarInput.botInputs[adjustedId, (int)Inputs.BRAKE] = 0;
@@ -642,7 +642,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 0;
 		KarInput.botInputs[adjustedId, (int)Inputs.GRIP] = 0;
 	}
-	public new IEnumerator BotTapBoost(int adjustedId)
+	public IEnumerator BotTapBoost(int adjustedId)
 	{
 		// A boost pulse lasting exactly one fixed update, followed by one update with boost off.
 		KarInput.botInputs[adjustedId, (int)Inputs.BOOSTCHARGE] = 1;
@@ -652,16 +652,16 @@ public partial class CamScript : MonoBehaviour
 		ScanEnvironment(adjustedId);
 		yield return new WaitForFixedUpdate();
 	}
-	public new float RotatedDirt(int adjustedId, float rotationOffset)
+	public float RotatedDirt(int adjustedId, float rotationOffset)
 	{
 		// The float offset is truncated by the cast after the modulo.
 		return BotNearestDirt[adjustedId, (int)((DirToIndex(adjustedId) + rotationOffset) % 16)];
 	}
-	public new float RotatedGrass(int adjustedId, float rotationOffset)
+	public float RotatedGrass(int adjustedId, float rotationOffset)
 	{
 		return BotNearestGrass[adjustedId, (int)((DirToIndex(adjustedId) + rotationOffset) % 16)];
 	}
-	public new Vector3 WeightedFlowDirection(int adjustedId, float forwardBias)
+	public Vector3 WeightedFlowDirection(int adjustedId, float forwardBias)
 	{
 		float divisor = 0; float adderC = 0;
 
