@@ -411,9 +411,7 @@ public partial class CamScript : MonoBehaviour
 	}
 	public IEnumerator BotToSafety(int adjustedId)
 	{
-		float turnStrength; int dirChosen;
-		bool turnChosen = false;
-		turnStrength = 0;
+		int dirChosen;
 		dirChosen = 0;
 
 		// Continue while on a red surface or in a strongly marked unsafe area, and only within the
@@ -458,7 +456,6 @@ public partial class CamScript : MonoBehaviour
 
 			if (bestI > -1)
 			{
-				turnChosen = true;
 				dirChosen = bestI;
 			}
 			else
@@ -482,7 +479,6 @@ public partial class CamScript : MonoBehaviour
 				}
 				if (bestI > -1)
 				{
-					turnChosen = true;
 					dirChosen = (bestI + 8) % 16;
 				}
 			}

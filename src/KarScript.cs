@@ -159,7 +159,6 @@ public class KarScript : MonoBehaviour
 		tempv = wheels[3].transform.localEulerAngles;
 		tempv.y = tempy;
 		wheels[3].transform.localEulerAngles = tempv;
-		tempy = tempy;
 		tempv = wheels[2].transform.localEulerAngles;
 		tempv.y = tempy;
 		wheels[2].transform.localEulerAngles = tempv;
@@ -748,7 +747,6 @@ public class KarScript : MonoBehaviour
 		BallScript ball = null;
 		
 		Vector3 normal = new Vector3();
-		Vector3 localP = new Vector3();
 		
 		float temp = 0;
 		
