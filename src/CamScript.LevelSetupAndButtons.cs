@@ -734,17 +734,14 @@ public partial class CamScript : MonoBehaviour
 			}
 			if(isHover.y > 0)
 			{
-				float colourR=1.0f-colour.r;
 				Color theColour=GUI.color;
-				theColour.r=colourR;
+				theColour.r=1.0f-colour.r;
 				GUI.color=theColour;
-				float colourG=1.0f-colour.g;
 				Color theColour2=GUI.color;
-				theColour2.g=colourG;
+				theColour2.g=1.0f-colour.g;
 				GUI.color=theColour2;
-				float colourB=1.0f-colour.b;
 				Color theColour3=GUI.color;
-				theColour3.b=colourB;
+				theColour3.b=1.0f-colour.b;
 				GUI.color=theColour3;
 				GUI.DrawTexture(rect, underIconLight);
 				// GUI.color is reset so the tint does not carry over to later GUI draws.
@@ -754,17 +751,14 @@ public partial class CamScript : MonoBehaviour
 			}
 			if(hiLit)
 			{
-				float colourR2=1.0f-colour.r;
 				Color theColour4=GUI.color;
-				theColour4.r=colourR2;
+				theColour4.r=1.0f-colour.r;
 				GUI.color=theColour4;
-				float colourG2=1.0f-colour.g;
 				Color theColour5=GUI.color;
-				theColour5.g=colourG2;
+				theColour5.g=1.0f-colour.g;
 				GUI.color=theColour5;
-				float colourB2=1.0f-colour.b;
 				Color theColour6=GUI.color;
-				theColour6.b=colourB2;
+				theColour6.b=1.0f-colour.b;
 				GUI.color=theColour6;
 				GUI.DrawTexture(rect, underIconLight);
 				GUI.color = Color.white;
@@ -778,17 +772,14 @@ public partial class CamScript : MonoBehaviour
 		{
 			if(hiLit)
 			{
-				float colourR3=1.0f-colour.r;
 				Color theColour7=GUI.color;
-				theColour7.r=colourR3;
+				theColour7.r=1.0f-colour.r;
 				GUI.color=theColour7;
-				float colourG3=1.0f-colour.g;
 				Color theColour8=GUI.color;
-				theColour8.g=colourG3;
+				theColour8.g=1.0f-colour.g;
 				GUI.color=theColour8;
-				float colourB3=1.0f-colour.b;
 				Color theColour9=GUI.color;
-				theColour9.b=colourB3;
+				theColour9.b=1.0f-colour.b;
 				GUI.color=theColour9;
 				GUI.DrawTexture(rect, underIconLight);
 				GUI.color = Color.white;

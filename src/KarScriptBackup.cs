@@ -100,12 +100,12 @@ public class KarScriptBackup : MonoBehaviour
 		// Wheels 0 and 1 both get wheel 1's yaw plus 180 degrees, so that pair faces the opposite
 		// way to wheels 2 and 3.
 		float y = wheels[1].localEulerAngles.y + 180f;
-		Vector3 localEulerAngles = wheels[1].localEulerAngles;
-		localEulerAngles.y = y;
-		wheels[1].localEulerAngles = localEulerAngles;
-		Vector3 localEulerAngles2 = wheels[0].localEulerAngles;
-		localEulerAngles2.y = y;
-		wheels[0].localEulerAngles = localEulerAngles2;
+		Vector3 wheel1Angles = wheels[1].localEulerAngles;
+		wheel1Angles.y = y;
+		wheels[1].localEulerAngles = wheel1Angles;
+		Vector3 wheel0Angles = wheels[0].localEulerAngles;
+		wheel0Angles.y = y;
+		wheels[0].localEulerAngles = wheel0Angles;
 	}
 
 	public virtual void Update()
