@@ -110,7 +110,7 @@ public partial class CamScript : MonoBehaviour
 		}
 		switch(gameMode)
 		{
-			case 0:
+			case (int)GameMode.Showdown:
 			{
 				UnityEngine.Debug.Log("Showdown");
 				if(currentLevelIndex == (int)LevelChoice.Sandstorm)
@@ -141,7 +141,7 @@ public partial class CamScript : MonoBehaviour
 				showScores = false;
 				break;
 			}
-			case 1:
+			case (int)GameMode.Classic:
 			{
 				UnityEngine.Debug.Log("FreeForAll");
 				titleCard = null;
@@ -177,7 +177,7 @@ public partial class CamScript : MonoBehaviour
 				showScores = true;				
 				break;
 			}
-			case 4:
+			case (int)GameMode.CTF:
 			{
 				UnityEngine.Debug.Log("KarBall");
 				titleCard = null;
@@ -193,7 +193,7 @@ public partial class CamScript : MonoBehaviour
 				showScores = true;	
 				break;
 			}
-			case 2:
+			case (int)GameMode.KOTH:
 			{
 				UnityEngine.Debug.Log("KingOfTheHill");
 				titleCard = null;
@@ -209,7 +209,7 @@ public partial class CamScript : MonoBehaviour
 				showScores = true;	
 				break;
 			}
-			case 3:
+			case (int)GameMode.Gamble:
 			{
 				UnityEngine.Debug.Log("Gamble");
 				titleCard = null;

@@ -206,18 +206,18 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 					
 					UnityEngine.GUI.Box (new UnityEngine.Rect (870, -35, 180, 125), string.Empty, mainSkin.customStyles [(int) SkinStyles.Score2BoxX]);
 					
-					// added is the limit picked on the rules screen, and scoreLimit may have grown
-					// past it during play. With a pick of 10 and a current limit of 12, the box
+					// pickedLimit is the limit picked on the rules screen, and scoreLimit may have
+					// grown past it during play. With a pick of 10 and a current limit of 12, the box
 					// reads "10 +2". When nothing was added, only the limit is shown.
-					int added = scoreLimits [UnityEngine.Mathf.FloorToInt (scoreChoice)];
-					int limit = scoreLimit - added;
+					int pickedLimit = scoreLimits [UnityEngine.Mathf.FloorToInt (scoreChoice)];
+					int added = scoreLimit - pickedLimit;
 					
-					if (limit == 0) {
+					if (added == 0) {
 						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), scoreLimit.ToString (), mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
 						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), scoreLimit.ToString (), mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
 					} else {
-						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), string.Format ("{0} +{1}", added, limit), mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
-						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), string.Format ("{0} +{1}", added, limit), mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
+						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), string.Format ("{0} +{1}", pickedLimit, added), mainSkin.customStyles [(int) SkinStyles.MenuBigCentred]);
+						UnityEngine.GUI.Label (new UnityEngine.Rect (870, -35, 180, 125), string.Format ("{0} +{1}", pickedLimit, added), mainSkin.customStyles [(int) SkinStyles.ScoreBigCentred]);
 					}
 					
 					UnityEngine.GUI.backgroundColor = UnityEngine.Color.white;
@@ -1795,21 +1795,21 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 				temp = 0.7933884f;
 				
 				
-				if (LevelButton (new UnityEngine.Rect (25 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [0], levelTips [0]), 0 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (25 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Sandstorm], levelTips [(int) LevelChoice.Sandstorm]), (int) LevelChoice.Sandstorm == currentLevelIndex))
 					currentLevelIndex = showdownLevelChoice = (int) LevelChoice.Sandstorm;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (45 * temp, 300 + 20 * temp, 530 * temp, 444 * temp), iconSandstorm);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (25 * temp, 300, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Sandstorm], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (625 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [6], levelTips [6]), 6 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (625 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Turntable], levelTips [(int) LevelChoice.Turntable]), (int) LevelChoice.Turntable == currentLevelIndex))
 					currentLevelIndex = showdownLevelChoice = (int) LevelChoice.Turntable;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (645 * temp, 300 + 20 * temp, 530 * temp, 444 * temp), iconTurntable);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (625 * temp, 300, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Turntable], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (1225 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [7], levelTips [7]), 7 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (1225 * temp, 300, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Overgrowth], levelTips [(int) LevelChoice.Overgrowth]), (int) LevelChoice.Overgrowth == currentLevelIndex))
 					currentLevelIndex = showdownLevelChoice = (int) LevelChoice.Overgrowth;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (1245 * temp, 300 + 20 * temp, 530 * temp, 444 * temp), iconOvergrowth);
@@ -1817,14 +1817,14 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 				UnityEngine.GUI.Label (new UnityEngine.Rect (1225 * temp, 300, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Overgrowth], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				break;
 			case (int) GameMode.CTF:
-				if (LevelButton (new UnityEngine.Rect (115, 292, 570, 484), new UnityEngine.GUIContent (levelNames [11], levelTips [11]), 11 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (115, 292, 570, 484), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Bottleneck], levelTips [(int) LevelChoice.Bottleneck]), (int) LevelChoice.Bottleneck == currentLevelIndex))
 					currentLevelIndex = karballLevelChoice = (int) LevelChoice.Bottleneck;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (135, 312, 530, 444), iconBottleneck);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (115, 292, 570, 100), levelNames [(int) LevelChoice.Bottleneck], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (755, 292, 570, 484), new UnityEngine.GUIContent (levelNames [4], levelTips [4]), 4 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (755, 292, 570, 484), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Karball], levelTips [(int) LevelChoice.Karball]), (int) LevelChoice.Karball == currentLevelIndex))
 					currentLevelIndex = karballLevelChoice = (int) LevelChoice.Karball;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (775, 312, 530, 444), iconKarBall);
@@ -1837,49 +1837,49 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 				temp = 0.595f;
 				
 				
-				if (LevelButton (new UnityEngine.Rect (25 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [1], levelTips [1]), 1 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (25 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.CloverPatch], levelTips [(int) LevelChoice.CloverPatch]), (int) LevelChoice.CloverPatch == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.CloverPatch;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (45 * temp, 200 + 20 * temp, 530 * temp, 444 * temp), iconPatch);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (25 * temp, 200, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.CloverPatch], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (625 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [2], levelTips [2]), 2 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (625 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Crossroads], levelTips [(int) LevelChoice.Crossroads]), (int) LevelChoice.Crossroads == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Crossroads;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (645 * temp, 200 + 20 * temp, 530 * temp, 444 * temp), iconClosed);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (625 * temp, 200, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Crossroads], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (1225 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [3], levelTips [3]), 3 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (1225 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Hangar], levelTips [(int) LevelChoice.Hangar]), (int) LevelChoice.Hangar == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Hangar;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (1245 * temp, 200 + 20 * temp, 530 * temp, 444 * temp), iconOpen);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (1225 * temp, 200, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Hangar], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (1825 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [11], levelTips [11]), 11 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (1825 * temp, 200, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Bottleneck], levelTips [(int) LevelChoice.Bottleneck]), (int) LevelChoice.Bottleneck == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Bottleneck;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (1845 * temp, 200 + 20 * temp, 530 * temp, 444 * temp), iconBottleneck);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (1825 * temp, 200, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Bottleneck], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (290 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [8], levelTips [8]), 8 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (290 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Compression], levelTips [(int) LevelChoice.Compression]), (int) LevelChoice.Compression == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Compression;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (310 * temp, 500 + 20 * temp, 530 * temp, 444 * temp), iconIced);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (290 * temp, 500, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Compression], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (890 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [9], levelTips [9]), 9 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (890 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Boxindale], levelTips [(int) LevelChoice.Boxindale]), (int) LevelChoice.Boxindale == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Boxindale;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (910 * temp, 500 + 20 * temp, 530 * temp, 444 * temp), iconOneWay);
 				
 				UnityEngine.GUI.Label (new UnityEngine.Rect (890 * temp, 500, 570 * temp, 100 * temp), levelNames [(int) LevelChoice.Boxindale], mainSkin.customStyles [(int) SkinStyles.LevelSelectLabel]);
 				
-				if (LevelButton (new UnityEngine.Rect (1490 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [10], levelTips [10]), 10 == currentLevelIndex))
+				if (LevelButton (new UnityEngine.Rect (1490 * temp, 500, 570 * temp, 484 * temp), new UnityEngine.GUIContent (levelNames [(int) LevelChoice.Intercrossing], levelTips [(int) LevelChoice.Intercrossing]), (int) LevelChoice.Intercrossing == currentLevelIndex))
 					currentLevelIndex = gambleLevelChoice = klassicLevelChoice = currentLevelIndex = (int) LevelChoice.Intercrossing;
 				
 				UnityEngine.GUI.DrawTexture (new UnityEngine.Rect (1510 * temp, 500 + 20 * temp, 530 * temp, 444 * temp), iconPodium);

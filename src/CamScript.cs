@@ -417,7 +417,7 @@ public partial class CamScript : MonoBehaviour
 				karMat.SetColor("_Colour2", colours[colourIndex]);
 				// In free-for-all, colour 13 uses its tertiary shade for the swapped channel
 				// instead of the secondary.
-				karMat.SetColor("_Colour1", colourIndex == 13 ? tertiaryColours[colourIndex] : secondaryColours[colourIndex]);
+				karMat.SetColor("_Colour1", colourIndex == (int)ColourChoice.KarBall ? tertiaryColours[colourIndex] : secondaryColours[colourIndex]);
 			}
 		}
 		Texture mainTex;
@@ -443,9 +443,9 @@ public partial class CamScript : MonoBehaviour
 		Destroy(kars[index].gameObject);
 		switch (weight)
 		{
-		case 1: kars[index] = (KarScript)Instantiate(karSmall, Vector3.zero, Quaternion.identity); break;
-		case 2: kars[index] = (KarScript)Instantiate(kar, Vector3.zero, Quaternion.identity); break;
-		case 3: kars[index] = (KarScript)Instantiate(karBig, Vector3.zero, Quaternion.identity); break;
+		case (int)KartWeight.Small: kars[index] = (KarScript)Instantiate(karSmall, Vector3.zero, Quaternion.identity); break;
+		case (int)KartWeight.Medium: kars[index] = (KarScript)Instantiate(kar, Vector3.zero, Quaternion.identity); break;
+		case (int)KartWeight.Large: kars[index] = (KarScript)Instantiate(karBig, Vector3.zero, Quaternion.identity); break;
 		}
 	}
 
@@ -561,7 +561,7 @@ public partial class CamScript : MonoBehaviour
 			if (i == 0)
 			{
 				kars[i].showScore = true;
-				kars[i].colourChoice = 4;
+				kars[i].colourChoice = (int)ColourChoice.Heat;
 				kars[i].teamColourChoice = 1;
 				kars[i].teamChill = false;
 				kars[i].styleChoice = Random.Range(0, 4);
@@ -569,7 +569,7 @@ public partial class CamScript : MonoBehaviour
 			else if (i == 13)
 			{
 				kars[i].showScore = true;
-				kars[i].colourChoice = 9;
+				kars[i].colourChoice = (int)ColourChoice.Chill;
 				kars[i].teamColourChoice = 9;
 				kars[i].teamChill = true;
 				kars[i].styleChoice = Random.Range(0, 4);
