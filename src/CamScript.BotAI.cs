@@ -806,26 +806,26 @@ public partial class CamScript : MonoBehaviour
 								int thisDir = DirToIndex(adjustedId);
 								// Index offsets +2 and +14 (mod 16) are the sectors two steps to
 								// either side of the heading.
-								float safeRange = BotNearestGrass[adjustedId, (thisDir+2)%16];
+								float sideGrass = BotNearestGrass[adjustedId, (thisDir+2)%16];
 								// A current tri with heat of 1.5 or more skips the grass steering.
 								if( BotStates[adjustedId].myTri>=0 && NavTri.allTris[BotStates[adjustedId].myTri].heat>=1.5f )
 								{
 									//Nothing.
 								}
-								else if( !(safeRange>=80.0f) && safeRange>0 )
+								else if( !(sideGrass>=80.0f) && sideGrass>0 )
 								{
-									float secondRange = BotNearestGrass[adjustedId, (thisDir+14)%16];
-									if( !(secondRange>=80.0f) && secondRange>0 )
+									float otherSideGrass = BotNearestGrass[adjustedId, (thisDir+14)%16];
+									if( !(otherSideGrass>=80.0f) && otherSideGrass>0 )
 									{
-										float frontRange = BotNearestGrass[adjustedId, thisDir];
+										float aheadGrass = BotNearestGrass[adjustedId, thisDir];
 										// Close grass on both sides and in front: brake and turn
 										// toward the wider side for 60 scanned updates.
-										if( safeRange<50.0f && secondRange<50.0f && frontRange<30.0f )
+										if( sideGrass<50.0f && otherSideGrass<50.0f && aheadGrass<30.0f )
 										{
 											KarInput.botInputs[adjustedId,(int)Inputs.ACCEL] = 0;
 											KarInput.botInputs[adjustedId,(int)Inputs.BRAKE] = 1.0f;
 											Debug.Log("Cornered from all directions!");
-											if( safeRange<secondRange )
+											if( sideGrass<otherSideGrass )
 											{
 												KarInput.botInputs[adjustedId,(int)Inputs.TURNLEFT] = 0;
 												KarInput.botInputs[adjustedId,(int)Inputs.TURNRIGHT] = 1.0f;
@@ -837,7 +837,7 @@ public partial class CamScript : MonoBehaviour
 											}
 											yield return StartCoroutine(WaitScannedUpdates(adjustedId, 60));
 										}
-										else if( safeRange<secondRange )
+										else if( sideGrass<otherSideGrass )
 										{
 											KarInput.botInputs[adjustedId,(int)Inputs.TURNLEFT] = 1.0f;
 											KarInput.botInputs[adjustedId,(int)Inputs.TURNRIGHT] = 0;
@@ -856,8 +856,8 @@ public partial class CamScript : MonoBehaviour
 								}
 								else
 								{
-									safeRange = BotNearestGrass[adjustedId, (thisDir+14)%16];
-									if( !(safeRange>=80.0f) && safeRange>0 )
+									sideGrass = BotNearestGrass[adjustedId, (thisDir+14)%16];
+									if( !(sideGrass>=80.0f) && sideGrass>0 )
 									{
 										KarInput.botInputs[adjustedId,(int)Inputs.TURNRIGHT] = 1.0f;
 										KarInput.botInputs[adjustedId,(int)Inputs.TURNLEFT] = 0;

@@ -56,15 +56,15 @@ public partial class CamScript : MonoBehaviour
 		}
 		{
 			Vector3 relPos = kars[BotStates[adjustedId].myId].rigidbody.transform.position - kars[threatId].rigidbody.position;
-			Vector3 transformDir = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(relPos);
+			Vector3 localAwayVec = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(relPos);
 			// Pick the side from the threat's x in the kar's own frame, but flip it when the sector
 			// on that side is cramped (area below 160 or grass below 90), so the bot never sidesteps
 			// toward the edge it has just rejected.
-			if (transformDir.x > 0)
+			if (localAwayVec.x > 0)
 			{
 				if (BotArea[adjustedId, (dir + 14) % 16] < 160 || BotNearestGrass[adjustedId, (dir + 14) % 16] < 90)
 				{
-					transformDir.x = -transformDir.x;
+					localAwayVec.x = -localAwayVec.x;
 				}
 
 			}
@@ -72,11 +72,11 @@ public partial class CamScript : MonoBehaviour
 			{
 				if (BotArea[adjustedId, (dir + 2) % 16] < 160 || BotNearestGrass[adjustedId, (dir + 2) % 16] < 90)
 				{
-					transformDir.x = -transformDir.x;
+					localAwayVec.x = -localAwayVec.x;
 				}
 			}
 
-			if (transformDir.x > 0)
+			if (localAwayVec.x > 0)
 			{
 				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = 1;
 				KarInput.botInputs[adjustedId, (int)Inputs.TURNRIGHT] = 0;
@@ -116,17 +116,17 @@ public partial class CamScript : MonoBehaviour
 
 		// Stop
 		float stopThreshold = UnityEngine.Random.Range(40f, 60f);
-		float transformDir = default(float);
+		float steerSign = default(float);
 		{
 			// tempVec is a shared field, refreshed every step before it is measured against the
 			// stop distance.
 			if (BotStates[adjustedId].targetId >= 0)
 				tempVec = kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position;
 			// Steer sign is fixed once, from which side the target point lies on at the start.
-			transformDir = Mathf.Sign(kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).x);
+			steerSign = Mathf.Sign(kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).x);
 			while (BotStates[adjustedId].targetId >= 0 && tempVec.magnitude > stopThreshold)
 			{
-				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = Vector3.Dot(tempVec, kars[BotStates[adjustedId].myId].transform.forward) * transformDir;
+				KarInput.botInputs[adjustedId, (int)Inputs.TURNLEFT] = Vector3.Dot(tempVec, kars[BotStates[adjustedId].myId].transform.forward) * steerSign;
 				// Cubing keeps the sign but damps small values, e.g. 0.5 becomes 0.125 and 2
 				// becomes 8. The two Max calls then split the signed value into the left or right
 				// input, leaving the other at zero.

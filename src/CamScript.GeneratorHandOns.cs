@@ -8,20 +8,20 @@ public partial class CamScript : MonoBehaviour
 {
 	internal sealed partial class DrawTopGenerator
 	{
-		internal int blank;
+		internal int currentTab;
 		internal CamScript self;
 
 		// Hands on to drawTop: steps its IEnumerator and yields what it yields.
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
 		{
-			IEnumerator inner = self.drawTop(blank);
+			IEnumerator inner = self.drawTop(currentTab);
 			while (inner.MoveNext())
 				yield return inner.Current;
 		}
 
 		internal sealed partial class DrawTopEnumerator
 		{
-			internal int blank;
+			internal int currentTab;
 			internal CamScript self;
 		}
 	}

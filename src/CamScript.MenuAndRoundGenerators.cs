@@ -53,12 +53,12 @@ public partial class CamScript : MonoBehaviour
 					CamScript.mainMenu = MenuState.MainMenu;
 				if (!self.isDemo)
 				{
-					if (blank == 0)
+					if (currentTab == 0)
 						GUI.Label(new Rect(274f, 0f, 223f, 80f), "stage", self.mainSkin.customStyles[19]);
 					else if (self.GUIButton(new Rect(274f, 0f, 223f, 80f), new GUIContent("stage", "Where do you want to play?")))
 						CamScript.mainMenu = MenuState.LevelSelect;
 				}
-				if (blank == 2)
+				if (currentTab == 2)
 				{
 					if (!self.isDemo)
 						GUI.Label(new Rect(497f, 0f, 223f, 80f), "players", self.mainSkin.customStyles[19]);
@@ -67,7 +67,7 @@ public partial class CamScript : MonoBehaviour
 				}
 				else if ((!self.isDemo && self.GUIButton(new Rect(497f, 0f, 223f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))) || (self.isDemo && self.GUIButton(new Rect(318f, 0f, 268f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))))
 					CamScript.mainMenu = MenuState.PlayerSelect;
-				if (blank == 1)
+				if (currentTab == 1)
 				{
 					if (!self.isDemo)
 						GUI.Label(new Rect(720f, 0f, 223f, 80f), "rules", self.mainSkin.customStyles[19]);
@@ -76,7 +76,7 @@ public partial class CamScript : MonoBehaviour
 				}
 				else if ((!self.isDemo && self.GUIButton(new Rect(720f, 0f, 223f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))) || (self.isDemo && self.GUIButton(new Rect(586f, 0f, 268f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))))
 					CamScript.mainMenu = MenuState.Rules;
-				if (blank == 3)
+				if (currentTab == 3)
 				{
 					if (!self.isDemo)
 						GUI.Label(new Rect(943f, 0f, 223f, 80f), "mutators", self.mainSkin.customStyles[19]);

@@ -3,7 +3,7 @@ using System;
 using Boo.Lang.Runtime;
 
 public partial class CamScript : MonoBehaviour {
-	public virtual bool GUIToggle (Rect rect, bool @bool, GUIContent content)
+	public virtual bool GUIToggle (Rect rect, bool isOn, GUIContent content)
 	{
 		// x > 0 means the pointer is over the rect; y > 0 means it was pressed this frame.
 		Vector3 hovering = isHovered(rect);
@@ -19,9 +19,9 @@ public partial class CamScript : MonoBehaviour {
 				buttonPressNum++;
 				// Returns the flipped state on the press frame, so callers must store the result
 				// to keep the change.
-				return !@bool;
+				return !isOn;
 			}
-			if (@bool) {
+			if (isOn) {
 				GUI.DrawTexture(rect, buttonOnHover);
 				GUI.Label(rect, content, mainSkin.customStyles[16]);
 			}
@@ -30,7 +30,7 @@ public partial class CamScript : MonoBehaviour {
 				GUI.Label(rect, content, mainSkin.customStyles[15]);
 			}
 		}
-		else if (@bool) {
+		else if (isOn) {
 			GUI.DrawTexture(rect, buttonOn);
 			GUI.Label(rect, content, mainSkin.customStyles[16]);
 		}
@@ -38,7 +38,7 @@ public partial class CamScript : MonoBehaviour {
 			GUI.DrawTexture(rect, buttonOff);
 			GUI.Label(rect, content, mainSkin.customStyles[15]);
 		}
-		return @bool;
+		return isOn;
 	}
 	
 	public virtual void drawSettings ()
@@ -89,7 +89,7 @@ public partial class CamScript : MonoBehaviour {
 		boostOpaq = GUI.HorizontalSlider(new Rect(225f, 160 + wSize, 175f, 80f), boostOpaq, 0f, 1f);
 	}
 	
-	public virtual System.Collections.IEnumerator drawTop (int blank)
+	public virtual System.Collections.IEnumerator drawTop (int currentTab)
 	{
 		swapMat = GUI.matrix;
 		GUI.matrix = Matrix4x4.TRS(new Vector3(offsetVec.x, 0f, offsetVec.z), Quaternion.identity, scale);
@@ -98,14 +98,14 @@ public partial class CamScript : MonoBehaviour {
 			CamScript.mainMenu = MenuState.MainMenu;
 		}
 		if (!isDemo) {
-			if (blank == 0) {
+			if (currentTab == 0) {
 				GUI.Label(new Rect(274f, 0f, 223f, 80f), "stage", mainSkin.customStyles[19]);
 			}
 			else if (GUIButton(new Rect(274f, 0f, 223f, 80f), new GUIContent("stage", "Where do you want to play?"))) {
 				CamScript.mainMenu = MenuState.LevelSelect;
 			}
 		}
-		if (blank == 2) {
+		if (currentTab == 2) {
 			if (isDemo) {
 				GUI.Label(new Rect(318f, 0f, 268f, 80f), "players", mainSkin.customStyles[19]);
 			}
@@ -116,7 +116,7 @@ public partial class CamScript : MonoBehaviour {
 		else if (isDemo ? GUIButton(new Rect(318f, 0f, 268f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here.")) : GUIButton(new Rect(497f, 0f, 223f, 80f), new GUIContent("players", "Change your kars, colour, style, weight, who's playing and who's not, all here."))) {
 			CamScript.mainMenu = MenuState.PlayerSelect;
 		}
-		if (blank == 1) {
+		if (currentTab == 1) {
 			if (isDemo) {
 				GUI.Label(new Rect(586f, 0f, 268f, 80f), "rules", mainSkin.customStyles[19]);
 			}
@@ -127,7 +127,7 @@ public partial class CamScript : MonoBehaviour {
 		else if (isDemo ? GUIButton(new Rect(586f, 0f, 268f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!")) : GUIButton(new Rect(720f, 0f, 223f, 80f), new GUIContent("rules", "How is the winner decided? Change the finer details here!"))) {
 			CamScript.mainMenu = MenuState.Rules;
 		}
-		if (blank == 3) {
+		if (currentTab == 3) {
 			if (isDemo) {
 				GUI.Label(new Rect(854f, 0f, 268f, 80f), "mutators", mainSkin.customStyles[19]);
 			}

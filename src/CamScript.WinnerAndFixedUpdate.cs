@@ -496,20 +496,20 @@ public partial class CamScript : MonoBehaviour
 								kar.justHadTheFlag = false;
 								
 								if ((int)kar.inputId >= 12) {
-									PlayerKey botPlayer = (PlayerKey)((int)kar.inputId - 12);
-									int botLevel = BotStates[(int)botPlayer].botDifficulty;
+									int botSlot = (int)kar.inputId - 12;
+									int botLevel = BotStates[botSlot].botDifficulty;
 
-									if (botLevel == 0) {
-										BotStates[(int)botPlayer].courage = BotStates[(int)botPlayer].baseCourage;
-										BotStates[(int)botPlayer].smarts = BotStates[(int)botPlayer].baseSmarts;
+									if (botLevel == (int)AIDifficulty.EASY) {
+										BotStates[botSlot].courage = BotStates[botSlot].baseCourage;
+										BotStates[botSlot].smarts = BotStates[botSlot].baseSmarts;
 									}
-									else if (botLevel == 1) {
-										BotStates[(int)botPlayer].courage = BotStates[(int)botPlayer].baseCourage;
-										BotStates[(int)botPlayer].smarts = BotStates[(int)botPlayer].baseSmarts;
+									else if (botLevel == (int)AIDifficulty.MEDIUM) {
+										BotStates[botSlot].courage = BotStates[botSlot].baseCourage;
+										BotStates[botSlot].smarts = BotStates[botSlot].baseSmarts;
 									}
-									else if (botLevel == 2) {
-										BotStates[(int)botPlayer].courage = BotStates[(int)botPlayer].baseCourage;
-										BotStates[(int)botPlayer].smarts = BotStates[(int)botPlayer].baseSmarts;
+									else if (botLevel == (int)AIDifficulty.HARD) {
+										BotStates[botSlot].courage = BotStates[botSlot].baseCourage;
+										BotStates[botSlot].smarts = BotStates[botSlot].baseSmarts;
 									}
 								}
 								
@@ -713,13 +713,13 @@ public partial class CamScript : MonoBehaviour
 			}
 		}
 		
-		float selectionID;
+		float roll;
 		
 		if (sum <= 0) {
 			BotStates[adjustedId].targetId = -1;
 		}
 		else {
-			selectionID = Random.Range(0.0f,sum);
+			roll = Random.Range(0.0f,sum);
 			
 			// Weighted pick walks from the end: the running sum drops by each weight until it
 			// falls to or below the random value, so each entry wins with probability weight/sum.
@@ -727,7 +727,7 @@ public partial class CamScript : MonoBehaviour
 			// second entry.
 			for (i = handyWeightList.Length-1; i >= 0; i--) {
 				sum -= handyWeightList[i];
-				if (sum <= selectionID) {
+				if (sum <= roll) {
 					BotStates[adjustedId].targetId = targetIndices[i];
 					return;
 				}

@@ -665,7 +665,7 @@ public class KarScript : MonoBehaviour
 			myExplosion.renderer.material.SetColor("_Colour1", CamScript.singletonCam.teamColours[teamColourChoice]);
 		else
 			myExplosion.renderer.material.SetColor("_Colour1", CamScript.singletonCam.colours[colourChoice]);
-		GameObject sky = (GameObject)Object.Instantiate(
+		Object.Instantiate(
 			shockWave, rigidbody.position, Quaternion.identity
 		);
 		// The blast pushes every active kar that has touched ground, including this one, by
@@ -779,10 +779,10 @@ public class KarScript : MonoBehaviour
 					timeForAggressorCredit = 120;
 					if ((int)inputId >= 12 && CamScript.singletonCam.BotStates[(int)inputId - 12].targetId >= 0) { // 'Tis a bot
 						switch (CamScript.singletonCam.BotStates[(int)inputId - 12].botDifficulty) {
-						case 0:
+						case (int)AIDifficulty.EASY:
 							CamScript.singletonCam.BotStates[(int)inputId - 12].courage = CamScript.singletonCam.BotStates[(int)inputId - 12].baseCourage;
 							break;
-						case 2:
+						case (int)AIDifficulty.HARD:
 							CamScript.singletonCam.BotStates[(int)inputId - 12].courage = CamScript.singletonCam.BotStates[(int)inputId - 12].courage + 2; // they NEED to revenge
 							CamScript.singletonCam.BotStates[(int)inputId - 12].targetId = (int)kar.inputId;
 							break;

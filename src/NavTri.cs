@@ -469,7 +469,6 @@ public class NavTri
 	{
 		Vector2 crossing = new Vector2(0f, 0f);
 		float result = 0f;
-		float magnitude = (startVec - targetVec).magnitude;
 		colour = 2;
 		for (int k = 0; k < 3; k++)
 		{

@@ -40,7 +40,7 @@ namespace UnityEngine
 	{
 		static readonly Vector3 defaultGravity = new Vector3(0f, -9.81f, 0f);
 		// Unity's DefaultRaycastLayers: every layer but Ignore Raycast (2).
-		const int defaultLayers = ~(1 << 2);
+		const int DefaultRaycastLayers = ~(1 << 2);
 		// A contact lasts while the gap is below this; bounces need this closing speed.
 		const float contactMargin = 0.01f;
 		const float bounceThreshold = 2f;
@@ -97,7 +97,7 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
-			return Raycast(origin, direction, out hitInfo, maxDistance, defaultLayers);
+			return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
 		}
 
 		// The nearest enabled solid collider of the scene on the layers of layerMask; a collider

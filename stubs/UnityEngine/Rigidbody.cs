@@ -4,7 +4,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		// Unity's default maxAngularVelocity: the step clamps the spin to it.
-		internal const float maxSpin = 7f;
+		internal const float maxAngularVelocity = 7f;
 
 		public float mass = 1f;
 		public float drag = 0f;
@@ -67,7 +67,7 @@ namespace UnityEngine
 			if (useGravity) m_Velocity += Physics.gravity * dt;
 			m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
 			m_AngularVelocity *= Mathf.Max(0f, 1f - angularDrag * dt);
-			if (m_AngularVelocity.magnitude > maxSpin) m_AngularVelocity = m_AngularVelocity.normalized * maxSpin;
+			if (m_AngularVelocity.magnitude > maxAngularVelocity) m_AngularVelocity = m_AngularVelocity.normalized * maxAngularVelocity;
 			Vector3 com = centerOfMass;
 			Vector3 worldCom = position + rotation * com + m_Velocity * dt;
 			float spin = m_AngularVelocity.magnitude;
